@@ -1,0 +1,19 @@
+using Newtonsoft.Json;
+
+namespace VelleVia.Provider.Models
+{
+    /// <summary>
+    /// Serialized under the JSON keys given in the attributes, not the property names.
+    /// </summary>
+    public class ImpactCount
+    {
+        [JsonProperty("name")]
+        public string Name { get; set; }
+
+        [JsonProperty("failed")]
+        public int NumberOfElementsValidated { get; set; }
+
+        [JsonProperty("total")]
+        public int NumberOfElementsFailed { get; set; }
+    }
+}

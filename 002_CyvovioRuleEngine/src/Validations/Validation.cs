@@ -1,0 +1,93 @@
+using System;
+using Cyvovio.Json;
+using Cyvovio.RuleEngine.Selectors;
+using Cyvovio.RuleEngine.Validations.Validators;
+using Serilog;
+using ValueType = Cyvovio.Json.ValueTokenType;
+
+namespace Cyvovio.RuleEngine.Validations
+{
+    /// <summary>
+    /// Runs one rule: selects the actual and expected values from a record, hands them to
+    /// Validator, and stamps Name and ErrorMessage on the result.
+    /// </summary>
+    public class Validation : IValidation
+    {
+        private readonly ICyvovioRuleConsoleLogger _consoleLogger;
+        private readonly ILogger _logger;
+
+        public Validation(ICyvovioRuleConsoleLogger consoleLogger, ILogger logger)
+        {
+            _consoleLogger = consoleLogger;
+            _logger = logger;
+        }
+
+        public string Name { get; set; }
+
+        public IValidator Validator { get; set; }
+
+        public Selector ValueToValidate { get; set; }
+
+        public Selector ExpectedValue { get; set; }
+
+        public string ErrorMessage { get; set; }
+
+        private (bool, ValidationResult) HasUndefinedValues(ValueToken valueToValidate, ValueToken expectedValue)
+        {
+            if (expectedValue.Type != ValueType.Undefined) return (false, default);
+
+            var validationMessage = ValidationMessageProvider.GetValidationMessage(ValidationMessageType.TechnicalError, "Expected value is undefined.", "");
+            return (true, new ValidationResult(false, valueToValidate.ToString(), expectedValue.ToString(), validationMessage));
+        }
+
+        public ValidationResult Validate(Jsonata.Net.Native.Json.JToken dataItem, RuleContext context)
+        {
+            try
+            {
+                _consoleLogger?.Information($"Run Validation with Name '{Name}'");
+                var valueToValidate = ValueToValidate.Execute(dataItem, context);
+                var expectedValue = ExpectedValue.Execute(dataItem, context);
+
+                // A failed expected-value selection returns at once, so Validator never sees that
+                // token.
+                if (expectedValue.Type == ValueType.ExpectedValueException)
+                {
+                    _consoleLogger?.Information(expectedValue.ValueAsString);
+                    return ValidationResult.ExpectedValueException(valueToValidate, expectedValue);
+                }
+
+                _consoleLogger?.Information(valueToValidate.Type == ValueType.Undefined
+                    ? $"Value to validate: '<undefined>'. There is no such property '{ValueToValidate.QueryAsString}'"
+                    : $"Value to validate: '{valueToValidate}'");
+                _consoleLogger?.Information($"Expected value   : '{expectedValue}'");
+
+
+                // An undefined expected value only gets a technical-error result built and logged
+                // here; execution still falls through to Validator, whose result is the one
+                // returned.
+                var hasUndefinedValues = HasUndefinedValues(valueToValidate, expectedValue);
+                if (hasUndefinedValues.Item1)
+                {
+                    _consoleLogger?.Information("Has undefined values: " + hasUndefinedValues.Item2?.DetailValidationMessage.Text + "...");
+                    // Item2 is never null when Item1 is true, since HasUndefinedValues pairs true
+                    // with a new result.
+                    hasUndefinedValues.Item2.ValidationName = Name;
+                    hasUndefinedValues.Item2.FormatCustomErrorMessage(ErrorMessage, dataItem, context);
+                }
+
+                var result = Validator.Validate(valueToValidate, expectedValue);
+
+                result.ValidationName = Name;
+                result.FormatCustomErrorMessage(ErrorMessage, dataItem, context);
+
+                return result;
+            }
+            catch (Jsonata.Net.Native.JsonataException)
+            {
+                _logger.Error($"Could not run validation {Name}. Error in the jsonata query. Please contact the writer of the rule to fix this.");
+                _consoleLogger?.Error($"Could not run validation {Name}. Error in the jsonata query.");
+                return new ValidationResult(false, "error", "error", new ValidationMessage(ValidationMessageType.JsonataError, "Error in the jsonata query. Please contact the writer of the rule to fix this."));
+            }
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using Cyvovio.RuleEngine.Builders.Models;
+using Cyvovio.RuleEngine.Builders.Selectors;
+
+namespace Cyvovio.RuleEngine.Builders.Validations
+{
+    /// <summary>
+    /// Turns metadata settings into query-selector metadata, one entry per setting and in the same
+    /// order.
+    /// </summary>
+    public class MetaDataFactory : IMetaDataFactory
+    {
+        private readonly ISelectorFactory _selectorFactory;
+
+        public MetaDataFactory(ISelectorFactory selectorFactory)
+        {
+            _selectorFactory = selectorFactory;
+        }
+
+        /// <summary>
+        /// A null list throws, and an empty list gives an empty result.
+        /// </summary>
+        public List<global::IMetaData> Build(List<RuleMetadata> config)
+        {
+            var metaDataList = new List<global::IMetaData>();
+            foreach (var rule in config)
+            {
+                var metaData = new global::QuerySelectorMetaData
+                {
+                    Label = rule.Label,
+                    QuerySelector = _selectorFactory.Build(rule.Selector)
+                };
+                metaDataList.Add(metaData);
+            }
+
+            return metaDataList;
+        }
+    }
+}

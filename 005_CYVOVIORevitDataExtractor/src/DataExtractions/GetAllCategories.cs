@@ -1,0 +1,64 @@
+using Autodesk.Revit.DB;
+using CYVOVIO.RevitDataExtractor.Helpers;
+using CYVOVIO.RevitDataExtractor.Providers;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace CYVOVIO.RevitDataExtractor.DataExtractions;
+
+/// <summary>
+/// Emits one row per model category, plus one row per non-built-in subcategory with an IsUsed flag.
+/// </summary>
+public class GetAllCategories : IDataExtractor
+{
+    private readonly IDocumentProvider _documentProvider;
+
+    public GetAllCategories(IDocumentProvider documentProvider)
+    {
+        _documentProvider = documentProvider;
+    }
+
+    public string ExtractorName { get => "Categories"; }
+
+    public IEnumerable<Element> Extract()
+    {
+        var currentDocument = _documentProvider.ActiveRevitDocument;
+        var disciplines = currentDocument.Settings.Categories;
+
+        var elements = new HashSet<Element>();
+
+        var subCategoryHelper = new SubCategoryHelper();
+
+        // Gathers every subcategory id that any element uses, so the per-subcategory check is a
+        // hash lookup.
+        var usedSubCategoryIds = subCategoryHelper.GetAllElementsWithSubCategories(_documentProvider.ActiveRevitDocument)
+            .SelectMany(s => s.SubCategories)
+            .Select(d => d.SubCategoryId)
+            .ToHashSet();
+
+        foreach (Category discipline in disciplines)
+        {
+            if (discipline.CategoryType != CategoryType.Model)
+                continue;
+
+            // Category rows are added before their subcategory rows, and each subcategory points
+            // back to its category through Parent.
+            var category = new Element(discipline.Id.GetId(), RevitType.Category, discipline.Name);
+            category.Values.Add("Type", discipline.CategoryType.ToString());
+            elements.Add(category);
+
+            foreach (Category subcategory in discipline.SubCategories)
+            {
+                if (subCategoryHelper.IsBuiltInSubCategory(subcategory))
+                    continue;
+
+                var row = new Element(subcategory.Id.GetId(), RevitType.SubCategory, subcategory.Name);
+                row.Parent = new RevitElementBase(discipline.Id.GetId(), RevitType.Category);
+                // A null id becomes -1, which is never in the used set, so IsUsed is false.
+                row.Values.Add("IsUsed", usedSubCategoryIds.Contains(subcategory.Id.GetId() ?? -1));
+                elements.Add(row);
+            }
+        }
+        return elements;
+    }
+}

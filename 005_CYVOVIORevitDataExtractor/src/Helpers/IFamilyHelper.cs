@@ -1,0 +1,11 @@
+using Autodesk.Revit.DB;
+
+namespace CYVOVIO.RevitDataExtractor.Helpers;
+
+/// <summary>
+/// Returns the host description of a Revit family as text.
+/// </summary>
+public interface IFamilyHelper
+{
+    string GetFamilyHost(Autodesk.Revit.DB.Family family);
+}
