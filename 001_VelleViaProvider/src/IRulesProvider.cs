@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Cyvovio.RuleEngine;
+
+namespace VelleVia.Provider
+{
+    public interface IRulesProvider
+    {
+        List<Rule> Rules { get; }
+
+        void Reset();
+
+        Task<List<Rule>> GetRulesAsync(string projectId);
+    }
+}
