@@ -6,7 +6,6 @@ using CYVOVIO.RevitDataExtractor.DataExtractions;
 using VelleVia.Shared;
 using Cyvovio.Core;
 using Cyvovio.RuleEngine;
-using VelleVia.Core.Interfaces;
 using VelleVia.Provider;
 using VelleVia.Provider.Api;
 using VelleVia.Provider.Models;
@@ -189,7 +188,7 @@ public class ValidateRevitModel
 
     // Set before InitCommand so the extraction can pick up the user's choice of active elements
     // only.
-    CommandSettings.OnlyGetActiveElements = _userDataProvider.Data.OnlyValidateActiveElements;
+    CommandSettings.ValidationMode = _userDataProvider.Data.OnlyValidateActiveElements ? ValidationMode.OnlyActiveElements : ValidationMode.All;
 
     command.ReportProgress += OnReportProgress;
     command.InitCommand(AssistData.Services);

@@ -9,14 +9,12 @@ using VelleVia.Core;
 using VelleVia.ViewModels.Models;
 using Cyvovio.RuleEngine.Providers;
 using VelleVia.Services;
-using VelleVia.Utils.ProgressStatus;
 using Cyvovio.Json;
 using Cyvovio.Reports;
 using Cyvovio.RuleEngine;
 using Jsonata.Net.Native.Json;
 using Newtonsoft.Json;
 using VelleVia.Ui;
-using VelleVia.Ui.Extensions;
 using System.Threading;
 
 namespace VelleVia.ViewModels;

@@ -1,6 +1,5 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Nice3point.Revit.Toolkit.External.Handlers;
 using Nice3point.Revit.Extensions;
 using View3D = Autodesk.Revit.DB.View3D;
 

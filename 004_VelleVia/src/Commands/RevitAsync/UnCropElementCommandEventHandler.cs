@@ -38,7 +38,7 @@ namespace VelleVia.Commands.RevitAsync
         /// </summary>
         private void PostExecute()
         {
-            RevitHelpers.ZoomExtends(_uiApplication, _uiApplication.ActiveUIDocument.ActiveView);
+            RevitViewHelper.ZoomExtends(_uiApplication, _uiApplication.ActiveUIDocument.ActiveView);
         }
 
         private void ExecuteAction()
