@@ -1,0 +1,12 @@
+namespace Cyvovio.RuleEngine.Validations.Operators
+{
+    public enum ValueListValidatorOperator
+    {
+        IsIn,
+        IsNotIn,
+        IsEqual,
+        IsNotEqual,
+        AnyWordIsContainedInList,
+        NoWordIsContainedInList
+    }
+}

@@ -1,0 +1,8 @@
+namespace Cyvovio.RuleEngine.Validations.Validators
+{
+    public enum NullValidationOperator
+    {
+        ShouldBeNull,
+        ShouldNotBeNull
+    }
+}
