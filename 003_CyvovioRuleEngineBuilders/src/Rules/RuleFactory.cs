@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Cyvovio.RuleEngine.Acquisitions;
 using Cyvovio.RuleEngine.Builders.Filters;
 using Cyvovio.RuleEngine.Builders.Models;
 using Cyvovio.RuleEngine.Builders.Validations;
-using Cyvovio.RuleEngine.Comparers;
-using Cyvovio.RuleEngine.Consumables;
-using Cyvovio.RuleEngine.Exceptions;
 using Cyvovio.RuleEngine.Filters;
 
 namespace Cyvovio.RuleEngine.Builders.Rules;

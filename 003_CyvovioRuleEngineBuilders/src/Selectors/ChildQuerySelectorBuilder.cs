@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Cyvovio.Core;
 using Cyvovio.RuleEngine.Builders.Extensions;
 using Cyvovio.RuleEngine.Builders.Models;
-using Cyvovio.RuleEngine.JsonLogic;
 using Cyvovio.RuleEngine.Selectors;
 using Cyvovio.Json;
 

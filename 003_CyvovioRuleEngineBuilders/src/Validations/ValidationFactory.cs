@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Cyvovio.Core;
 using Cyvovio.RuleEngine.Builders.Models;
-using Cyvovio.RuleEngine.Builders.Validations.ValidationBuilders;
-using Cyvovio.RuleEngine.Filters;
+using Cyvovio.RuleEngine.Validations;
 using Serilog;
 
 namespace Cyvovio.RuleEngine.Builders.Validations;

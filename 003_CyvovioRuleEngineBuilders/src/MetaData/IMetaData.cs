@@ -1,0 +1,13 @@
+using Cyvovio.Json;
+using Cyvovio.RuleEngine;
+using Jsonata.Net.Native.Json;
+
+/// <summary>
+/// A labelled value reported with each element that fails a rule.
+/// </summary>
+public interface IMetaData
+{
+    string Label { get; set; }
+
+    ValueToken Execute(JToken item, RuleContext context);
+}

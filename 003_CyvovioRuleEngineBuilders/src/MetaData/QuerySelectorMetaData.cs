@@ -1,0 +1,16 @@
+using Cyvovio.Json;
+using Cyvovio.RuleEngine;
+using Cyvovio.RuleEngine.Selectors;
+using Jsonata.Net.Native.Json;
+
+/// <summary>
+/// Metadata whose value a selector takes from the element (or the context).
+/// </summary>
+public class QuerySelectorMetaData : IMetaData
+{
+    public string Label { get; set; }
+
+    public Selector QuerySelector { get; set; }
+
+    public ValueToken Execute(JToken item, RuleContext context) => QuerySelector.Execute(item, context);
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using Cyvovio.RuleEngine.Builders.Models;
+using Cyvovio.RuleEngine.Selectors;
+
+namespace Cyvovio.RuleEngine.Builders.Selectors;
+
+public interface ISelectorFactory
+{
+    Selector Build(RuleTypedValue config);
+    IEnumerable<RuleConfigType> GetConfigTypes();
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using Cyvovio.RuleEngine.Builders.Models;
+
+namespace Cyvovio.RuleEngine.Builders.Validations
+{
+    public interface IMetaDataFactory
+    {
+        List<global::IMetaData> Build(List<RuleMetadata> config);
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using Cyvovio.RuleEngine.Builders.Models;
+using Cyvovio.RuleEngine.Validations;
+
+namespace Cyvovio.RuleEngine.Builders.Validations;
+
+public interface IValidationFactory
+{
+    IValidation Build(RuleValidationItem config);
+    IEnumerable<RuleConfigType> GetConfigTypes();
+}
