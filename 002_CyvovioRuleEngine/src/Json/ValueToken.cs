@@ -119,7 +119,7 @@ namespace Cyvovio.Json
                     string s when long.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out var parsed) => parsed,
                     _ => (long?)null
                 };
-                converted = whole is null ? null : target == typeof(int) ? (whole is >= int.MinValue and <= int.MaxValue ? (int)whole.Value : null) : whole.Value;
+                converted = whole is null ? null : target == typeof(long) ? whole.Value : whole is >= int.MinValue and <= int.MaxValue ? (object)(int)whole.Value : null;
             }
             else if (target == typeof(float) || target == typeof(double))
             {
@@ -130,7 +130,7 @@ namespace Cyvovio.Json
                     string s when double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out var parsed) => parsed,
                     _ => (double?)null
                 };
-                converted = number is null ? null : target == typeof(float) ? (float)number.Value : number.Value;
+                converted = number is null ? null : target == typeof(float) ? (object)(float)number.Value : number.Value;
             }
             else if (target == typeof(bool))
             {

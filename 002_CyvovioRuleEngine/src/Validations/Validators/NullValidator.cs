@@ -31,12 +31,11 @@ namespace Cyvovio.RuleEngine.Validations.Validators
 
             var valueAsString = _valueToValidate.ToString();
 
-            // The message type is the opposite of the operator: a failed ShouldBeNull check
-            // reports ValueShouldNotBeNull, and a failed should-not-be-null check reports
-            // ValueShouldBeNull.
+            // The message type follows the operator: a failed ShouldBeNull check reports
+            // ValueShouldBeNull, and a failed should-not-be-null check reports ValueShouldNotBeNull.
             return ValidationMessageProvider.GetValidationMessage(Operator == NullValidationOperator.ShouldBeNull
-                ? ValidationMessageType.ValueShouldNotBeNull
-                : ValidationMessageType.ValueShouldBeNull, valueAsString, valueAsString);
+                ? ValidationMessageType.ValueShouldBeNull
+                : ValidationMessageType.ValueShouldNotBeNull, valueAsString, valueAsString);
         }
 
         public ValidationResult Validate(ValueToken valueToValidate, ValueToken expectedValue)

@@ -39,10 +39,10 @@ namespace Cyvovio.RuleEngine.Validations.Validators
                    {
                        StringValidationOperator.IsEqualTo => ValidationMessageProvider.GetValidationMessage(ValidationMessageType.ValueShouldBeEqualTo, actual, expected),
                        StringValidationOperator.IsNotEqualTo => ValidationMessageProvider.GetValidationMessage(ValidationMessageType.ValueShouldNotBeEqualTo, actual, expected),
-                       StringValidationOperator.InputContainsExpectedValue => ValidationMessageProvider.GetValidationMessage(ValidationMessageType.InputStringShouldBeAPartOfExpectedString, actual, expected),
-                       StringValidationOperator.InputNotContainsExpectedValue => ValidationMessageProvider.GetValidationMessage(ValidationMessageType.InputStringShouldNotBeAPartOfExpectedString, actual, expected),
-                       StringValidationOperator.InputValueIsPartOfExpectedValue => ValidationMessageProvider.GetValidationMessage(ValidationMessageType.ExpectedStringShouldBeAPartOfInputString, actual, expected),
-                       StringValidationOperator.InputValueIsNotPartOfExpectedValue => ValidationMessageProvider.GetValidationMessage(ValidationMessageType.ExpectedStringShouldNotBeAPartOfInputString, actual, expected),
+                       StringValidationOperator.InputContainsExpectedValue => ValidationMessageProvider.GetValidationMessage(ValidationMessageType.ExpectedStringShouldBeAPartOfInputString, actual, expected),
+                       StringValidationOperator.InputNotContainsExpectedValue => ValidationMessageProvider.GetValidationMessage(ValidationMessageType.ExpectedStringShouldNotBeAPartOfInputString, actual, expected),
+                       StringValidationOperator.InputValueIsPartOfExpectedValue => ValidationMessageProvider.GetValidationMessage(ValidationMessageType.InputStringShouldBeAPartOfExpectedString, actual, expected),
+                       StringValidationOperator.InputValueIsNotPartOfExpectedValue => ValidationMessageProvider.GetValidationMessage(ValidationMessageType.InputStringShouldNotBeAPartOfExpectedString, actual, expected),
                        StringValidationOperator.ShouldBeEmpty => ValidationMessageProvider.GetValidationMessage(ValidationMessageType.ValueShouldBeEmpty, actual, expected),
                        StringValidationOperator.ShouldNotBeEmpty => ValidationMessageProvider.GetValidationMessage(ValidationMessageType.ValueShouldNotBeEmpty, actual, expected),
                        StringValidationOperator.Matches => ValidationMessageProvider.GetValidationMessage(ValidationMessageType.ValueShouldMatch, actual, expected),
@@ -55,8 +55,9 @@ namespace Cyvovio.RuleEngine.Validations.Validators
             var actualValue = value;
 
             // Lowercasing uses the current culture. Both sides are lowered, so Contains and
-            // equality ignore case. The Matches pattern is lowered as well, which can change
-            // escapes like \D into \d.
+            // equality ignore case. The Matches pattern is kept and matched ignoring case, since
+            // lowering it would change escapes like \D into \d.
+            var pattern = expectedValue;
             if (IgnoreCasing)
             {
                 actualValue = value.ToLower();
@@ -73,7 +74,7 @@ namespace Cyvovio.RuleEngine.Validations.Validators
                        StringValidationOperator.InputValueIsNotPartOfExpectedValue => !expectedValue.Contains(actualValue),
                        StringValidationOperator.ShouldBeEmpty => string.IsNullOrEmpty(actualValue),
                        StringValidationOperator.ShouldNotBeEmpty => !string.IsNullOrEmpty(actualValue),
-                       StringValidationOperator.Matches => System.Text.RegularExpressions.Regex.IsMatch(actualValue, expectedValue),
+                       StringValidationOperator.Matches => System.Text.RegularExpressions.Regex.IsMatch(value, pattern, IgnoreCasing ? System.Text.RegularExpressions.RegexOptions.IgnoreCase : System.Text.RegularExpressions.RegexOptions.None),
                        _ => throw new ArgumentOutOfRangeException()
                    };
         }
