@@ -1,5 +1,7 @@
+using Cyvovio.Core;
 using Cyvovio.Json;
 using Cyvovio.RuleEngine;
+using Cyvovio.RuleEngine.Providers;
 using Cyvovio.RuleEngine.Filters;
 using Cyvovio.RuleEngine.Selectors;
 using Cyvovio.RuleEngine.Validations;
@@ -273,5 +275,34 @@ public class RuleEngineTests
         var result = collection.Validate(Item(10), Context);
         Assert.False(result.Success);
         Assert.Equal(ValidationMessageType.TechnicalError, result.DetailValidationMessage.Type);
+    }
+
+    private class ProjectData(bool found) : IProjectDataDataProvider
+    {
+        public Task<(ResponseMessage responseMessage, JToken data)> GetProjectDataAsync(RuleContext context) =>
+            Task.FromResult((new ResponseMessage(found), found ? JToken.Parse("""{ "ratings": { "EI60": 60 } }""") : null));
+
+        public Task<(ResponseMessage responseMessage, JToken data)> GetProjectDataAsync(JToken projectData) => throw new NotSupportedException();
+    }
+
+    [Fact]
+    public void ProjectDataWithoutTheQueriedValueGivesExpectedValueException()
+    {
+        var expected = new ProjectDataSelector(new ProjectData(true), Log, Engine) { Query = "ratings.{{values.fireRating}}" };
+
+        Assert.True(Run(10, Query("60"), expected, new IntegerValidator(Log)).Success);
+        var result = Run(11, Query("30"), expected, new IntegerValidator(Log));
+        Assert.False(result.Success);
+        Assert.Equal(ValidationMessageType.ExpectedValueException, result.DetailValidationMessage.Type);
+        Assert.Contains("ratings.EI30", result.DetailValidationMessage.Text);
+    }
+
+    [Fact]
+    public void MissingProjectDataIsFatalEvenInACollection()
+    {
+        var expected = new ProjectDataSelector(new ProjectData(false), Log, Engine) { Query = "ratings" };
+        var collection = new ValidationCollection(Log) { Operator = ValidationOperator.AND, Validations = { Check(Query("1"), expected, new IntegerValidator(Log)) } };
+
+        Assert.Throws<ProjectDataSelectorException>(() => collection.Validate(Item(10), Context));
     }
 }
