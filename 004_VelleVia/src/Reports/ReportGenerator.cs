@@ -1,3 +1,4 @@
+using System.IO;
 using System.Net;
 using System.Text;
 using Cyvovio.RuleEngine.Selectors;
