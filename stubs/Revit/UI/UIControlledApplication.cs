@@ -1,5 +1,6 @@
 // A stand-in for the Revit host's Autodesk.Revit.UI API (not the real thing): the members the add-in calls.
 using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
 using Autodesk.Revit.UI.Events;
 
 namespace Autodesk.Revit.UI;
@@ -9,14 +10,18 @@ namespace Autodesk.Revit.UI;
 /// </summary>
 public class UIControlledApplication
 {
-    public UIControlledApplication(UIApplication uiApplication)
+    /// <summary>
+    /// The host makes one for each add-in it starts, with the add-in's id from its manifest.
+    /// </summary>
+    public UIControlledApplication(UIApplication uiApplication, AddInId activeAddInId)
     {
         UIApplication = uiApplication;
+        ControlledApplication = new ControlledApplication(activeAddInId);
     }
 
     internal UIApplication UIApplication { get; }
 
-    public ControlledApplication ControlledApplication => UIApplication.Application.ControlledApplication;
+    public ControlledApplication ControlledApplication { get; }
 
     public event EventHandler<ViewActivatedEventArgs> ViewActivated
     {

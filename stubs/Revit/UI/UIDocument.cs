@@ -15,7 +15,7 @@ public class UIDocument
     {
         Document = document;
         Application = application;
-        var views = new FilteredElementCollector(document).OfClass(typeof(View)).Cast<View>().ToList();
+        var views = document.Elements.OfType<View>().ToList();
         ActiveView = views.OfType<View3D>().FirstOrDefault() ?? views.FirstOrDefault();
     }
 

@@ -26,8 +26,7 @@ public class UIView
     {
         var boxes = _view is View3D { IsSectionBoxActive: true } view3D
             ? new List<BoundingBoxXYZ> { view3D.GetSectionBox() }
-            : new FilteredElementCollector(_view.Document).WhereElementIsNotElementType().ToElements()
-                .Where(e => !_view.IsHiddenInView(e.Id)).Select(e => e.get_BoundingBox(_view)).Where(b => b != null).ToList();
+            : _view.Document.Elements.Where(e => _view.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, e.Id)).Select(e => e.get_BoundingBox(_view)).Where(b => b != null).ToList();
         if (boxes.Count == 0)
         {
             return;
