@@ -3,12 +3,15 @@
 // what is posted (ignore list, validation summaries) in memory, and handing out bearer tokens at
 // sign-in (users from users.json) that every other endpoint requires.
 // Start: dotnet run --project stubs/CyvovioApi -- --urls http://127.0.0.1:PORT --data FOLDER
+// (dotnet run starts it in stubs/CyvovioApi, so a relative FOLDER such as sample-data is taken from there).
 using System.Collections.Concurrent;
 using System.IO.Compression;
 using System.Text.Json.Nodes;
 
 var builder = WebApplication.CreateBuilder(args);
 var dataFolder = Path.GetFullPath(builder.Configuration["data"] ?? "sample-data");
+if (!Directory.Exists(dataFolder))
+    throw new DirectoryNotFoundException($"Data folder not found: {dataFolder}");
 var app = builder.Build();
 
 var tokens = new ConcurrentDictionary<string, JsonObject>();

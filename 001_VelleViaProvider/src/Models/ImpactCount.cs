@@ -10,10 +10,10 @@ namespace VelleVia.Provider.Models
         [JsonProperty("name")]
         public string Name { get; set; }
 
-        [JsonProperty("failed")]
+        [JsonProperty("total")]
         public int NumberOfElementsValidated { get; set; }
 
-        [JsonProperty("total")]
+        [JsonProperty("failed")]
         public int NumberOfElementsFailed { get; set; }
     }
 }

@@ -1,0 +1,194 @@
+using Cyvovio.Core;
+using Cyvovio.Core.Models;
+using Cyvovio.Json;
+using Cyvovio.RuleEngine;
+using Cyvovio.RuleEngine.Builders.Filters;
+using Cyvovio.RuleEngine.Builders.Rules;
+using Cyvovio.RuleEngine.Builders.Selectors;
+using Cyvovio.RuleEngine.Builders.Validations;
+using Cyvovio.RuleEngine.Builders.Validators;
+using Cyvovio.RuleEngine.Providers;
+using Cyvovio.RuleEngine.Selectors;
+using Jsonata.Net.Native.Json;
+using VelleVia.Provider;
+using VelleVia.Provider.Api;
+
+namespace Cyvovio.Tests.Provider;
+
+[Collection("WebService")]
+public class ProviderTests
+{
+    private readonly WebServiceFixture _service;
+    private readonly CyvovioApiProvider _api;
+    private readonly CyvovioApiIgnoreListProvider _ignoreList;
+
+    public ProviderTests(WebServiceFixture service)
+    {
+        _service = service;
+        _api = new CyvovioApiProvider(service.ApiUrl, service.Logger);
+        _ignoreList = new CyvovioApiIgnoreListProvider(service.ApiUrl, service.Logger);
+    }
+
+    /// <summary>
+    /// The rule factory with every builder, as the program registers them.
+    /// </summary>
+    private RulesProvider CreateRulesProvider()
+    {
+        var logger = _service.Logger;
+        var consoleLogger = new CyvovioRuleConsoleLogger(logger);
+        var engine = new JsonataEngine();
+        var selectors = new SelectorFactory(consoleLogger, new ISelectorBuilder[]
+        {
+            new QuerySelectorBuilder(engine), new ChildQuerySelectorBuilder(engine), new ParentQuerySelectorBuilder(engine),
+            new ContextQuerySelectorBuilder(engine), new SelectOnIdSelectorBuilder(engine), new PartSelectorBuilder(engine),
+            new SharedParameterSelectorBuilder(engine), new StaticValueSelectorBuilder(), new StaticListValueSelectorBuilder(),
+            new LookupDataSelectorBuilder(new LookupDataProvider(_api), engine),
+            new ProjectDataSelectorBuilder(new ProjectDataProvider(_api), engine)
+        });
+        var validators = new ValidatorFactory(consoleLogger, new IValidatorBuilder[]
+        {
+            new StringValidatorBuilder(), new IntegerValidatorBuilder(), new FloatValidatorBuilder(), new BooleanValidatorBuilder(),
+            new InListValidatorBuilder(), new NullValidatorBuilder(), new PropertyShouldExistValidatorBuilder()
+        });
+        var validationBuilders = new IValidationBuilder[] { new ValidationBuilder(selectors, validators, logger) };
+        var validations = new ValidationFactory(consoleLogger, validationBuilders,
+            new IValidationCollectionBuilder[] { new ValidationCollectionBuilder(validationBuilders) });
+        var ruleFactory = new RuleFactory(consoleLogger, new FilterFactory(consoleLogger, engine), validations, new MetaDataFactory(selectors));
+        return new RulesProvider(_api, ruleFactory, logger);
+    }
+
+    [Fact]
+    public async Task RulesProvider_loads_and_builds_the_projects_rules()
+    {
+        _service.SignIn();
+        var provider = CreateRulesProvider();
+
+        var rules = await provider.GetRulesAsync("p-1");
+
+        Assert.Equal(new[] { "Door fire rating is a known rating", "Project number matches the project" }, rules.Select(r => r.Name));
+        Assert.Equal(RuleImpact.High, rules[0].RuleImpact);
+        Assert.All(rules, r => Assert.NotNull(r.Validation));
+        Assert.Same(provider.Rules, rules);
+    }
+
+    [Theory]
+    [InlineData("", "valid")]          // no project
+    [InlineData("p-1", "none")]        // not signed in
+    [InlineData("p-1", "expired")]     // 401
+    [InlineData("p-9", "valid")]       // 404, no such project
+    [InlineData("p-2", "valid")]       // the body is an object, not an array
+    public async Task RulesProvider_gives_an_empty_list_and_keeps_its_rules(string projectId, string token)
+    {
+        _service.SignIn();
+        var provider = CreateRulesProvider();
+        await provider.GetRulesAsync("p-1");
+        TokenProvider.Token = token == "valid" ? TokenProvider.Token : token == "none" ? "" : "expired";
+
+        var rules = await provider.GetRulesAsync(projectId);
+
+        Assert.Empty(rules);
+        Assert.Equal(2, provider.Rules.Count);
+    }
+
+    [Fact]
+    public async Task Rules_check_model_data_with_lookup_and_project_data_from_the_web_service()
+    {
+        _service.SignIn();
+        var rules = await CreateRulesProvider().GetRulesAsync("p-1");
+        var model = JToken.Parse("""
+            [ { "id": "1", "type": "ProjectInformation", "name": "Project Information", "values": { "ProjectNumber": "PRJ-001" } },
+              { "id": "1001", "type": "Door", "name": "D1", "values": { "FireRating": "EI60" } },
+              { "id": "1002", "type": "Door", "name": "D2", "values": { "FireRating": "EI45" } } ]
+            """);
+        var context = new RuleContext { RootData = model, CompanyId = "c-1", ProjectId = "p-1" };
+
+        var results = rules.Select(rule => rule.Filter.Execute(model).ChildrenTokens
+            .Select(element => rule.Validation.Validate(element, context)).ToList()).ToList();
+
+        Assert.Equal(new[] { true, false }, results[0].Select(r => r.Success));
+        Assert.Equal("Door D2 has fire rating EI45, which the lookup table does not know.", results[0][1].CustomErrorMessage);
+        Assert.True(Assert.Single(results[1]).Success);
+    }
+
+    [Theory]
+    [InlineData("Disciplines", LookUpLanguage.Default, "Architecture")]
+    [InlineData("Disciplines", LookUpLanguage.NL, "Architectuur")]
+    [InlineData("Materials", LookUpLanguage.Default, null)]
+    public async Task Lookup_tables_load_by_name_and_language(string table, LookUpLanguage language, string? firstTitle)
+    {
+        _service.SignIn();
+
+        var (result, data) = await new LookupDataProvider(_api).GetLookupDataAsync(table, language);
+
+        Assert.Equal(firstTitle != null, result.IsSuccessful);
+        if (firstTitle != null)
+            Assert.Equal(firstTitle, new JsonataEngine().Evaluate("$[0].Title", data).GetAsString());
+    }
+
+    [Fact]
+    public void Project_data_selector_uses_given_data_and_fails_for_a_project_of_another_company()
+    {
+        _service.SignIn();
+        var selector = new ProjectDataSelector(new ProjectDataProvider(_api), null, new JsonataEngine()) { Query = "projectNumber" };
+        var item = JToken.Parse("{}");
+
+        var given = selector.Execute(item, new RuleContext { ProjectData = JToken.Parse("""{ "projectNumber": "X-1" }""") });
+
+        Assert.Equal("X-1", given.ValueAsString);
+        Assert.Throws<ProjectDataSelectorException>(() => selector.Execute(item, new RuleContext { CompanyId = "c-2", ProjectId = "p-1" }));
+    }
+
+    [Fact]
+    public async Task Ignore_list_of_a_registered_model_is_read_added_to_and_updated()
+    {
+        var token = _service.SignIn();
+
+        var model = await _ignoreList.CheckModelExistsOnDashboard(token, "p-1", "urn-office-tower");
+        var before = await _ignoreList.GetIgnoreListForModel(token, model.CompanyId, model.ProjectId, model.ModelId);
+        var existing = Assert.Single(before);
+        existing.Reason = "Wall is demolished";
+        var added = new IgnoreListItem { CompanyId = "c-1", ProjectId = "p-1", ModelId = "m-1", RuleId = existing.RuleId, ElementId = "1002" };
+        var stored = await _ignoreList.AddOrUpdateIgnoreListItem(token, new List<IgnoreListItem> { existing, added });
+        var after = await _ignoreList.GetIgnoreListForModel(token, "c-1", "p-1", "m-1");
+
+        Assert.True(model.ModelExists);
+        Assert.Equal(("m-1", "c-1"), (model.ModelId, model.CompanyId));
+        Assert.Equal(2, stored.Count);
+        Assert.False(string.IsNullOrEmpty(stored[1].Id));
+        Assert.Equal(new[] { "Wall is demolished", null }, after.Select(i => i.Reason));
+        Assert.Equal(new[] { "1001", "1002" }, after.Select(i => i.ElementId));
+    }
+
+    [Theory]
+    [InlineData("", "urn-office-tower", true)]     // no call without a project
+    [InlineData("p-1", "", true)]                  // no call without a model
+    [InlineData("p-1", "urn-unknown", true)]       // the service does not know the model
+    [InlineData("p-9", "urn-office-tower", true)]  // 404
+    [InlineData("p-1", "urn-office-tower", false)] // 401
+    public async Task Model_check_and_ignore_list_give_defaults_on_failure(string projectId, string modelUrn, bool signedIn)
+    {
+        var token = signedIn ? _service.SignIn() : "expired";
+
+        var model = await _ignoreList.CheckModelExistsOnDashboard(token, projectId, modelUrn);
+
+        Assert.False(model.ModelExists);
+        Assert.Equal(Guid.Empty.ToString(), model.ModelId);
+        if (!signedIn)
+        {
+            Assert.Empty(await _ignoreList.GetIgnoreListForModel(token, "c-1", "p-1", "m-1"));
+            Assert.Empty(await _ignoreList.AddOrUpdateIgnoreListItem(token, new List<IgnoreListItem> { new() }));
+        }
+    }
+
+    [Fact]
+    public void Token_is_stored_and_kept_encrypted()
+    {
+        TokenProvider.Token = "4f2a-token";
+
+        var encrypted = TokenProvider.GetEncryptedToken;
+
+        Assert.Equal("4f2a-token", TokenStorage.GetToken("DAQSAPI"));
+        Assert.NotEqual("4f2a-token", encrypted);
+        Assert.Equal("4f2a-token", TokenProvider.DecryptedToken(encrypted));
+    }
+}
