@@ -100,14 +100,15 @@ public class ProviderTests
               { "id": "1001", "type": "Door", "name": "D1", "values": { "FireRating": "EI60" } },
               { "id": "1002", "type": "Door", "name": "D2", "values": { "FireRating": "EI45" } } ]
             """);
-        var context = new RuleContext { RootData = model, CompanyId = "c-1", ProjectId = "p-1" };
+        var processor = new RuleProcessor { CompanyId = "c-1", ProjectId = "p-1" };
 
-        var results = rules.Select(rule => rule.Filter.Execute(model).ChildrenTokens
-            .Select(element => rule.Validation.Validate(element, context)).ToList()).ToList();
+        var results = rules.Select(rule => processor.Process(rule, model)).ToList();
 
-        Assert.Equal(new[] { true, false }, results[0].Select(r => r.Success));
-        Assert.Equal("Door D2 has fire rating EI45, which the lookup table does not know.", results[0][1].CustomErrorMessage);
-        Assert.True(Assert.Single(results[1]).Success);
+        Assert.Equal((2, 1), (results[0].FoundElements, results[0].ErrorCount));
+        var failed = Assert.Single(results[0].ElementResults, e => !e.Success);
+        Assert.Equal("Door D2 has fire rating EI45, which the lookup table does not know.", failed.ValidationResult.CustomErrorMessage);
+        Assert.Equal("D2", failed.MetaData["Mark"]);
+        Assert.Equal((1, 0), (results[1].FoundElements, results[1].ErrorCount));
     }
 
     [Theory]
