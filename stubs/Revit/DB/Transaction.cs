@@ -74,6 +74,11 @@ namespace Autodesk.Revit.DB
                 return RollBack();
             }
 
+            if (!FailuresAccessor.Process(_document, failures))
+            {
+                return RollBack();
+            }
+
             _document.PostedFailures.Clear();
             _document.OpenTransaction = null;
             _document.OpenGroups.LastOrDefault()?.Undo.AddRange(_undo);
