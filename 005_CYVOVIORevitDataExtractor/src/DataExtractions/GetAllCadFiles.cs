@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using CYVOVIO.RevitDataExtractor.Helpers;
 using CYVOVIO.RevitDataExtractor.Providers;
 using Nice3point.Revit.Extensions;
-using Nice3point.Revit.Extensions.Runtime;
 using System;
 using System.Collections.Generic;
 using System.Linq;

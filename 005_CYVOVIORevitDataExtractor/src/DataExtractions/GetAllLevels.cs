@@ -59,7 +59,7 @@ public class GetAllLevels : IDataExtractor
             {
                 element.Values.Add("WorksetName", worksetName);
             }
-            element.Values.Add(nameof(Element.IsPinned), level.Pinned);
+            element.Values.Add("IsPinned", level.Pinned);
             element.Values.Add("Elevation", projElevation);
             element.Values.Add(nameof(Level.ProjectElevation), projElevationUnit);
             element.Values.Add("IsBuildingStory", level.FindParameter(ParameterTypeId.LevelIsBuildingStory).IntToBool());

@@ -56,7 +56,7 @@ public class GetAllLinkedRvtFiles : IDataExtractor
             var workset = workSets.FirstOrDefault(w => w.Id == link.WorksetId);
             // When no workset matches, the key is still added with a null value.
             instance.Values.Add("WorkSetName", workset?.Name);
-            instance.Values.Add(nameof(Element.IsPinned), link.Pinned);
+            instance.Values.Add("IsPinned", link.Pinned);
             result.Add(instance);
         }
     }

@@ -1,7 +1,4 @@
 using Autodesk.Revit.DB;
-using CYVOVIO.RevitDataExtractor.Abstracts;
-using VelleVia.Shared.Extractors.Attributes;
-using VelleVia.Shared.Models.Locals;
 using System;
 
 namespace CYVOVIO.RevitDataExtractor.Helpers

@@ -1,4 +1,3 @@
-using CYVOVIO.Assist.Shared;
 using Autodesk.Revit.DB;
 using System;
 

@@ -1,5 +1,4 @@
 using Autodesk.Revit.DB;
-using CYVOVIO.Assist.Shared.Assist;
 
 
 namespace CYVOVIO.RevitDataExtractor.Helpers;

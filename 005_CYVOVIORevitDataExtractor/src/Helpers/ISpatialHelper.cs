@@ -41,5 +41,6 @@ public enum SpatialState
     Placed,
     NotPlaced,
     NotEnclosed,
-    Redundant
+    Redundant,
+    Enclosed
 }

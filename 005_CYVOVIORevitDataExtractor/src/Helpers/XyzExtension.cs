@@ -1,3 +1,5 @@
+using Autodesk.Revit.DB;
+
 namespace CYVOVIO.RevitDataExtractor.Helpers;
 
 public static class XyzExtension

@@ -127,6 +127,9 @@ namespace Autodesk.Revit.DB
 
         public WorksetTable GetWorksetTable() => new(this);
 
+        public Architecture.Room GetRoomAtPoint(XYZ point, Phase phase) => throw new NotImplementedException();
+        public Mechanical.Space GetSpaceAtPoint(XYZ point, Phase phase) => throw new NotImplementedException();
+
         /// <summary>
         /// Posted failures are processed when the open transaction commits.
         /// </summary>
