@@ -1,0 +1,284 @@
+using Cyvovio.Json;
+using Cyvovio.Reports;
+using Cyvovio.RuleEngine;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
+using VelleVia.Provider;
+using VelleVia.Provider.Models;
+using VelleVia.Services;
+using VelleVia.Ui;
+using VelleVia.Utils;
+using VelleVia.Utils.ReportGenerator;
+using VelleVia.ViewModels;
+using Cyvovio.Tests.Provider;
+
+namespace Cyvovio.Tests.AddIn;
+
+/// <summary>
+/// The rules and reports panels' view models (V4, V5) and the sign-in (V6), through the services of
+/// the started add-in, against the web-service stand-in.
+/// </summary>
+[Collection("WebService")]
+public class PanelsTests : IDisposable
+{
+    private readonly WebServiceFixture _service;
+    private readonly IServiceProvider _services;
+    private readonly List<Notification> _notifications = new();
+
+    public PanelsTests(WebServiceFixture service)
+    {
+        _service = service;
+        _services = AddInStart.Services(service);
+        _services.GetRequiredService<NotificationService>().NotificationShown += OnNotificationShown;
+        File.Delete(Path.Combine(AssistData.UserFolder, "UserData.json"));
+        var userDataProvider = _services.GetRequiredService<IUserDataProvider>();
+        userDataProvider.Data = new UserDataProvider.UserData();
+        userDataProvider.Logout();
+        AssistData.ActiveProject = new Project { Id = "p-1", Name = "Office tower", Analyses = { new Analyse { Id = "a-1", Name = "Quality" } } };
+    }
+
+    public void Dispose()
+    {
+        _services.GetRequiredService<NotificationService>().NotificationShown -= OnNotificationShown;
+    }
+
+    private void OnNotificationShown(object? sender, Notification notification) => _notifications.Add(notification);
+
+    private IUserDataProvider SignIn()
+    {
+        var userDataProvider = _services.GetRequiredService<IUserDataProvider>();
+        userDataProvider.Login("anna@example.com", "anna-secret");
+        return userDataProvider;
+    }
+
+    private static async Task WaitFor(Func<bool> condition)
+    {
+        for (var attempt = 0; attempt < 300 && !condition(); attempt++)
+        {
+            await Task.Delay(50);
+        }
+
+        Assert.True(condition());
+    }
+
+    private static Dictionary<string, bool> RuleSelection(RulesViewModel rulesViewModel) =>
+        rulesViewModel.RulesSelectionProvider.Filters.SelectMany(f => f.FilterData).ToDictionary(f => f.Name, f => f.IsSelected);
+
+    private const string FireRatingRule = "Door fire rating is a known rating";
+    private const string ProjectNumberRule = "Project number matches the project";
+
+    [Fact]
+    public async Task V4_rules_panel_loads_disciplines_and_a_discipline_selects_its_rules()
+    {
+        SignIn().Data.LastSelectedDisciplineId = "3";
+        var rulesViewModel = _services.GetRequiredService<RulesViewModel>();
+
+        rulesViewModel.ViewLoadedAction();
+        await WaitFor(() => rulesViewModel.Disciplines.Count == 4 && rulesViewModel.RulesSelectionProvider.Rules.Count == 2);
+
+        Assert.Equal(["Custom", "Architecture", "Building services", "Structure"], rulesViewModel.Disciplines.Select(d => d.Title));
+        Assert.Equal("3", rulesViewModel.SelectedDiscipline.Id);
+
+        // Structure: only the rule for all disciplines; Architecture: the fire-rating rule too.
+        rulesViewModel.SelectedDiscipline = rulesViewModel.Disciplines.Single(d => d.Title == "Structure");
+        Assert.Equal(new Dictionary<string, bool> { [FireRatingRule] = false, [ProjectNumberRule] = true }, RuleSelection(rulesViewModel));
+        rulesViewModel.SelectedDiscipline = rulesViewModel.Disciplines.Single(d => d.Title == "Architecture");
+        Assert.Equal(new Dictionary<string, bool> { [FireRatingRule] = true, [ProjectNumberRule] = true }, RuleSelection(rulesViewModel));
+        Assert.Equal("1", _services.GetRequiredService<IUserDataProvider>().Data.LastSelectedDisciplineId);
+        rulesViewModel.Dispose();
+    }
+
+    [Fact]
+    public async Task Rules_panel_a_hand_made_selection_turns_to_Custom_which_keeps_it()
+    {
+        SignIn();
+        var rulesViewModel = _services.GetRequiredService<RulesViewModel>();
+        rulesViewModel.ViewLoadedAction();
+        await WaitFor(() => rulesViewModel.Disciplines.Count == 4 && rulesViewModel.RulesSelectionProvider.Rules.Count == 2);
+        rulesViewModel.SelectedDiscipline = rulesViewModel.Disciplines.Single(d => d.Title == "Architecture");
+
+        rulesViewModel.RulesSelectionProvider.Filters.SelectMany(f => f.FilterData).Single(f => f.Name == FireRatingRule).IsSelected = false;
+
+        Assert.Equal("Custom", rulesViewModel.SelectedDiscipline.Title);
+        Assert.Equal(new Dictionary<string, bool> { [FireRatingRule] = false, [ProjectNumberRule] = true }, RuleSelection(rulesViewModel));
+        rulesViewModel.Dispose();
+    }
+
+    [Theory]
+    [InlineData(null, "Custom")]
+    [InlineData("2", "Structure")]
+    [InlineData("no-longer-there", "Custom")]
+    public async Task Rules_panel_selects_the_stored_discipline_or_the_first(string? storedId, string expectedTitle)
+    {
+        SignIn().Data.LastSelectedDisciplineId = storedId;
+        var rulesViewModel = _services.GetRequiredService<RulesViewModel>();
+
+        rulesViewModel.ViewLoadedAction();
+        await WaitFor(() => rulesViewModel.SelectedDiscipline is not null);
+
+        Assert.Equal(expectedTitle, rulesViewModel.SelectedDiscipline.Title);
+        rulesViewModel.Dispose();
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public async Task Rules_panel_reload_warns_without_a_project_and_reloads_with_one(bool withProject)
+    {
+        SignIn();
+        AssistData.ActiveProject = withProject ? AssistData.ActiveProject : null;
+        var rulesViewModel = _services.GetRequiredService<RulesViewModel>();
+        rulesViewModel.RulesSelectionProvider.Rules = new List<Rule>();
+
+        await rulesViewModel.ReloadRulesCommand.ExecuteAsync(null);
+
+        Assert.Equal(withProject ? 2 : 0, rulesViewModel.RulesSelectionProvider.Rules.Count);
+        Assert.Equal(withProject ? [] : ["No project selected"], _notifications.Select(n => n.Title));
+        rulesViewModel.Dispose();
+    }
+
+    [Fact]
+    public async Task Rules_panel_info_dialog_reaches_the_dialog_service()
+    {
+        var dialogs = new RecordingContentDialogService();
+        var rulesViewModel = ActivatorUtilities.CreateInstance<RulesViewModel>(_services, (IContentDialogService)dialogs);
+
+        await rulesViewModel.ShowInfoDialogCommand.ExecuteAsync("How rules are chosen");
+
+        var options = Assert.Single(dialogs.Shown);
+        Assert.Equal(("Info", "How rules are chosen", "Close"), (options.Title, options.Content, options.CloseButtonText));
+    }
+
+    private class RecordingContentDialogService : IContentDialogService
+    {
+        public List<SimpleContentDialogCreateOptions> Shown { get; } = new();
+
+        public Task ShowSimpleDialogAsync(SimpleContentDialogCreateOptions options, CancellationToken cancellationToken)
+        {
+            Shown.Add(options);
+            return Task.CompletedTask;
+        }
+    }
+
+    private static List<RuleResult> SomeRuleResults() =>
+    [
+        new() { RuleName = "Doors", RuleImpact = RuleImpact.High, FoundElements = 3, ErrorCount = 2 },
+        new() { RuleName = "Walls", RuleImpact = RuleImpact.Low, FoundElements = 4, ErrorCount = 0 }
+    ];
+
+    [Fact]
+    public async Task V5_reports_panel_writes_a_pdf_from_template_metadata_and_theme()
+    {
+        SignIn();
+        AssistData.RevitModelName = "Tower.rvt";
+        _services.GetRequiredService<IRuleResultsProvider>().RuleResults = SomeRuleResults();
+        var reportsViewModel = _services.GetRequiredService<ReportsViewModel>();
+        var reportFolder = Path.Combine(AssistData.UserFolder, "BrowserTemp");
+        var before = Directory.GetFiles(AssistData.UserFolder, "*.pdf", SearchOption.AllDirectories);
+
+        await reportsViewModel.LoadProjectTemplatesCommand.ExecuteAsync(null);
+        Assert.Equal(["Issue list", "Validation summary"], reportsViewModel.ReportTemplates.Select(t => t.Name));
+        Assert.Equal("Issue list", reportsViewModel.SelectedReport.Name);
+
+        await reportsViewModel.GenerateReportCommand.ExecuteAsync(null);
+
+        Assert.DoesNotContain(_notifications, n => n.Title == "Error");
+        Assert.True(File.Exists(Path.Combine(AssistData.UserFolder, "Themes", "plain", "style.css")));
+        var report = Assert.Single(Directory.GetFiles(AssistData.UserFolder, "*.pdf", SearchOption.AllDirectories).Except(before));
+        Assert.StartsWith(reportFolder, report);
+        Assert.Contains("Report Issue list - ", report);
+        Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(report), 0, 4));
+        File.Delete(report);
+    }
+
+    [Fact]
+    public async Task Reports_fill_the_template_from_the_validation_metadata_with_the_theme()
+    {
+        var themeFolder = Directory.CreateTempSubdirectory("themes-").FullName;
+        Directory.CreateDirectory(Path.Combine(themeFolder, "plain"));
+        File.WriteAllText(Path.Combine(themeFolder, "plain", "style.css"), "h1 { color: navy; }");
+        AssistData.RevitModelName = "Tower.rvt";
+        _services.GetRequiredService<IRuleResultsProvider>().RuleResults = SomeRuleResults();
+        var metadataProvider = _services.GetRequiredService<IMetadataProvider>();
+        await metadataProvider.CreateMetaData();
+        var template = "# {{ProjectName}}\n\nModel {{ModelName}}: {{ErrorCount}} errors in {{FoundElements}} elements, {{$count(Rules[ErrorCount > 0])}} failing rule.";
+
+        var report = await new ReportGenerator(themeFolder, null).Generate(new ReportRequest
+        {
+            Template = new ReportMdTemplate(template, "plain", ""),
+            Data = new ReportRequestJTokenData(metadataProvider.MetaData),
+            Type = ReportType.Markdown
+        });
+
+        var html = System.Text.Encoding.UTF8.GetString(report.Content);
+        Assert.Contains("<style>h1 { color: navy; }</style>", html);
+        Assert.Contains("<h1 id=\"office-tower\">Office tower</h1>", html);
+        Assert.Contains("<p>Model Tower.rvt: 2 errors in 7 elements, 1 failing rule.</p>", html);
+        Assert.Equal((2, 0), (metadataProvider.AllData.GetValue<int>("$count(RuleResults)"), metadataProvider.MetaData.GetValue<int>("$count(RuleResults)")));
+        Directory.Delete(themeFolder, true);
+    }
+
+    [Fact]
+    public async Task Reports_panel_shows_the_error_when_a_step_fails()
+    {
+        SignIn();
+        var reportsViewModel = ActivatorUtilities.CreateInstance<ReportsViewModel>(_services,
+            (IReportGenerator)new ReportGenerator(Path.Combine(AssistData.UserFolder, "Themes"), "/nonexistent/chromium"));
+        var before = Directory.GetFiles(AssistData.UserFolder, "*.pdf", SearchOption.AllDirectories);
+        await reportsViewModel.LoadProjectTemplatesCommand.ExecuteAsync(null);
+
+        await reportsViewModel.GenerateReportCommand.ExecuteAsync(null);
+
+        Assert.Equal("Error", Assert.Single(_notifications).Title);
+        Assert.Equal(before, Directory.GetFiles(AssistData.UserFolder, "*.pdf", SearchOption.AllDirectories));
+    }
+
+    [Theory]
+    [InlineData("anna@example.com", "anna-secret", "Anna de Vries")]
+    [InlineData("anna@example.com", "wrong", null)]
+    [InlineData("nobody@example.com", "anna-secret", null)]
+    public void V6_sign_in_with_right_and_wrong_credentials(string email, string password, string? name)
+    {
+        var userDataProvider = _services.GetRequiredService<IUserDataProvider>();
+
+        userDataProvider.Login(email, password);
+
+        Assert.Equal(name, userDataProvider.UserInfo?.Name);
+        Assert.Equal(name is not null, TokenProvider.Token.Length > 0);
+    }
+
+    [Fact]
+    public void Sign_in_token_is_kept_encrypted_used_again_and_cleared_by_logout()
+    {
+        SignIn();
+        var token = TokenProvider.Token;
+        var stored = (string)JObject.Parse(File.ReadAllText(Path.Combine(AssistData.UserFolder, "UserData.json")))["Token"];
+        Assert.NotEqual(token, stored);
+        Assert.Equal(token, TokenProvider.DecryptedToken(stored));
+
+        TokenProvider.Token = string.Empty;
+        var restarted = ActivatorUtilities.CreateInstance<UserDataProvider>(_services);
+        restarted.LoadData();
+        restarted.TryLoginWithToken();
+        Assert.Equal((token, "Anna de Vries", "Example Engineering"), (TokenProvider.Token, restarted.UserInfo.Name, restarted.UserInfo.Company.Name));
+
+        restarted.Logout();
+        Assert.Equal((string.Empty, null), (TokenProvider.Token, restarted.UserInfo));
+        var afterLogout = ActivatorUtilities.CreateInstance<UserDataProvider>(_services);
+        afterLogout.LoadData();
+        Assert.Null(afterLogout.Data.Token);
+    }
+
+    [Fact]
+    public void Sign_in_with_a_stored_token_the_service_does_not_know_stays_signed_out()
+    {
+        var userDataProvider = _services.GetRequiredService<IUserDataProvider>();
+        TokenProvider.Token = "not-handed-out";
+        userDataProvider.SaveData();
+        TokenProvider.Token = string.Empty;
+
+        userDataProvider.TryLoginWithToken();
+
+        Assert.Equal((string.Empty, null), (TokenProvider.Token, userDataProvider.UserInfo));
+    }
+}
