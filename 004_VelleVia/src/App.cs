@@ -69,6 +69,7 @@ public class App : IExternalApplication
     public Result OnShutdown(UIControlledApplication application)
     {
         application.ViewActivated -= OnViewActivated;
+        AssistData.Services.GetRequiredService<IUserDataProvider>().SaveData();
         (AssistData.Logger as IDisposable)?.Dispose();
         return Result.Succeeded;
     }
