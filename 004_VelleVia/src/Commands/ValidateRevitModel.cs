@@ -167,6 +167,7 @@ public class ValidateRevitModel
 
   void ExtractRevitData(Command command)
   {
+    _revitData = null;
     try
     {
       _revitData = command.RunDataExtraction(_simpleJsonWriter);

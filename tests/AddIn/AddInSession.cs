@@ -1,0 +1,61 @@
+using Autodesk.Revit.UI;
+using Cyvovio.Tests.Provider;
+using Microsoft.Extensions.DependencyInjection;
+using Serilog;
+using Serilog.Core;
+using Serilog.Events;
+using VelleVia.Utils;
+
+namespace Cyvovio.Tests.AddIn;
+
+/// <summary>
+/// The add-in started by AddInStart (tests using it join the "WebService" collection, as AssistData
+/// and the token are static), with models opened in the Revit stand-in and the log captured.
+/// </summary>
+internal static class AddInSession
+{
+    public static UIApplication Start(WebServiceFixture webService)
+    {
+        AddInStart.Services(webService);
+        return AddInStart.UIApplication;
+    }
+
+    public static T Get<T>() => AssistData.Services.GetRequiredService<T>();
+
+    /// <summary>
+    /// Writes the model file and opens it as the active document.
+    /// </summary>
+    public static UIDocument Open(string modelJson)
+    {
+        var path = Path.Combine(Directory.CreateTempSubdirectory("vellevia-model-").FullName, "model.json");
+        File.WriteAllText(path, modelJson);
+        return AddInStart.UIApplication.OpenAndActivateDocument(path);
+    }
+
+    /// <summary>
+    /// Replaces AssistData.Logger with one that keeps the events, until disposed.
+    /// </summary>
+    public static LogCapture CaptureLog() => new();
+
+    internal sealed class LogCapture : ILogEventSink, IDisposable
+    {
+        private readonly ILogger _previous = AssistData.Logger;
+        public List<LogEvent> Events { get; } = new();
+
+        public LogCapture() => AssistData.Logger = new LoggerConfiguration().WriteTo.Sink(this).CreateLogger();
+
+        public void Emit(LogEvent logEvent)
+        {
+            lock (Events)
+                Events.Add(logEvent);
+        }
+
+        public List<string> Messages(LogEventLevel level)
+        {
+            lock (Events)
+                return Events.Where(e => e.Level == level).Select(e => e.RenderMessage()).ToList();
+        }
+
+        public void Dispose() => AssistData.Logger = _previous;
+    }
+}

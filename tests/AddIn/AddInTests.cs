@@ -1,0 +1,168 @@
+using System.Net.Http.Headers;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Cyvovio.Tests.Provider;
+using CYVOVIO.RevitDataExtractor.Providers;
+using Newtonsoft.Json.Linq;
+using Revit.Async;
+using Serilog.Events;
+using VelleVia.Commands;
+using VelleVia.Commands.RevitAsync;
+using VelleVia.Commands.RevitAsync.Helpers;
+using VelleVia.Provider;
+using VelleVia.Provider.Models;
+using VelleVia.Shared;
+using VelleVia.Utils;
+using VelleVia.Views.UserControls;
+
+namespace Cyvovio.Tests.AddIn;
+
+/// <summary>
+/// The add-in's start, model validation and view commands, through the services the App builds,
+/// in the Revit stand-in and against the web-service stand-in.
+/// </summary>
+[Collection("WebService")]
+public class AddInTests
+{
+    // Two levels (one not a building story) with bounding boxes, a 3D view (active) and a plan view.
+    private const string Model = """
+    { "title": "Test house", "categories": [ { "Id": -2000240, "Name": "Levels", "CategoryType": "Annotation" } ],
+      "elements": [
+        { "class": "ProjectInfo", "id": 1, "name": "Project Information", "properties": { "UniqueId": "guid-test-house" } },
+        { "class": "View3D", "id": 2, "name": "{3D}", "properties": { "ViewType": "ThreeD" } },
+        { "class": "View", "id": 3, "name": "Level 0 plan", "properties": { "ViewType": "FloorPlan" } },
+        { "class": "Level", "id": 10, "name": "Level 0", "category": -2000240, "properties": { "Elevation": 0, "BoundingBox": { "Min": [0, 0, 0], "Max": [10, 8, 0] } },
+          "parameters": [ { "builtIn": "LEVEL_ELEV", "dataType": "Length", "value": 0 }, { "builtIn": "LEVEL_IS_BUILDING_STORY", "dataType": "Boolean.YesNo", "value": 1 } ] },
+        { "class": "Level", "id": 11, "name": "Roof", "category": -2000240, "properties": { "Elevation": 3, "BoundingBox": { "Min": [0, 0, 3], "Max": [10, 8, 3] } },
+          "parameters": [ { "builtIn": "LEVEL_ELEV", "dataType": "Length", "value": 3 }, { "builtIn": "LEVEL_IS_BUILDING_STORY", "dataType": "Boolean.YesNo", "value": 0 } ] }
+      ] }
+    """;
+
+    private static string LevelRule(string id, string name, string query, string validator, string expected) => $$"""
+    { "id": "{{id}}", "analysisTypes": [ "Quality" ],
+      "details": { "name": "{{name}}", "impact": "High", "priority": "Medium", "allDisciplines": true },
+      "metadata": [], "filter": { "type": "queryFilter", "properties": [ { "name": "query", "value": "$[type='Level']" } ] },
+      "validation": { "type": "validation", "name": "{{name}}", "errorMessage": "{{name}}: {{{name}}} fails",
+        "properties": [ { "name": "valueToValidate", "value": { "type": "querySelector", "properties": [ { "name": "query", "value": "{{query}}" } ] } },
+          { "name": "validator", "value": { "type": "validator", "properties": [ { "name": "value", "type": "{{validator.Split(':')[0]}}", "value": "{{validator}}" } ] } },
+          { "name": "expectedValue", "value": {{expected}} } ] } }
+    """;
+
+    private const string StoryRuleId = "00000000-0000-0000-0000-00000000a001";
+    private const string NamedRuleId = "00000000-0000-0000-0000-00000000a002";
+
+    private readonly WebServiceFixture _webService;
+    private readonly UIApplication _uiApplication;
+    private readonly string _output = Directory.CreateTempSubdirectory("vellevia-output-").FullName;
+
+    public AddInTests(WebServiceFixture webService)
+    {
+        _webService = webService;
+        _uiApplication = AddInSession.Start(webService);
+    }
+
+    [Fact]
+    public void App_starts_and_follows_the_active_document()
+    {
+        var uiDocument = AddInSession.Open(Model);
+
+        Assert.Equal("2027", AssistData.RevitVersion);
+        Assert.Equal("Test house", AssistData.RevitModelName);
+        Assert.Equal("guid-test-house", AssistData.RevitModelGuid);
+        Assert.Same(uiDocument.Document, AddInSession.Get<IDocumentProvider>().ActiveRevitDocument);
+        Assert.NotNull(AddInSession.Get<ValidateRevitModel>());
+    }
+
+    /// <summary>
+    /// Loads the two rules for a project from the stand-in, selects the given ones and validates the
+    /// open model; returns the results, the progress reports and the log.
+    /// </summary>
+    private async Task<(List<Cyvovio.RuleEngine.RuleResult> Results, List<ValidateRevitModelProgressEventArgs> Progress, AddInSession.LogCapture Log)> Validate(string model, params string[] selectedRuleIds)
+    {
+        var projectFolder = Path.Combine(_webService.DataFolder, "projects", "p-addin");
+        Directory.CreateDirectory(projectFolder);
+        File.WriteAllText(Path.Combine(projectFolder, "rules.json"), "[" +
+            LevelRule(StoryRuleId, "Building story", "values.isBuildingStory", "bool:Is", """{ "type": "staticValueSelector", "properties": [ { "name": "value", "type": "bool", "value": "true" } ] }""") + "," +
+            LevelRule(NamedRuleId, "Named", "name", "null:ShouldNotBeNull", """{ "type": "staticValueSelector", "properties": [ { "name": "value", "type": "", "value": "" } ] }""") + "]");
+        _webService.SignIn();
+        AssistData.ActiveProject = new Project { Id = "p-addin", Analyses = [new Analyse { Name = "Quality" }] };
+        AddInSession.Open(model);
+
+        var selection = AddInSession.Get<IRulesSelectionProvider>();
+        await selection.ReloadRules();
+        foreach (var filter in selection.Filters.SelectMany(f => f.FilterData))
+            filter.IsSelected = selectedRuleIds.Contains(filter.Value);
+
+        var validateRevitModel = AddInSession.Get<ValidateRevitModel>();
+        var progress = new List<ValidateRevitModelProgressEventArgs>();
+        var done = new TaskCompletionSource();
+        EventHandler<ValidateRevitModelProgressEventArgs> onProgress = (_, e) => { lock (progress) progress.Add(e); };
+        EventHandler onDone = (_, _) => done.SetResult();
+        validateRevitModel.ValidateRevitModelProgress += onProgress;
+        validateRevitModel.DoneProcessing += onDone;
+        var writer = AddInSession.Get<ISimpleJsonWriter>();
+        (writer.Enabled, writer.Location) = (true, _output);
+        var log = AddInSession.CaptureLog();
+        try
+        {
+            validateRevitModel.Validate();
+            await done.Task.WaitAsync(TimeSpan.FromSeconds(60));
+        }
+        finally
+        {
+            log.Dispose();
+            writer.Enabled = false;
+            validateRevitModel.ValidateRevitModelProgress -= onProgress;
+            validateRevitModel.DoneProcessing -= onDone;
+        }
+
+        lock (progress)
+            return (AddInSession.Get<IRuleResultsProvider>().RuleResults, progress.ToList(), log);
+    }
+
+    private async Task<JArray> ValidationSummaries()
+    {
+        using var client = new HttpClient();
+        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", TokenProvider.Token);
+        return JArray.Parse(await client.GetStringAsync(_webService.ApiUrl + "validation-summaries"));
+    }
+
+    [Fact]
+    public async Task Validate_runs_the_selected_rules_on_the_extracted_model_writes_them_and_sends_the_summary()
+    {
+        var (results, progress, _) = await Validate(Model, StoryRuleId);
+
+        var result = Assert.Single(results);
+        Assert.Equal("Building story", result.RuleName);
+        Assert.Equal((2, 1), (result.FoundElements, result.ErrorCount));
+        Assert.NotEmpty(progress);
+        Assert.All(progress, p => Assert.InRange(p.ProgressPercentage, 0, 100));
+        var written = JArray.Parse(File.ReadAllText(Path.Combine(_output, "Assist_ValidationsData.json")));
+        Assert.Equal(StoryRuleId, (string)written.Single()["RuleId"]);
+
+        var summary = (await ValidationSummaries()).Last();
+        Assert.Equal(("Test house", "guid-test-house", 2, 1, "Quality"), ((string)summary["modelName"], (string)summary["modelId"],
+            (int)summary["numberOfElements"], (int)summary["numberOfErrors"], (string)summary["analysisTypeNames"]![0]));
+    }
+
+    [Fact]
+    public async Task Validate_without_selected_rules_extracts_the_model_and_gives_no_results()
+    {
+        var (results, progress, log) = await Validate(Model);
+
+        Assert.Empty(results);
+        Assert.Empty(log.Messages(LogEventLevel.Fatal));
+        Assert.Contains(progress, p => p.TotalProcesses > 1);
+    }
+
+    [Fact]
+    public async Task Validate_after_a_failed_extraction_logs_it_and_gives_no_results()
+    {
+        // A level whose project elevation is not a number makes the levels' extraction fail.
+        var (results, _, log) = await Validate(Model.Replace("\"Elevation\": 3,", "\"Elevation\": 3, \"ProjectElevation\": \"n/a\","), StoryRuleId);
+
+        Assert.Empty(results);
+        Assert.Equal("Error in data extraction", Assert.Single(log.Messages(LogEventLevel.Fatal)));
+        Assert.Equal("[]", File.ReadAllText(Path.Combine(_output, "Assist_ValidationsData.json")));
+    }
+}
