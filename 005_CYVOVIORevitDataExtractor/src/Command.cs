@@ -89,6 +89,7 @@ public class Command : IExternalDBApplication
         services.AddScoped<IDataExtractor, GetAllGroupInstances>();
         services.AddScoped<IDataExtractor, GetAllAreas>();
         services.AddScoped<IDataExtractor, GetAllMechanicalSystemTypes>();
+        services.AddScoped<IDataExtractor, GetInternalElementData>();
 
         services.AddSingleton<IConversionMapper, ConversionMapperR27>();
 

@@ -77,7 +77,7 @@ public class ExtractorTests
         Assert.Equal(3.048, (double)Value(records, "FamilyInstance", 1000, "unconnectedHeight.value"), 6);
         Assert.Equal("FZ-1", (string)Value(records, "Room", 2000, "p_6f0a2b1e-3c4d-4e5f-8a9b-0c1d2e3f4a5b.value"));
         Assert.Equal(["Area", "BasePoints", "CadFile", "Category", "Discipline", "ElectricalSystem", "Family", "FamilyInstance",
-                "FamilySymbol", "Grid", "GroupInstance", "GroupType", "Level", "LinkInstance", "LinkType", "Material",
+                "FamilySymbol", "Grid", "GroupInstance", "GroupType", "InternalElementData", "Level", "LinkInstance", "LinkType", "Material",
                 "MechanicalSystem", "MechanicalSystemType", "Parameter", "Part", "PipingSystem", "PipingSystemType",
                 "ProjectBasePoint", "ProjectInfo", "ProjectSurveyPoint", "Room", "Space", "SubCategory", "View", "View3D",
                 "ViewSheet", "Workset"],
@@ -111,11 +111,149 @@ public class ExtractorTests
     [Fact]
     public void EveryRegisteredExtractorGivesRecords()
     {
-        _ = Extract();
         var document = new Application().OpenDocumentFile(SampleModel);
         AddIn.Value.InitCommand(document, [document]);
 
-        Assert.Equal(28, AddIn.Value.DataExtractors.Count());
+        Assert.Equal(29, AddIn.Value.DataExtractors.Count());
         Assert.All(AddIn.Value.DataExtractors, extractor => Assert.NotEmpty(extractor.Extract()));
+    }
+
+    [Fact]
+    public void FamiliesTypesAndInstancesCarryConvertedValuesMaterialsGeometryAndMepData()
+    {
+        var records = Extract();
+
+        Assert.Equal(27.870912, (double)Value(records, "FamilyInstance", 1000, "materialData[0].totalArea.value"), 6);
+        Assert.Equal(5.017745, (double)Value(records, "FamilyInstance", 1000, "materialData[0].totalVolume.value"), 6);
+        Assert.Equal("New Construction", (string)Value(records, "FamilyInstance", 1000, "phaseCreated"));
+        Assert.Equal("anna", (string)Value(records, "FamilyInstance", 1000, "creator"));
+        // The door's FromRoom is only known per phase.
+        Assert.Equal(2000, (long)Value(records, "FamilyInstance", 1100, "fromRoom"));
+        Assert.Equal(1000, (long)Value(records, "FamilyInstance", 1100, "hostId"));
+        Assert.Equal(92.90304, (double)Value(records, "FamilyInstance", 1200, "mepData.appLoadPhaseA.value"), 6);
+        Assert.Equal(0.0566337, (double)Value(records, "FamilyInstance", 1400, "mepData.connectors[0].flow.value"), 6);
+        Assert.Equal("Piping", (string)Value(records, "FamilyInstance", 1300, "mepData.mepType"));
+
+        // The same solid at every detail level is one entry; the fine-only solid has a face without material.
+        Assert.Equal(["U", "C", "M", "F"], Value(records, "FamilySymbol", 501, "solids[0].viewDetailLevels").Values<string>());
+        Assert.Equal(9002, (long)Value(records, "FamilySymbol", 501, "solids[0].graphicsStyleCategoryId"));
+        Assert.False((bool)Value(records, "FamilySymbol", 501, "solids[1].allFacesHaveMaterial"));
+        Assert.Equal(0.18, (double)Value(records, "FamilySymbol", 400, "layers[1].thickness.value"), 4);
+        Assert.True((bool)Value(records, "FamilySymbol", 400, "layers[1].isCore"));
+        Assert.Equal("Exterior", (string)Value(records, "FamilySymbol", 400, "function.label"));
+        Assert.Equal("ThermalResistance", (string)Value(records, "FamilySymbol", 400, "thermalResistance.spec"));
+        Assert.Equal(283.15, (double)Value(records, "FamilySymbol", 3101, "fluidTemperature.value"), 6);
+        Assert.Equal("All", (string)Value(records, "PipingSystemType", 3101, "calculations"));
+
+        Assert.Equal("Wall", (string)Value(records, "Family", 500, "host"));
+        Assert.Equal([0], Value(records, "Family", 500, "familyCategory.disciplines").Values<int>());
+    }
+
+    [Fact]
+    public void SpatialElementsDatumsAndCoordinatesAreConvertedToMetricUnits()
+    {
+        var records = Extract();
+
+        Assert.Equal(18.580608, (double)Value(records, "Room", 2000, "area.value"), 6);
+        Assert.Equal(56.633693, (double)Value(records, "Room", 2000, "volume.value"), 6);
+        Assert.Equal(1.2192, (double)Value(records, "Room", 2000, "computationHeight.value"), 6);
+        Assert.Equal("New Construction", (string)Value(records, "Room", 2000, "phase"));
+        Assert.Equal([1000, 20], Value(records, "Room", 2000, "boundarySegmentIds").Values<long>());
+        Assert.Equal("Level 1", (string)Value(records, "Space", 2100, "level"));
+        Assert.Equal(23.22576, (double)Value(records, "Area", 2200, "area.value"), 6);
+        Assert.Equal(25, (double)Value(records, "Area", 2200, "points[1][0]"));
+
+        Assert.Equal(3.048, (double)Value(records, "Level", 11, "elevation.value"), 6);
+        Assert.Equal("Level 1", (string)Value(records, "Level", 11, "monitoredLocalElementNames[0].name"));
+        Assert.Equal(1, (double)Value(records, "Grid", 20, "direction.y.value"));
+        Assert.Equal("Scope Box 1", (string)Value(records, "Grid", 20, "scopeBox"));
+        Assert.Equal(60.96, (double)Value(records, "ProjectBasePoint", 4200, "sharedPosition.y.value"), 6);
+        Assert.Equal(0.5236, (double)Value(records, "ProjectBasePoint", 4200, "angle.value"), 6);
+        Assert.Equal(30.0, (double)Value(records, "BasePoints", 4300, "angle.value"), 3);
+        Assert.True((bool)Value(records, "BasePoints", 4300, "isActiveProjectLocation"));
+    }
+
+    [Fact]
+    public void DocumentWideRecordsComeFromTheModel()
+    {
+        var records = Extract();
+
+        Assert.True((bool)Value(records, "SubCategory", 9002, "isUsed"));
+        Assert.False((bool)Value(records, "SubCategory", 9001, "isUsed"));
+        Assert.Equal(1, (int)Value(records, "Material", 300, "usedCount"));
+        Assert.True((bool)Value(records, "Parameter", 5000, "isUsed"));
+        Assert.False((bool)Value(records, "Parameter", 5001, "isProjectParameter"));
+        Assert.Equal("Text", (string)Value(records, "Parameter", 5000, "spec"));
+        Assert.True((bool)Value(records, "LinkType", 4000, "isRvtFile"));
+        Assert.Equal("NotFound", (string)Value(records, "CadFile", 4101, "linkStatus"));
+        Assert.Equal("Level 1", (string)Value(records, "CadFile", 4101, "ownerView"));
+        Assert.Equal(1, (int)Value(records, "PipingSystem", 3100, "pipingNetwork"));
+        Assert.Equal("SupplyAir", (string)Value(records, "MechanicalSystem", 3200, "systemType"));
+        Assert.Equal(2, (int)Value(records, "GroupInstance", 8101, "numberOfMembers"));
+        Assert.Equal(3.048, (double)Value(records, "GroupInstance", 8101, "elevation.value"), 6);
+        Assert.Equal([1000], Value(records, "Part", 8000, "sourceElements.hostElements").Values<long>());
+        Assert.Equal("HVAC", (string)records.Single(r => (string)r["type"] == "Discipline" && (long)r["id"] == 2)["name"]);
+        Assert.Equal(3, records.Count(r => (string)r["type"] == "Workset"));
+        Assert.Equal([6000], Value(records, "ViewSheet", 6100, "placedViewIds").Values<long>());
+        Assert.Equal("P-042", (string)Value(records, "ProjectInfo", 7000, "number"));
+    }
+
+    [Theory]
+    [InlineData(ValidationMode.All, 3, 6, 7, 2, 2, 2, 2)]
+    [InlineData(ValidationMode.OnlyActiveElements, 2, 5, 7, 1, 1, 1, 1)]
+    [InlineData(ValidationMode.OnlyVisibleElements, 1, 2, 3, 1, 1, 1, 1)]
+    public void ValidationModeSelectsTheElementsTheExtractorsKeep(ValidationMode mode, int families, int symbols, int instances,
+        int materials, int rooms, int sheets, int views)
+    {
+        var records = Extract(mode);
+
+        int Count(string type) => records.Count(r => (string)r["type"] == type);
+        Assert.Equal([families, symbols, instances, materials, rooms, sheets, views],
+            new[] { Count("Family"), Count("FamilySymbol"), Count("FamilyInstance"), Count("Material"), Count("Room"), Count("ViewSheet"), Count("View") });
+    }
+
+    /// <summary>
+    /// A failure posted in a transaction after the work item started: Command's FailuresProcessing
+    /// handler and the registered failures processor delete warnings and resolve what can be
+    /// resolved; an error without resolutions is left and rolls the transaction back.
+    /// </summary>
+    [Theory]
+    [InlineData(FailureSeverity.Warning, false, TransactionStatus.Committed)]
+    [InlineData(FailureSeverity.Error, true, TransactionStatus.Committed)]
+    [InlineData(FailureSeverity.Error, false, TransactionStatus.RolledBack)]
+    public void FailuresAreHandledWhenATransactionCommits(FailureSeverity severity, bool hasResolution, TransactionStatus expected)
+    {
+        var application = new Application();
+        Assert.True(RunAsDesignAutomation(application, SampleModel));
+        var left = -1;
+        application.FailuresProcessing += (_, e) => left = e.GetFailuresAccessor().GetFailureMessages().Count;
+        var id = new FailureDefinitionId(Guid.NewGuid());
+        var definition = FailureDefinition.CreateFailureDefinition(id, severity, "Test failure");
+        if (hasResolution)
+            definition.AddResolutionType(FailureResolutionType.DeleteElements, "Delete", typeof(object));
+        var document = application.Documents.Single();
+
+        using var transaction = new Transaction(document);
+        transaction.Start("Post a failure");
+        document.PostFailure(new FailureMessage(id));
+
+        Assert.Equal(expected, transaction.Commit());
+        Assert.Equal(expected == TransactionStatus.Committed ? 0 : 1, left);
+    }
+
+    [Fact]
+    public void RegisteredFailuresProcessorResolvesFailuresOutsideADesignAutomationRun()
+    {
+        _ = AddIn.Value;
+        var document = new Application().OpenDocumentFile(SampleModel);
+        var id = new FailureDefinitionId(Guid.NewGuid());
+        FailureDefinition.CreateFailureDefinition(id, FailureSeverity.Error, "Test failure")
+            .AddResolutionType(FailureResolutionType.Default, "Fix", typeof(object));
+
+        using var transaction = new Transaction(document);
+        transaction.Start("Post a failure");
+        document.PostFailure(new FailureMessage(id));
+
+        Assert.Equal(TransactionStatus.Committed, transaction.Commit());
     }
 }

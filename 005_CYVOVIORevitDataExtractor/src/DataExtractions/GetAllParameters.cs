@@ -37,7 +37,7 @@ public class GetAllParameters : IDataExtractor
             element.Values.Add(nameof(ParameterInfo.Spec), paramInfo.Spec);
             // Shared status comes from the runtime class of the element, not from the helper's
             // information.
-            element.Values.Add("IsShared", paramElement is SharedParameterElement);
+            element.Values.Add(nameof(ParameterInfo.IsShared), paramElement is SharedParameterElement);
             element.Values.Add(nameof(ParameterInfo.UnitType), paramInfo.UnitType);
             // The HashSet keeps only one of any records that compare equal.
             result.Add(element);
