@@ -22,7 +22,7 @@ namespace Cyvovio.Tests.AddIn;
 /// in the Revit stand-in and against the web-service stand-in.
 /// </summary>
 [Collection("WebService")]
-public class AddInTests
+public class AddInTests : IDisposable
 {
     // Two levels (one not a building story) with bounding boxes, a 3D view (active) and a plan view.
     private const string Model = """
@@ -59,6 +59,16 @@ public class AddInTests
     {
         _webService = webService;
         _uiApplication = AddInSession.Start(webService);
+    }
+
+    /// <summary>
+    /// The providers are shared with the other tests of the collection: the rules loaded here go.
+    /// </summary>
+    public void Dispose()
+    {
+        var selection = AddInSession.Get<IRulesSelectionProvider>();
+        selection.Rules = new();
+        selection.Filters.Clear();
     }
 
     [Fact]
@@ -164,5 +174,88 @@ public class AddInTests
         Assert.Empty(results);
         Assert.Equal("Error in data extraction", Assert.Single(log.Messages(LogEventLevel.Fatal)));
         Assert.Equal("[]", File.ReadAllText(Path.Combine(_output, "Assist_ValidationsData.json")));
+    }
+
+    private static (double, double, double, double, double, double) Box(IList<XYZ> corners) =>
+        (corners[0].X, corners[0].Y, corners[0].Z, corners[1].X, corners[1].Y, corners[1].Z);
+
+    [Fact]
+    public async Task View_commands_crop_uncrop_isolate_zoom_and_overview_the_3D_view_in_transactions()
+    {
+        var uiDocument = AddInSession.Open(Model);
+        var view = (View3D)uiDocument.ActiveView;
+        var uiView = uiDocument.GetOpenUIViews().Single();
+
+        // The section box encloses the roof plus the margin of 1, and the zoom fits it.
+        Assert.True(await RevitTask.RaiseGlobal<CropElementCommandEventHandler, int, bool>(11));
+        Assert.True(view.IsSectionBoxActive);
+        var box = view.GetSectionBox();
+        Assert.Equal((-1d, -1d, 2d, 11d, 9d, 4d), Box([box.Min, box.Max]));
+        Assert.Equal((-1d, -1d, 2d, 11d, 9d, 4d), Box(uiView.GetZoomCorners()));
+
+        Assert.True(await RevitTask.RaiseGlobal<UnCropElementCommandEventHandler, bool, bool>(true));
+        Assert.False(view.IsSectionBoxActive);
+        Assert.Equal((0d, 0d, 0d, 10d, 8d, 3d), Box(uiView.GetZoomCorners()));
+
+        await RevitTask.RunAsync(app => { new IsolateInstancesHandler().Handle(app, view, [new ElementId(10)]); return true; });
+        Assert.False(view.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, new ElementId(11)));
+        Assert.Equal(10, uiDocument.Selection.GetElementIds().Single().Value);
+        Assert.Equal((-1d, -1d, -1d, 11d, 9d, 1d), Box(uiView.GetZoomCorners()));
+
+        var parameters = new ViewElementsInView3dParameters { View3D = view, ElementIds = [new ElementId(10)] };
+        Assert.True(await RevitTask.RaiseGlobal<ZoomToCommandEventHandler, ViewElementsInView3dParameters, bool>(parameters));
+        Assert.True(await RevitTask.RaiseGlobal<ShowOverviewCommandEventHandler, ViewElementsInView3dParameters, bool>(parameters));
+        Assert.False(view.IsInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate));
+        Assert.False(view.IsSectionBoxActive);
+        Assert.Empty(uiDocument.Selection.GetElementIds());
+        Assert.Equal((0d, 0d, 0d, 10d, 8d, 3d), Box(uiView.GetZoomCorners()));
+        Assert.False(uiDocument.Document.IsModifiable);
+    }
+
+    [Fact]
+    public async Task Crop_in_a_view_that_is_not_3D_changes_no_section_box()
+    {
+        var uiDocument = AddInSession.Open(Model);
+        var view3D = (View3D)uiDocument.ActiveView;
+        uiDocument.ActiveView = (View)uiDocument.Document.GetElement(new ElementId(3));
+
+        Assert.True(await RevitTask.RaiseGlobal<CropElementCommandEventHandler, int, bool>(11));
+        Assert.False(view3D.IsSectionBoxActive);
+        Assert.Null(view3D.GetSectionBox());
+    }
+
+    [Fact]
+    public void A_transaction_logs_each_failure_of_its_commit_and_rolls_back_a_failing_action()
+    {
+        var uiDocument = AddInSession.Open(Model);
+        var view = (View3D)uiDocument.ActiveView;
+        var failureId = new FailureDefinitionId(new Guid("0a1b2c3d-4e5f-6071-8293-a4b5c6d7e8f9"));
+        FailureDefinition.CreateFailureDefinition(failureId, FailureSeverity.Warning, "Section box is very small");
+        using var log = AddInSession.CaptureLog();
+
+        TransactionManager.CreateTransaction(_uiApplication, "Post", () => uiDocument.Document.PostFailure(new FailureMessage(failureId)), null);
+        Assert.Equal("\"0x0a1b2c3d, 0x4e5f, 0x6071, 0x82, 0x93, 0xa4, 0xb5, 0xc6, 0xd7, 0xe8, 0xf9\" - \"Section box is very small\"",
+            Assert.Single(log.Messages(LogEventLevel.Error)));
+
+        var postActionRan = false;
+        TransactionManager.CreateTransaction(_uiApplication, "Fail", () =>
+        {
+            view.SetSectionBox(new BoundingBoxXYZ { Min = XYZ.Zero, Max = new XYZ(1, 1, 1) });
+            throw new InvalidOperationException("Fails after the change");
+        }, () => postActionRan = true);
+        Assert.False(view.IsSectionBoxActive);
+        Assert.False(postActionRan);
+        Assert.Equal("Fails after the change", log.Events.Last().Exception?.Message);
+    }
+
+    [Theory]
+    [InlineData("FloorPlan", true)]
+    [InlineData("Report", false)]
+    [InlineData("floorplan", false)]
+    [InlineData("Unknown", false)]
+    [InlineData(null, false)]
+    public void View_types_that_may_open(string viewType, bool canOpen)
+    {
+        Assert.Equal(canOpen, CanOpenViewSheetProvider.CheckCanOpenViewSheet(viewType));
     }
 }

@@ -31,14 +31,14 @@ public class RulesSelectionProvider : IRulesSelectionProvider
     public async Task ReloadRules()
     {
         await _rulesProvider.GetRulesAsync(AssistData.ActiveProject?.Id);
-        Rules = _rulesProvider.Rules.ToList();
+        var rules = _rulesProvider.Rules.ToList();
 
         var filterCollection = new FilterCollection
         {
             Label = "Rules",
             HasSeachBox = true,
             IsExpanded = true,
-            FilterData = new TrulyObservableCollection<FilterData>(Rules.OrderBy(r => r.Name).Select(r => new FilterData
+            FilterData = new TrulyObservableCollection<FilterData>(rules.OrderBy(r => r.Name).Select(r => new FilterData
             {
                 Name = r.Name,
                 Description = r.Description,
@@ -51,5 +51,6 @@ public class RulesSelectionProvider : IRulesSelectionProvider
 
         Filters.Clear();
         Filters.Add(filterCollection);
+        Rules = rules;
     }
 }
