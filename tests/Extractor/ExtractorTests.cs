@@ -130,6 +130,7 @@ public class ExtractorTests
         // The door's FromRoom is only known per phase.
         Assert.Equal(2000, (long)Value(records, "FamilyInstance", 1100, "fromRoom"));
         Assert.Equal(1000, (long)Value(records, "FamilyInstance", 1100, "hostId"));
+        Assert.Equal(0.9144, (double)Value(records, "FamilyInstance", 1100, "elevationFromLevel.value"), 6);
         Assert.Equal(92.90304, (double)Value(records, "FamilyInstance", 1200, "mepData.appLoadPhaseA.value"), 6);
         Assert.Equal(0.0566337, (double)Value(records, "FamilyInstance", 1400, "mepData.connectors[0].flow.value"), 6);
         Assert.Equal("Piping", (string)Value(records, "FamilyInstance", 1300, "mepData.mepType"));

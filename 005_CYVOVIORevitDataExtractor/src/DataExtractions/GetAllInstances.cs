@@ -225,7 +225,7 @@ public class GetAllInstances(
 
         GetMaterialInfo(instance, element);
         element.Values.Add("ElevationFromLevel",
-            parameterHelper.GetAsCyvovioUnit(ParameterTypeId.InstanceScheduleOnlyLevelParam, instance));
+            parameterHelper.GetAsCyvovioUnit(ParameterTypeId.InstanceElevationParam, instance));
         element.Values.Add("Comments",
             instance.FindParameter(ParameterTypeId.AllModelInstanceComments)?.AsValueString());
 

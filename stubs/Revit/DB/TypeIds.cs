@@ -365,6 +365,7 @@ namespace Autodesk.Revit.DB
         public static ForgeTypeId IfcExportPredefinedtypeType => P();
         public static ForgeTypeId IfcGuid => P();
         public static ForgeTypeId ImportSymbolName => P();
+        public static ForgeTypeId InstanceElevationParam => P();
         public static ForgeTypeId InstanceReferenceLevelParam => P();
         public static ForgeTypeId InstanceScheduleOnlyLevelParam => P();
         public static ForgeTypeId LevelElev => P();
