@@ -172,6 +172,7 @@ public class App : IExternalApplication
         services.AddScoped<IDataExtractor, GetAllGroupInstances>();
         services.AddScoped<IDataExtractor, GetAllAreas>();
         services.AddScoped<IDataExtractor, GetAllMechanicalSystemTypes>();
+        services.AddScoped<IDataExtractor, GetInternalElementData>();
         services.AddSingleton<IConversionMapper, ConversionMapperR27>();
 
         // The add-in: its providers, the validation (its results go to the results provider),

@@ -9,10 +9,11 @@ using Newtonsoft.Json.Serialization;
 namespace Cyvovio.Tests.Extractor;
 
 /// <summary>
-/// The data extractor (005) on the sample model that ships with examples/DesignAutomation. The
-/// tests share the add-in's static state (services, CommandSettings), so they run one at a time.
+/// The data extractor (005) on the sample model that ships with examples/DesignAutomation. Command's
+/// services and CommandSettings are static and the add-in (004) sets them too, so these tests run
+/// in the add-in tests' collection, one at a time.
 /// </summary>
-[Collection("CommandSettings")]
+[Collection("WebService")]
 public class ExtractorTests
 {
     private static readonly string SampleModel = Path.Combine(FindRepositoryRoot(), "examples", "DesignAutomation", "sample-model.json");
@@ -36,6 +37,7 @@ public class ExtractorTests
     private static bool RunAsDesignAutomation(Application application, string modelPath)
     {
         _ = AddIn.Value;
+        CommandSettings.ValidationMode = ValidationMode.All;
         Directory.CreateDirectory("results");
         return DesignAutomationBridge.SetDesignAutomationReady(new DesignAutomationData(application, modelPath));
     }
