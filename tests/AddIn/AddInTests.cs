@@ -254,7 +254,7 @@ public class AddInTests : IDisposable
     [InlineData("floorplan", false)]
     [InlineData("Unknown", false)]
     [InlineData(null, false)]
-    public void View_types_that_may_open(string viewType, bool canOpen)
+    public void View_types_that_may_open(string? viewType, bool canOpen)
     {
         Assert.Equal(canOpen, CanOpenViewSheetProvider.CheckCanOpenViewSheet(viewType));
     }
