@@ -21,16 +21,13 @@ namespace Cyvovio.Tests.AddIn;
 [Collection("WebService")]
 public class PanelsTests : IDisposable
 {
-    private readonly WebServiceFixture _service;
     private readonly IServiceProvider _services;
     private readonly List<Notification> _notifications = new();
 
     public PanelsTests(WebServiceFixture service)
     {
-        _service = service;
         _services = AddInStart.Services(service);
         _services.GetRequiredService<NotificationService>().NotificationShown += OnNotificationShown;
-        File.Delete(Path.Combine(AssistData.UserFolder, "UserData.json"));
         var userDataProvider = _services.GetRequiredService<IUserDataProvider>();
         userDataProvider.Data = new UserDataProvider.UserData();
         userDataProvider.Logout();
