@@ -123,8 +123,6 @@ namespace Autodesk.Revit.DB
             return _byId.GetValueOrDefault(id.Value);
         }
 
-        public Element GetElement(string uniqueId) => Elements.FirstOrDefault(e => e.UniqueId == uniqueId);
-
         public WorksetTable GetWorksetTable() => new(this);
 
         public Architecture.Room GetRoomAtPoint(XYZ point, Phase phase) => throw new NotImplementedException();

@@ -65,7 +65,6 @@ namespace Autodesk.Revit.DB
         internal List<FailureMessage> Messages { get; }
         internal Document Document { get; }
 
-        public Document GetDocument() => Document;
         public IList<FailureMessageAccessor> GetFailureMessages() => Messages.Select(m => new FailureMessageAccessor(m)).ToList();
         public void DeleteAllWarnings() => Messages.RemoveAll(m => m.Definition.Severity == FailureSeverity.Warning);
 

@@ -9,7 +9,6 @@ namespace Autodesk.Revit.DB
     {
         public string TypeId { get; } = typeId;
         internal double Factor { get; init; } = double.NaN;
-        internal double Offset { get; init; }
         internal string Label { get; init; }
 
         internal static string Camel(string name) => char.ToLowerInvariant(name[0]) + name[1..];
@@ -25,10 +24,7 @@ namespace Autodesk.Revit.DB
     public static partial class UnitUtils
     {
         public static double ConvertFromInternalUnits(double value, ForgeTypeId unitTypeId) =>
-            double.IsNaN(unitTypeId.Factor) ? throw new ArgumentException($"{unitTypeId} is not a unit.") : value * unitTypeId.Factor + unitTypeId.Offset;
-
-        public static double ConvertToInternalUnits(double value, ForgeTypeId unitTypeId) =>
-            double.IsNaN(unitTypeId.Factor) ? throw new ArgumentException($"{unitTypeId} is not a unit.") : (value - unitTypeId.Offset) / unitTypeId.Factor;
+            double.IsNaN(unitTypeId.Factor) ? throw new ArgumentException($"{unitTypeId} is not a unit.") : value * unitTypeId.Factor;
 
         /// <summary>
         /// Specs with units; yes/no, text, integer and reference specs are not measurable.
@@ -40,8 +36,8 @@ namespace Autodesk.Revit.DB
     {
         private const double Ft = 0.3048;
 
-        private static ForgeTypeId U(double factor, double offset = 0, [CallerMemberName] string name = "") =>
-            new($"autodesk.unit.unit:{ForgeTypeId.Camel(name)}-1.0.0") { Factor = factor, Offset = offset };
+        private static ForgeTypeId U(double factor, [CallerMemberName] string name = "") =>
+            new($"autodesk.unit.unit:{ForgeTypeId.Camel(name)}-1.0.0") { Factor = factor };
 
         public static ForgeTypeId Amperes => U(1);
         public static ForgeTypeId Candelas => U(1);
@@ -64,7 +60,6 @@ namespace Autodesk.Revit.DB
         public static ForgeTypeId JoulesPerKelvin => U(Ft * Ft);
         public static ForgeTypeId JoulesPerSquareMeterKelvin => U(1);
         public static ForgeTypeId Kelvin => U(1);
-        public static ForgeTypeId Celsius => U(1, -273.15);
         public static ForgeTypeId Kilograms => U(1);
         public static ForgeTypeId KilogramsPerCubicMeter => U(1 / (Ft * Ft * Ft));
         public static ForgeTypeId KilogramsPerHour => U(3600);
