@@ -1,6 +1,7 @@
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using CYVOVIO.RevitDataExtractor;
+using CYVOVIO.RevitDataExtractor.Helpers;
 using DesignAutomationFramework;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -258,5 +259,27 @@ public class ExtractorTests
         document.PostFailure(new FailureMessage(id));
 
         Assert.Equal(TransactionStatus.Committed, transaction.Commit());
+    }
+
+    [Theory]
+    [InlineData("Length", 10.0, 3.048, "Length")]
+    [InlineData("Angle", 0.5, 0.5, "Angle")]
+    [InlineData("AngularSpeed", 1.0, 1.0, "AngularVelocity")]
+    [InlineData("HvacTemperature", 293.15, 293.15, "Temperature")]
+    [InlineData("AirFlowDividedByCoolingLoad", 1.0, 304.8, "FlowPerPower")]
+    [InlineData("Slope", 0.02, 2.0, "Slope")]
+    [InlineData("CoolingLoadDividedByVolume", 1.0, 3.280840, "PowerPerVolume")]
+    [InlineData("PipeMassPerUnitLength", 1.0, 3.280840, "MassPerLength")]
+    [InlineData("HvacRoughness", 0.005, 0.001524, "Length")]
+    [InlineData("Number", 7.0, 7.0, "Number")]
+    [InlineData("Custom", 4.2, 4.2, "")]
+    public void ConversionMapperConvertsInternalUnitsToTheSpecUnit(string dataType, double value, double expected, string spec)
+    {
+        var definition = new InternalDefinition("Test", (ForgeTypeId)typeof(SpecTypeId).GetProperty(dataType)!.GetValue(null), null);
+
+        var unit = new ConversionMapperR27().ConvertToCyvovioUnit(definition, value);
+
+        Assert.Equal(expected, unit.Value, 5);
+        Assert.Equal(spec, unit.Spec);
     }
 }

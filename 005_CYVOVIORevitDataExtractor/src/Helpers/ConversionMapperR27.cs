@@ -93,7 +93,7 @@ public class ConversionMapperR27 : IConversionMapper
         if (definitionType == SpecTypeId.CoolingLoadDividedByArea)
             return EnumTranslator.GetEnumMemberValue(CyvovioSpec.PowerPerArea);
         if (definitionType == SpecTypeId.CoolingLoadDividedByVolume)
-            return EnumTranslator.GetEnumMemberValue(CyvovioSpec.PowerPerArea);
+            return EnumTranslator.GetEnumMemberValue(CyvovioSpec.PowerPerVolume);
         if (definitionType == SpecTypeId.CostPerArea)
             return EnumTranslator.GetEnumMemberValue(CyvovioSpec.CurrencyPerArea);
         if (definitionType == SpecTypeId.CostRateEnergy)
@@ -242,7 +242,7 @@ public class ConversionMapperR27 : IConversionMapper
         if (definitionType == SpecTypeId.PipeInsulationThickness)
             return EnumTranslator.GetEnumMemberValue(CyvovioSpec.Length);
         if (definitionType == SpecTypeId.PipeMassPerUnitLength)
-            return EnumTranslator.GetEnumMemberValue(CyvovioSpec.Length);
+            return EnumTranslator.GetEnumMemberValue(CyvovioSpec.MassPerLength);
         if (definitionType == SpecTypeId.PipeSize)
             return EnumTranslator.GetEnumMemberValue(CyvovioSpec.Length);
         if (definitionType == SpecTypeId.PipingDensity)
@@ -310,7 +310,7 @@ public class ConversionMapperR27 : IConversionMapper
         if (definitionType == SpecTypeId.SiteAngle)
             return EnumTranslator.GetEnumMemberValue(CyvovioSpec.Angle);
         if (definitionType == SpecTypeId.Slope)
-            return EnumTranslator.GetEnumMemberValue(CyvovioSpec.Acceleration);
+            return EnumTranslator.GetEnumMemberValue(CyvovioSpec.Slope);
         if (definitionType == SpecTypeId.SpecificHeat)
             return EnumTranslator.GetEnumMemberValue(CyvovioSpec.SpecificEnergyCapacity);
         if (definitionType == SpecTypeId.SpecificHeatOfVaporization)
@@ -534,10 +534,8 @@ public class ConversionMapperR27 : IConversionMapper
             return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.WattsPerSquareMeter);
         if (definitionType == SpecTypeId.HvacPressure)
             return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.Pascals);
-        // This target is millimetres, while the other roughness and length branches use meters. A
-        // roughness of 0.0015 m comes out here as 1.5.
         if (definitionType == SpecTypeId.HvacRoughness)
-            return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.Millimeters);
+            return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.Meters);
         if (definitionType == SpecTypeId.HvacSlope)
             return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.Percentage);
         if (definitionType == SpecTypeId.HvacTemperature)

@@ -79,7 +79,6 @@ namespace Autodesk.Revit.DB
         public static ForgeTypeId MetersToTheFourthPower => U(Math.Pow(Ft, 4));
         public static ForgeTypeId MetersToTheSixthPower => U(Math.Pow(Ft, 6));
         public static ForgeTypeId MicrometersPerMeterDegreeCelsius => U(1e6);
-        public static ForgeTypeId Millimeters => U(Ft * 1000);
         public static ForgeTypeId NanogramsPerPascalSecondSquareMeter => U(1e12 / Ft);
         public static ForgeTypeId NewtonMeters => U(Ft * Ft);
         public static ForgeTypeId Newtons => U(Ft);
