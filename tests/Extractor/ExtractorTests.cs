@@ -72,6 +72,7 @@ public class ExtractorTests
     [Fact]
     public void DesignAutomationRunWritesTheModelRecordsToResultJson()
     {
+        Directory.CreateDirectory("results");
         File.Delete("results/result.json");
 
         Assert.True(RunAsDesignAutomation(new Application(), SampleModel));
