@@ -100,7 +100,6 @@ public class App : IExternalApplication
         services.AddSingleton<IRulesProvider, RulesProvider>();
 
         // The rule engine and its builders
-        services.AddSingleton<IJsonataEngine, JsonataEngine>();
         services.AddSingleton<ICyvovioRuleConsoleLogger, CyvovioRuleConsoleLogger>();
         services.AddSingleton<ISelectorBuilder, QuerySelectorBuilder>();
         services.AddSingleton<ISelectorBuilder, ChildQuerySelectorBuilder>();
@@ -130,50 +129,13 @@ public class App : IExternalApplication
         services.AddSingleton<IRuleFactory, RuleFactory>();
         services.AddSingleton<IRuleProcessor, RuleProcessor>();
 
-        // The data extractors, as Command registers them; the JSON files go to the user folder
+        // The data extractors, registered by Command; the JSON files go to the user folder
         services.AddSingleton<ISimpleJsonWriter>(new SimpleJsonWriter(logger)
         {
             Enabled = AssistData.Config.GetValue<bool>("WriteJsonFiles"),
             Location = AssistData.UserFolder
         });
-        services.AddSingleton<IDocumentProvider, DocumentProvider>();
-        services.AddSingleton<IParameterHelper, ParameterHelper>();
-        services.AddSingleton<IFamilyHelper, FamilyHelper>();
-        services.AddSingleton<IElementHelper, ElementHelper>();
-        services.AddSingleton<ISpatialHelper, SpatialHelper>();
-        services.AddSingleton<IDatumPlaneHelpers, DatumPlaneHelpers>();
-        services.AddSingleton<IIfcHelpers, IfcHelpers>();
-        services.AddSingleton<IDisciplineTypeIdProvider, DisciplineTypeIdProvider>();
-        services.AddScoped<IDataExtractor, GetAllFamilies>();
-        services.AddScoped<IDataExtractor, GetAllFamilySymbols>();
-        services.AddScoped<IDataExtractor, GetAllInstances>();
-        services.AddScoped<IDataExtractor, GetAllSharedParameters>();
-        services.AddScoped<IDataExtractor, GetAllMaterials>();
-        services.AddScoped<IDataExtractor, GetAllLevels>();
-        services.AddScoped<IDataExtractor, GetAllCadFiles>();
-        services.AddScoped<IDataExtractor, GetAllCategories>();
-        services.AddScoped<IDataExtractor, GetSharedCoordinatesBasePoints>();
-        services.AddScoped<IDataExtractor, GetAllLinkedRvtFiles>();
-        services.AddScoped<IDataExtractor, GetProjectBasePoints>();
-        services.AddScoped<IDataExtractor, GetRooms>();
-        services.AddScoped<IDataExtractor, GetSpaces>();
-        services.AddScoped<IDataExtractor, GetAllMechanicalSystems>();
-        services.AddScoped<IDataExtractor, GetAllPipingSystems>();
-        services.AddScoped<IDataExtractor, GetAllPipingSystemsTypes>();
-        services.AddScoped<IDataExtractor, GetAllElectricalSystems>();
-        services.AddScoped<IDataExtractor, GetWorksets>();
-        services.AddScoped<IDataExtractor, GetGrids>();
-        services.AddScoped<IDataExtractor, GetSheets>();
-        services.AddScoped<IDataExtractor, GetProjectInfo>();
-        services.AddScoped<IDataExtractor, GetViews>();
-        services.AddScoped<IDataExtractor, GetAllParts>();
-        services.AddScoped<IDataExtractor, GetAllDisciplineTypes>();
-        services.AddScoped<IDataExtractor, GetAllGroupTypes>();
-        services.AddScoped<IDataExtractor, GetAllGroupInstances>();
-        services.AddScoped<IDataExtractor, GetAllAreas>();
-        services.AddScoped<IDataExtractor, GetAllMechanicalSystemTypes>();
-        services.AddScoped<IDataExtractor, GetInternalElementData>();
-        services.AddSingleton<IConversionMapper, ConversionMapperR27>();
+        Command.AddDataExtraction(services);
 
         // The add-in: its providers, the validation (its results go to the results provider),
         // the services of the panels and their view models

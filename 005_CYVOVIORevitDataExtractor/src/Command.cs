@@ -46,7 +46,17 @@ public class Command : IExternalDBApplication
             Enabled = false,
             Location = ""
         });
+        AddDataExtraction(services);
 
+        Services = services.BuildServiceProvider();
+    }
+
+    /// <summary>
+    /// The document provider, the helpers and every extractor; the add-in registers them through
+    /// this as well.
+    /// </summary>
+    public static void AddDataExtraction(IServiceCollection services)
+    {
         services.AddSingleton<IDocumentProvider, DocumentProvider>();
         services.AddSingleton<IJsonataEngine, JsonataEngine>();
 
@@ -92,8 +102,6 @@ public class Command : IExternalDBApplication
         services.AddScoped<IDataExtractor, GetInternalElementData>();
 
         services.AddSingleton<IConversionMapper, ConversionMapperR27>();
-
-        Services = services.BuildServiceProvider();
     }
 
     private Serilog.Core.Logger CreateLogger()
