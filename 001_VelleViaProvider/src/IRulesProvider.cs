@@ -8,8 +8,6 @@ namespace VelleVia.Provider
     {
         List<Rule> Rules { get; }
 
-        void Reset();
-
         Task<List<Rule>> GetRulesAsync(string projectId);
     }
 }

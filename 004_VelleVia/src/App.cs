@@ -22,6 +22,7 @@ using Revit.Async;
 using Serilog;
 using VelleVia.Commands;
 using VelleVia.Commands.RevitAsync;
+using VelleVia.Commands.RevitAsync.Helpers;
 using VelleVia.Provider;
 using VelleVia.Provider.Api;
 using VelleVia.Services;
@@ -90,7 +91,6 @@ public class App : IExternalApplication
         var apiUrl = AssistData.Config["ApiUrl"];
 
         services.AddSingleton(logger);
-        services.AddSingleton(AssistData.Config);
 
         // The web service's clients
         services.AddSingleton<ICyvovioApiProvider>(new CyvovioApiProvider(apiUrl, logger));
@@ -138,7 +138,7 @@ public class App : IExternalApplication
         Command.AddDataExtraction(services);
 
         // The add-in: its providers, the validation (its results go to the results provider),
-        // the services of the panels and their view models
+        // the views' isolate handler, the services of the panels and their view models
         services.AddSingleton<IUserDataProvider, UserDataProvider>();
         services.AddSingleton<IRulesSelectionProvider, RulesSelectionProvider>();
         services.AddSingleton<IRuleResultsProvider, RuleResultsProvider>();
@@ -148,6 +148,7 @@ public class App : IExternalApplication
             validateRevitModel.DoneProcessing += (_, _) => serviceProvider.GetRequiredService<IRuleResultsProvider>().RuleResults = validateRevitModel.RuleResults;
             return validateRevitModel;
         });
+        services.AddSingleton<IsolateInstancesHandler>();
         services.AddSingleton<NotificationService>();
         services.AddSingleton<IContentDialogService, ContentDialogService>();
         services.AddSingleton<IReportGenerator>(new ReportGenerator(Path.Combine(AssistData.UserFolder, "Themes"), AssistData.Config["ChromiumPath"]));

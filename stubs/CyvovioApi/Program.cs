@@ -55,8 +55,6 @@ api.MapPost("/auth/sign-in", (JsonObject logIn) =>
 
 api.MapGet("/auth/me", (HttpContext context) => Results.Json(context.Items["user"]));
 
-api.MapGet("/projects", () => JsonOrNotFound(ReadData("projects.json")));
-
 api.MapGet("/projects/{projectId}/rules", (string projectId) =>
     JsonOrNotFound(ReadData("projects", projectId, "rules.json")));
 

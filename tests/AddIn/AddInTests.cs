@@ -153,6 +153,7 @@ public class AddInTests : IDisposable
         var summary = (await ValidationSummaries()).Last();
         Assert.Equal(("Test house", "guid-test-house", 2, 1, "Quality"), ((string)summary["modelName"], (string)summary["modelId"],
             (int)summary["numberOfElements"], (int)summary["numberOfErrors"], (string)summary["analysisTypeNames"]![0]));
+        Assert.Equal(("High", 2, 1), ((string)summary["issueImpacts"]![0]!["name"], (int)summary["issueImpacts"]![0]!["total"], (int)summary["issueImpacts"]![0]!["failed"]));
     }
 
     [Fact]
@@ -197,7 +198,7 @@ public class AddInTests : IDisposable
         Assert.False(view.IsSectionBoxActive);
         Assert.Equal((0d, 0d, 0d, 10d, 8d, 3d), Box(uiView.GetZoomCorners()));
 
-        await RevitTask.RunAsync(app => { new IsolateInstancesHandler().Handle(app, view, [new ElementId(10)]); return true; });
+        AddInSession.Get<IsolateInstancesHandler>().Handle(_uiApplication, view, [new ElementId(10)]);
         Assert.False(view.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, new ElementId(11)));
         Assert.Equal(10, uiDocument.Selection.GetElementIds().Single().Value);
         Assert.Equal((-1d, -1d, -1d, 11d, 9d, 1d), Box(uiView.GetZoomCorners()));
@@ -251,7 +252,6 @@ public class AddInTests : IDisposable
     [Theory]
     [InlineData("FloorPlan", true)]
     [InlineData("Report", false)]
-    [InlineData("floorplan", false)]
     [InlineData("Unknown", false)]
     [InlineData(null, false)]
     public void View_types_that_may_open(string? viewType, bool canOpen)

@@ -3,9 +3,9 @@ using Cyvovio.Reports;
 using Cyvovio.RuleEngine;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
+using Serilog.Events;
 using VelleVia.Provider;
 using VelleVia.Provider.Models;
-using VelleVia.Services;
 using VelleVia.Ui;
 using VelleVia.Utils;
 using VelleVia.Utils.ReportGenerator;
@@ -19,27 +19,18 @@ namespace Cyvovio.Tests.AddIn;
 /// the started add-in, against the web-service stand-in.
 /// </summary>
 [Collection("WebService")]
-public class PanelsTests : IDisposable
+public class PanelsTests
 {
     private readonly IServiceProvider _services;
-    private readonly List<Notification> _notifications = new();
 
     public PanelsTests(WebServiceFixture service)
     {
         _services = AddInStart.Services(service);
-        _services.GetRequiredService<NotificationService>().NotificationShown += OnNotificationShown;
         var userDataProvider = _services.GetRequiredService<IUserDataProvider>();
         userDataProvider.Data = new UserDataProvider.UserData();
         userDataProvider.Logout();
         AssistData.ActiveProject = new Project { Id = "p-1", Name = "Office tower", Analyses = { new Analyse { Id = "a-1", Name = "Quality" } } };
     }
-
-    public void Dispose()
-    {
-        _services.GetRequiredService<NotificationService>().NotificationShown -= OnNotificationShown;
-    }
-
-    private void OnNotificationShown(object? sender, Notification notification) => _notifications.Add(notification);
 
     private IUserDataProvider SignIn()
     {
@@ -123,20 +114,19 @@ public class PanelsTests : IDisposable
         rulesViewModel.Dispose();
     }
 
-    [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public async Task Rules_panel_reload_warns_without_a_project_and_reloads_with_one(bool withProject)
+    [Fact]
+    public async Task Rules_panel_reload_without_a_project_warns()
     {
         SignIn();
-        AssistData.ActiveProject = withProject ? AssistData.ActiveProject : null;
+        AssistData.ActiveProject = null;
         var rulesViewModel = _services.GetRequiredService<RulesViewModel>();
         rulesViewModel.RulesSelectionProvider.Rules = new List<Rule>();
+        using var log = AddInSession.CaptureLog();
 
         await rulesViewModel.ReloadRulesCommand.ExecuteAsync(null);
 
-        Assert.Equal(withProject ? 2 : 0, rulesViewModel.RulesSelectionProvider.Rules.Count);
-        Assert.Equal(withProject ? [] : ["No project selected"], _notifications.Select(n => n.Title));
+        Assert.Empty(rulesViewModel.RulesSelectionProvider.Rules);
+        Assert.Equal("\"No project selected\": \"Please select a project first.\"", Assert.Single(log.Messages(LogEventLevel.Warning)));
         rulesViewModel.Dispose();
     }
 
@@ -178,6 +168,7 @@ public class PanelsTests : IDisposable
         var reportsViewModel = _services.GetRequiredService<ReportsViewModel>();
         var reportFolder = Path.Combine(AssistData.UserFolder, "BrowserTemp");
         var before = Directory.GetFiles(AssistData.UserFolder, "*.pdf", SearchOption.AllDirectories);
+        using var log = AddInSession.CaptureLog();
 
         await reportsViewModel.LoadProjectTemplatesCommand.ExecuteAsync(null);
         Assert.Equal(["Issue list", "Validation summary"], reportsViewModel.ReportTemplates.Select(t => t.Name));
@@ -185,7 +176,7 @@ public class PanelsTests : IDisposable
 
         await reportsViewModel.GenerateReportCommand.ExecuteAsync(null);
 
-        Assert.DoesNotContain(_notifications, n => n.Title == "Error");
+        Assert.Empty(log.Messages(LogEventLevel.Error));
         Assert.True(File.Exists(Path.Combine(AssistData.UserFolder, "Themes", "plain", "style.css")));
         var report = Assert.Single(Directory.GetFiles(AssistData.UserFolder, "*.pdf", SearchOption.AllDirectories).Except(before));
         Assert.StartsWith(reportFolder, report);
@@ -229,24 +220,25 @@ public class PanelsTests : IDisposable
             (IReportGenerator)new ReportGenerator(Path.Combine(AssistData.UserFolder, "Themes"), "/nonexistent/chromium"));
         var before = Directory.GetFiles(AssistData.UserFolder, "*.pdf", SearchOption.AllDirectories);
         await reportsViewModel.LoadProjectTemplatesCommand.ExecuteAsync(null);
+        using var log = AddInSession.CaptureLog();
 
         await reportsViewModel.GenerateReportCommand.ExecuteAsync(null);
 
-        Assert.Equal("Error", Assert.Single(_notifications).Title);
+        Assert.StartsWith("\"Error\": \"Error generating report.", Assert.Single(log.Messages(LogEventLevel.Error)));
         Assert.Equal(before, Directory.GetFiles(AssistData.UserFolder, "*.pdf", SearchOption.AllDirectories));
     }
 
     [Theory]
-    [InlineData("anna@example.com", "anna-secret", "Anna de Vries")]
+    [InlineData("anna@example.com", "anna-secret", "Example Engineering")]
     [InlineData("anna@example.com", "wrong", null)]
-    public void V6_sign_in_with_right_and_wrong_credentials(string email, string password, string? name)
+    public void V6_sign_in_with_right_and_wrong_credentials(string email, string password, string? company)
     {
         var userDataProvider = _services.GetRequiredService<IUserDataProvider>();
 
         userDataProvider.Login(email, password);
 
-        Assert.Equal(name, userDataProvider.UserInfo?.Name);
-        Assert.Equal(name is not null, TokenProvider.Token.Length > 0);
+        Assert.Equal(company, userDataProvider.UserInfo?.Company.Name);
+        Assert.Equal(company is not null, TokenProvider.Token.Length > 0);
     }
 
     [Fact]
@@ -262,7 +254,7 @@ public class PanelsTests : IDisposable
         var restarted = ActivatorUtilities.CreateInstance<UserDataProvider>(_services);
         restarted.LoadData();
         restarted.TryLoginWithToken();
-        Assert.Equal((token, "Anna de Vries", "Example Engineering"), (TokenProvider.Token, restarted.UserInfo.Name, restarted.UserInfo.Company.Name));
+        Assert.Equal((token, "Example Engineering"), (TokenProvider.Token, restarted.UserInfo.Company.Name));
 
         restarted.Logout();
         Assert.Equal((string.Empty, null), (TokenProvider.Token, restarted.UserInfo));

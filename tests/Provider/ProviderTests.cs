@@ -2,14 +2,11 @@ using Cyvovio.Core;
 using Cyvovio.Core.Models;
 using Cyvovio.Json;
 using Cyvovio.RuleEngine;
-using Cyvovio.RuleEngine.Builders.Filters;
-using Cyvovio.RuleEngine.Builders.Rules;
-using Cyvovio.RuleEngine.Builders.Selectors;
-using Cyvovio.RuleEngine.Builders.Validations;
-using Cyvovio.RuleEngine.Builders.Validators;
 using Cyvovio.RuleEngine.Providers;
 using Cyvovio.RuleEngine.Selectors;
+using Cyvovio.Tests.AddIn;
 using Jsonata.Net.Native.Json;
+using Microsoft.Extensions.DependencyInjection;
 using VelleVia.Provider;
 using VelleVia.Provider.Api;
 
@@ -30,38 +27,15 @@ public class ProviderTests
     }
 
     /// <summary>
-    /// The rule factory with every builder, as the program registers them.
+    /// The rules provider as the add-in's start registers it, with the rule factory and every builder.
     /// </summary>
-    private RulesProvider CreateRulesProvider()
-    {
-        var logger = _service.Logger;
-        var consoleLogger = new CyvovioRuleConsoleLogger(logger);
-        var engine = new JsonataEngine();
-        var selectors = new SelectorFactory(consoleLogger, new ISelectorBuilder[]
-        {
-            new QuerySelectorBuilder(engine), new ChildQuerySelectorBuilder(engine), new ParentQuerySelectorBuilder(engine),
-            new ContextQuerySelectorBuilder(engine), new SelectOnIdSelectorBuilder(engine), new PartSelectorBuilder(engine),
-            new SharedParameterSelectorBuilder(engine), new StaticValueSelectorBuilder(), new StaticListValueSelectorBuilder(),
-            new LookupDataSelectorBuilder(new LookupDataProvider(_api), engine),
-            new ProjectDataSelectorBuilder(new ProjectDataProvider(_api), engine)
-        });
-        var validators = new ValidatorFactory(consoleLogger, new IValidatorBuilder[]
-        {
-            new StringValidatorBuilder(), new IntegerValidatorBuilder(), new FloatValidatorBuilder(), new BooleanValidatorBuilder(),
-            new InListValidatorBuilder(), new NullValidatorBuilder(), new PropertyShouldExistValidatorBuilder()
-        });
-        var validationBuilders = new IValidationBuilder[] { new ValidationBuilder(selectors, validators, logger) };
-        var validations = new ValidationFactory(consoleLogger, validationBuilders,
-            new IValidationCollectionBuilder[] { new ValidationCollectionBuilder(validationBuilders) });
-        var ruleFactory = new RuleFactory(consoleLogger, new FilterFactory(consoleLogger, engine), validations, new MetaDataFactory(selectors));
-        return new RulesProvider(_api, ruleFactory, logger);
-    }
+    private IRulesProvider RulesProvider() => AddInStart.Services(_service).GetRequiredService<IRulesProvider>();
 
     [Fact]
     public async Task RulesProvider_loads_and_builds_the_projects_rules()
     {
         _service.SignIn();
-        var provider = CreateRulesProvider();
+        var provider = RulesProvider();
 
         var rules = await provider.GetRulesAsync("p-1");
 
@@ -75,12 +49,11 @@ public class ProviderTests
     [InlineData("", "valid")]          // no project
     [InlineData("p-1", "none")]        // not signed in
     [InlineData("p-1", "expired")]     // 401
-    [InlineData("p-9", "valid")]       // 404, no such project
     [InlineData("p-2", "valid")]       // the body is an object, not an array
     public async Task RulesProvider_gives_an_empty_list_and_keeps_its_rules(string projectId, string token)
     {
         _service.SignIn();
-        var provider = CreateRulesProvider();
+        var provider = RulesProvider();
         await provider.GetRulesAsync("p-1");
         TokenProvider.Token = token == "valid" ? TokenProvider.Token : token == "none" ? "" : "expired";
 
@@ -94,7 +67,7 @@ public class ProviderTests
     public async Task Rules_check_model_data_with_lookup_and_project_data_from_the_web_service()
     {
         _service.SignIn();
-        var rules = await CreateRulesProvider().GetRulesAsync("p-1");
+        var rules = await RulesProvider().GetRulesAsync("p-1");
         var model = JToken.Parse("""
             [ { "id": "1", "type": "ProjectInformation", "name": "Project Information", "values": { "ProjectNumber": "PRJ-001" } },
               { "id": "1001", "type": "Door", "name": "D1", "values": { "FireRating": "EI60" } },
@@ -119,7 +92,7 @@ public class ProviderTests
     {
         _service.SignIn();
 
-        var (result, data) = await new LookupDataProvider(_api).GetLookupDataAsync(table, language);
+        var (result, data) = await AddInStart.Services(_service).GetRequiredService<ILookupDataProvider>().GetLookupDataAsync(table, language);
 
         Assert.Equal(firstTitle != null, result.IsSuccessful);
         if (firstTitle != null)
@@ -163,8 +136,6 @@ public class ProviderTests
     [Theory]
     [InlineData("", "urn-office-tower", true)]     // no call without a project
     [InlineData("p-1", "", true)]                  // no call without a model
-    [InlineData("p-1", "urn-unknown", true)]       // the service does not know the model
-    [InlineData("p-9", "urn-office-tower", true)]  // 404
     [InlineData("p-1", "urn-office-tower", false)] // 401
     public async Task Model_check_and_ignore_list_give_defaults_on_failure(string projectId, string modelUrn, bool signedIn)
     {

@@ -68,7 +68,7 @@ public sealed class WebServiceFixture : IDisposable
         {
             try
             {
-                client.GetAsync(ApiUrl + "projects").GetAwaiter().GetResult();
+                client.GetAsync(ApiUrl + "auth/me").GetAwaiter().GetResult();
                 break;
             }
             catch (HttpRequestException) when (attempt < 100 && !_process.HasExited)

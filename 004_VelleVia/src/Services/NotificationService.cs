@@ -1,34 +1,13 @@
-using Serilog;
-using Serilog.Events;
+using VelleVia.Utils;
 
 namespace VelleVia.Services;
 
 /// <summary>
-/// Passes notifications for the user to the add-in's window (which shows them) and logs them.
+/// Notifications for the user; written to the add-in's log (AssistData.Logger).
 /// </summary>
 public class NotificationService
 {
-    private readonly ILogger _logger;
+    public void ShowError(string title, string message) => AssistData.Logger.Error("{Title}: {Message}", title, message);
 
-    public NotificationService(ILogger logger)
-    {
-        _logger = logger;
-    }
-
-    /// <summary>
-    /// Raised for every notification; the window subscribes to show it.
-    /// </summary>
-    public event EventHandler<Notification>? NotificationShown;
-
-    public void ShowError(string title, string message) => Show(new Notification(title, message, LogEventLevel.Error));
-
-    public void ShowWarning(string title, string message) => Show(new Notification(title, message, LogEventLevel.Warning));
-
-    private void Show(Notification notification)
-    {
-        _logger.Write(notification.Level, "{Title}: {Message}", notification.Title, notification.Message);
-        NotificationShown?.Invoke(this, notification);
-    }
+    public void ShowWarning(string title, string message) => AssistData.Logger.Warning("{Title}: {Message}", title, message);
 }
-
-public record Notification(string Title, string Message, LogEventLevel Level);

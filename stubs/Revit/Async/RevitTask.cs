@@ -6,7 +6,7 @@ namespace Revit.Async;
 
 /// <summary>
 /// Runs work in Revit's API context from anywhere: registered handlers are raised by their type,
-/// and RunAsync runs a function, each through an ExternalEvent.
+/// each through an ExternalEvent.
 /// </summary>
 public static class RevitTask
 {
@@ -33,22 +33,5 @@ public static class RevitTask
         var task = ((THandler)registered.Handler).Prepare(parameter);
         registered.ExternalEvent.Raise();
         return task;
-    }
-
-    public static Task<T> RunAsync<T>(Func<UIApplication, T> function)
-    {
-        var handler = new FunctionHandler<T>(function);
-        var task = handler.Prepare(null);
-        ExternalEvent.Create(handler).Raise();
-        return task;
-    }
-
-    private class FunctionHandler<T>(Func<UIApplication, T> function) : ExternalEvents.SyncGenericExternalEventHandler<object, T>
-    {
-        public override string GetName() => nameof(RunAsync);
-
-        public override object Clone() => new FunctionHandler<T>(function);
-
-        protected override T Handle(UIApplication app, object parameter) => function(app);
     }
 }

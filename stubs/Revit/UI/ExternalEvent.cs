@@ -7,14 +7,6 @@ public interface IExternalEventHandler
     string GetName();
 }
 
-public enum ExternalEventRequest
-{
-    Accepted,
-    Pending,
-    Denied,
-    TimedOut
-}
-
 /// <summary>
 /// A request to run a handler in Revit's API context. Here the session is always idle, so Raise
 /// runs the handler at once in the current session.
@@ -30,9 +22,8 @@ public class ExternalEvent
 
     public static ExternalEvent Create(IExternalEventHandler handler) => new(handler);
 
-    public ExternalEventRequest Raise()
+    public void Raise()
     {
         _handler.Execute(UIApplication.Current);
-        return ExternalEventRequest.Accepted;
     }
 }

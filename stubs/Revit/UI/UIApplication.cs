@@ -32,9 +32,8 @@ public class UIApplication
     public UIDocument OpenAndActivateDocument(string fileName)
     {
         var document = Application.OpenDocumentFile(fileName);
-        var previousView = ActiveUIDocument?.ActiveView;
         ActiveUIDocument = new UIDocument(document, this);
-        ViewActivated?.Invoke(this, new ViewActivatedEventArgs(document, ActiveUIDocument.ActiveView, previousView));
+        ViewActivated?.Invoke(this, new ViewActivatedEventArgs(document, ActiveUIDocument.ActiveView));
         return ActiveUIDocument;
     }
 }

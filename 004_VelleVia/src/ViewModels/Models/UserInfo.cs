@@ -1,16 +1,10 @@
 namespace VelleVia.ViewModels.Models
 {
     /// <summary>
-    /// The signed-in user as the web service describes them at sign-in.
+    /// The signed-in user as the web service describes them at sign-in: their company and licence.
     /// </summary>
     public class UserInfo
     {
-        public string Id { get; set; }
-
-        public string Email { get; set; }
-
-        public string Name { get; set; }
-
         public Company Company { get; set; }
 
         public License License { get; set; }

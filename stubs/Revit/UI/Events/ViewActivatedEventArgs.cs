@@ -5,14 +5,12 @@ namespace Autodesk.Revit.UI.Events;
 
 public class ViewActivatedEventArgs : EventArgs
 {
-    public ViewActivatedEventArgs(Document document, View currentActiveView, View previousActiveView)
+    public ViewActivatedEventArgs(Document document, View currentActiveView)
     {
         Document = document;
         CurrentActiveView = currentActiveView;
-        PreviousActiveView = previousActiveView;
     }
 
     public Document Document { get; }
     public View CurrentActiveView { get; }
-    public View PreviousActiveView { get; }
 }
