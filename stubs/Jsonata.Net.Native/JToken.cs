@@ -11,7 +11,6 @@ namespace Jsonata.Net.Native.Json
         Array,
         Boolean,
         Float,
-        Function,
         Integer,
         Null,
         Object,
@@ -127,7 +126,7 @@ namespace Jsonata.Net.Native.Json
 
     public class JObject : JToken
     {
-        public JObject() : base(JTokenType.Object)
+        internal JObject() : base(JTokenType.Object)
         {
         }
 
@@ -164,23 +163,23 @@ namespace Jsonata.Net.Native.Json
         {
         }
 
-        public JValue(long value) : this(JTokenType.Integer, value)
+        internal JValue(long value) : this(JTokenType.Integer, value)
         {
         }
 
-        public JValue(double value) : this(JTokenType.Float, value)
+        internal JValue(double value) : this(JTokenType.Float, value)
         {
         }
 
-        public JValue(bool value) : this(JTokenType.Boolean, value)
+        internal JValue(bool value) : this(JTokenType.Boolean, value)
         {
         }
 
         public object Value { get; }
 
-        public static JValue CreateNull() => new JValue(JTokenType.Null, null);
+        internal static JValue CreateNull() => new JValue(JTokenType.Null, null);
 
-        public static JValue CreateUndefined() => new JValue(JTokenType.Undefined, null);
+        internal static JValue CreateUndefined() => new JValue(JTokenType.Undefined, null);
 
         internal override void WriteTo(Utf8JsonWriter writer)
         {

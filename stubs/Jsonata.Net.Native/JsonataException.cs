@@ -4,14 +4,11 @@ namespace Jsonata.Net.Native
 {
     public class JsonataException : Exception
     {
-        public JsonataException(string code, string message) : base(message)
-        {
-            Code = code;
-        }
-
         /// <summary>
-        /// jsonata's error code, for example S0202 for a syntax error.
+        /// <paramref name="code"/> is jsonata's error code, for example S0202 for a syntax error.
         /// </summary>
-        public string Code { get; }
+        internal JsonataException(string code, string message) : base($"{code}: {message}")
+        {
+        }
     }
 }

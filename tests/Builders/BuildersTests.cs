@@ -227,7 +227,7 @@ public class BuildersTests
     [Theory]
     [InlineData("int:Bogus", "EqualTo")]
     [InlineData("float:Bogus", "EqualTo")]
-    [InlineData("bool:Bogus", "IsEqual")]
+    [InlineData("bool:Bogus", "Is")]
     [InlineData("list:NotIn", "IsIn")]
     [InlineData("null:Bogus", "ShouldNotBeNull")]
     [InlineData("string:Bogus", "IsEqualTo")]
@@ -241,7 +241,8 @@ public class BuildersTests
 
         var validator = factories.Validators.Build(config);
 
-        Assert.Equal(fallback, validator?.GetType().GetProperty("Operator")!.GetValue(validator)!.ToString());
+        var @operator = validator?.GetType().GetProperty("Operator")!.GetValue(validator);
+        Assert.Equal(fallback is null ? null : Enum.Parse(@operator!.GetType(), fallback), @operator);
         Assert.Single(factories.Log.Errors);
         Assert.Contains(value, factories.Log.Errors[0]);
     }

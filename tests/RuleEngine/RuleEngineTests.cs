@@ -46,21 +46,21 @@ public class RuleEngineTests
     private static ValidationResult Run(int id, Selector actual, Selector expected, IValidator validator) => Check(actual, expected, validator).Validate(Item(id), Context);
 
     [Theory]
-    [InlineData(StringValidationOperator.IsEqualTo, "bw_ext_300", true)]
-    [InlineData(StringValidationOperator.IsNotEqualTo, "BW_EXT_300", false)]
-    [InlineData(StringValidationOperator.InputContainsExpectedValue, "ext", true)]
-    [InlineData(StringValidationOperator.InputNotContainsExpectedValue, "EXT", false)]
-    [InlineData(StringValidationOperator.InputValueIsPartOfExpectedValue, "Type BW_EXT_300 (old)", true)]
-    [InlineData(StringValidationOperator.InputValueIsNotPartOfExpectedValue, "BW_INT", true)]
-    [InlineData(StringValidationOperator.ShouldBeEmpty, "", false)]
-    [InlineData(StringValidationOperator.ShouldNotBeEmpty, "", true)]
-    [InlineData(StringValidationOperator.Matches, @"^BW_\D+_\d+$", true)]
-    public void QuerySelectorAndStringValidatorApplyEachOperator(StringValidationOperator @operator, string expected, bool success)
+    [InlineData(StringValidationOperator.IsEqualTo, "bw_ext_300", ValidationMessageType.Successful)]
+    [InlineData(StringValidationOperator.IsNotEqualTo, "BW_EXT_300", ValidationMessageType.ValueShouldNotBeEqualTo)]
+    [InlineData(StringValidationOperator.InputContainsExpectedValue, "ext", ValidationMessageType.Successful)]
+    [InlineData(StringValidationOperator.InputNotContainsExpectedValue, "EXT", ValidationMessageType.ExpectedStringShouldNotBeAPartOfInputString)]
+    [InlineData(StringValidationOperator.InputValueIsPartOfExpectedValue, "Type BW_EXT_300 (old)", ValidationMessageType.Successful)]
+    [InlineData(StringValidationOperator.InputValueIsNotPartOfExpectedValue, "Type BW_EXT_300 (old)", ValidationMessageType.InputStringShouldNotBeAPartOfExpectedString)]
+    [InlineData(StringValidationOperator.ShouldBeEmpty, "", ValidationMessageType.ValueShouldBeEmpty)]
+    [InlineData(StringValidationOperator.ShouldNotBeEmpty, "", ValidationMessageType.Successful)]
+    [InlineData(StringValidationOperator.Matches, @"^BW_\D+_\d+$", ValidationMessageType.Successful)]
+    public void QuerySelectorAndStringValidatorApplyEachOperator(StringValidationOperator @operator, string expected, ValidationMessageType messageType)
     {
         var result = Run(10, Query("name"), Static(expected), new StringValidator(Log) { Operator = @operator });
 
-        Assert.Equal(success, result.Success);
-        Assert.Equal(success, result.DetailValidationMessage.Type == ValidationMessageType.Successful);
+        Assert.Equal(messageType == ValidationMessageType.Successful, result.Success);
+        Assert.Equal(messageType, result.DetailValidationMessage.Type);
         Assert.Equal("check", result.ValidationName);
     }
 
@@ -99,7 +99,7 @@ public class RuleEngineTests
     [Theory]
     [InlineData(BooleanValidatorOperator.Is, true, true)]
     [InlineData(BooleanValidatorOperator.IsNot, "false", true)]
-    [InlineData(BooleanValidatorOperator.IsEqual, false, false)]
+    [InlineData(BooleanValidatorOperator.Is, false, false)]
     public void BooleanValidatorComparesFlags(BooleanValidatorOperator @operator, object expected, bool success)
     {
         Assert.Equal(success, Run(10, Query("values.isStructural"), Static(expected), new BooleanValidator(Log) { Operator = @operator }).Success);

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Cyvovio.RuleEngine.Builders.Models;
 using Cyvovio.RuleEngine.Selectors;
 
@@ -7,5 +6,4 @@ namespace Cyvovio.RuleEngine.Builders.Selectors;
 public interface ISelectorFactory
 {
     Selector Build(RuleTypedValue config);
-    IEnumerable<RuleConfigType> GetConfigTypes();
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Cyvovio.RuleEngine.Builders.Models;
 using Cyvovio.RuleEngine.Validations;
 
@@ -7,5 +6,4 @@ namespace Cyvovio.RuleEngine.Builders.Validations;
 public interface IValidationFactory
 {
     IValidation Build(RuleValidationItem config);
-    IEnumerable<RuleConfigType> GetConfigTypes();
 }
