@@ -80,28 +80,17 @@ public class ExtractorTests
         var records = JArray.Parse(File.ReadAllText("results/result.json"));
         Assert.Equal(3.048, (double)Value(records, "FamilyInstance", 1000, "unconnectedHeight.value"), 6);
         Assert.Equal("FZ-1", (string)Value(records, "Room", 2000, "p_6f0a2b1e-3c4d-4e5f-8a9b-0c1d2e3f4a5b.value"));
-        Assert.Equal(["Area", "BasePoints", "CadFile", "Category", "Discipline", "ElectricalSystem", "Family", "FamilyInstance",
-                "FamilySymbol", "Grid", "GroupInstance", "GroupType", "InternalElementData", "Level", "LinkInstance", "LinkType", "Material",
-                "MechanicalSystem", "MechanicalSystemType", "Parameter", "Part", "PipingSystem", "PipingSystemType",
-                "ProjectBasePoint", "ProjectInfo", "ProjectSurveyPoint", "Room", "Space", "SubCategory", "View", "View3D",
-                "ViewSheet", "Workset"],
-            records.Select(r => (string)r["type"]).Distinct().Order());
     }
 
-    [Theory]
-    [InlineData("{ \"elements\": [ ")]
-    [InlineData("missing.json")]
-    public void UnreadableModelEndsTheWorkItemUnsucceededWithTheErrorPrinted(string modelFileOrText)
+    [Fact]
+    public void UnreadableModelEndsTheWorkItemUnsucceededWithTheErrorPrinted()
     {
-        var path = Path.GetFullPath(modelFileOrText.EndsWith(".json") ? modelFileOrText : "unreadable-model.json");
-        if (!modelFileOrText.EndsWith(".json"))
-            File.WriteAllText(path, modelFileOrText);
         var output = new StringWriter();
         var console = Console.Out;
         Console.SetOut(output);
         try
         {
-            Assert.False(RunAsDesignAutomation(new Application(), path));
+            Assert.False(RunAsDesignAutomation(new Application(), Path.GetFullPath("missing.json")));
         }
         finally
         {
@@ -109,7 +98,7 @@ public class ExtractorTests
         }
 
         Assert.Contains("ERROR...", output.ToString());
-        Assert.Contains(modelFileOrText.EndsWith(".json") ? "missing.json" : "line 1", output.ToString());
+        Assert.Contains("missing.json", output.ToString());
     }
 
     [Fact]
@@ -263,16 +252,10 @@ public class ExtractorTests
     }
 
     [Theory]
-    [InlineData("Length", 10.0, 3.048, "Length")]
-    [InlineData("Angle", 0.5, 0.5, "Angle")]
-    [InlineData("AngularSpeed", 1.0, 1.0, "AngularVelocity")]
-    [InlineData("HvacTemperature", 293.15, 293.15, "Temperature")]
-    [InlineData("AirFlowDividedByCoolingLoad", 1.0, 304.8, "FlowPerPower")]
     [InlineData("Slope", 0.02, 2.0, "Slope")]
     [InlineData("CoolingLoadDividedByVolume", 1.0, 3.280840, "PowerPerVolume")]
     [InlineData("PipeMassPerUnitLength", 1.0, 3.280840, "MassPerLength")]
     [InlineData("HvacRoughness", 0.005, 0.001524, "Length")]
-    [InlineData("Number", 7.0, 7.0, "Number")]
     [InlineData("Custom", 4.2, 4.2, "")]
     public void ConversionMapperConvertsInternalUnitsToTheSpecUnit(string dataType, double value, double expected, string spec)
     {

@@ -86,7 +86,6 @@ namespace Autodesk.Revit.DB
         private Document(Application application, string path, JObject json)
         {
             Application = application;
-            PathName = path;
             _data = new ModelData(json, this);
             Title = _data.Get<string>("title") ?? Path.GetFileNameWithoutExtension(path);
             _categories = _data.Items("categories").Select(c => new Category(c, null)).ToList();
@@ -107,7 +106,6 @@ namespace Autodesk.Revit.DB
 
         public Application Application { get; }
         public string Title { get; }
-        public string PathName { get; }
         public Settings Settings => new(_categories);
         public PhaseArray Phases => new(Elements.OfType<Phase>());
         public ProjectInfo ProjectInformation => Elements.OfType<ProjectInfo>().FirstOrDefault();

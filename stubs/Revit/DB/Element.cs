@@ -60,7 +60,6 @@ namespace Autodesk.Revit.DB
 
     public abstract partial class Location { }
     public partial class LocationPoint(XYZ point) : Location { public XYZ Point { get; } = point; }
-    public partial class LocationCurve(Curve curve) : Location { public Curve Curve { get; } = curve; }
 
     public partial class Element
     {
@@ -107,9 +106,7 @@ namespace Autodesk.Revit.DB
         public bool ViewSpecific => D.Get<bool>();
         public bool Pinned => D.Get<bool>();
 
-        public Location Location =>
-            D.Get<XYZ>("LocationPoint") is { } point ? new LocationPoint(point)
-            : D.Get<Curve>("LocationCurve") is { } curve ? new LocationCurve(curve) : null;
+        public Location Location => D.Get<XYZ>("LocationPoint") is { } point ? new LocationPoint(point) : null;
 
         public ElementId GetTypeId() => D.Id("TypeId");
 

@@ -269,12 +269,7 @@ namespace Autodesk.Revit.DB
 
     public partial class Group : Element { public IList<ElementId> GetMemberIds() => D.Ids("MemberIds"); }
 
-    public partial class GroupType : ElementType
-    {
-        public GroupSet Groups => new(Document.Elements.OfType<Group>().Where(g => g.GetTypeId() == Id));
-    }
-
-    public partial class GroupSet : ApiSet<Group> { public GroupSet(IEnumerable<Group> items) : base(items) { } }
+    public partial class GroupType : ElementType { }
 }
 
 namespace Autodesk.Revit.DB.Architecture

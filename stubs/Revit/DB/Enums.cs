@@ -4,11 +4,10 @@ namespace Autodesk.Revit.DB
 {
     public enum BuiltInCategory : long
     {
-        INVALID = -1,
         OST_Walls = -2000011, OST_Windows = -2000014, OST_Doors = -2000023, OST_Floors = -2000032, OST_Roofs = -2000035,
-        OST_Ceilings = -2000038, OST_Furniture = -2000080, OST_IOSModelGroups = -2000095, OST_Stairs = -2000120,
+        OST_Ceilings = -2000038, OST_Furniture = -2000080, OST_Stairs = -2000120,
         OST_StairsRailing = -2000126, OST_GenericModel = -2000151, OST_Rooms = -2000160, OST_CurtainWallPanels = -2000170,
-        OST_Ramps = -2000180, OST_Grids = -2000220, OST_Levels = -2000240, OST_Views = -2000279, OST_CurtaSystem = -2000340,
+        OST_Ramps = -2000180, OST_CurtaSystem = -2000340,
         OST_Materials = -2000700, OST_ElectricalEquipment = -2001040, OST_MechanicalEquipment = -2001140,
         OST_ProjectBasePoint = -2001271, OST_SharedBasePoint = -2001272, OST_StructuralFoundation = -2001300,
         OST_RvtLinks = -2001352, OST_Parts = -2002000, OST_Sheets = -2003100, OST_ProjectInformation = -2003101,
@@ -19,7 +18,6 @@ namespace Autodesk.Revit.DB
 
     public enum BuiltInParameter : long
     {
-        INVALID = -1,
         ALL_MODEL_TYPE_MARK = -1001405,
         ROOM_PHASE = -1006010,
         ROOM_COMPUTATION_HEIGHT = -1006922

@@ -54,7 +54,6 @@ namespace Autodesk.Revit.DB
         internal FailureMessageAccessor(FailureMessage message) => Message = message;
         internal FailureMessage Message { get; }
         public FailureDefinitionId GetFailureDefinitionId() => Message.GetFailureDefinitionId();
-        public FailureSeverity GetSeverity() => Message.Definition.Severity;
         public string GetDescriptionText() => Message.Definition.Description;
         public bool HasResolutions() => Message.Definition.HasResolutions;
     }

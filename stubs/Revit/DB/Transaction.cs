@@ -44,8 +44,6 @@ namespace Autodesk.Revit.DB
 
         private TransactionStatus Status { get; set; } = TransactionStatus.Uninitialized;
 
-        public TransactionStatus GetStatus() => Status;
-
         public TransactionStatus Start(string name)
         {
             if (_document.OpenTransaction != null)

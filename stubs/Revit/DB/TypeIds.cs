@@ -349,7 +349,6 @@ namespace Autodesk.Revit.DB
         public static ForgeTypeId FloorHeightabovelevelParam => P();
         public static ForgeTypeId FloorParamIsStructural => P();
         public static ForgeTypeId FunctionParam => P();
-        public static ForgeTypeId GroupOffsetFromLevel => P();
         public static ForgeTypeId HostIdParam => P();
         public static ForgeTypeId IfcExportElement => P();
         public static ForgeTypeId IfcExportElementAs => P();
