@@ -1,11 +1,6 @@
 // A stand-in for Revit's application version (not the real thing): the stand-in answers as Revit 2027.
 namespace Autodesk.Revit.ApplicationServices
 {
-    public partial class Application
-    {
-        public string VersionNumber => ControlledApplication.StandInVersion;
-    }
-
     public partial class ControlledApplication
     {
         internal const string StandInVersion = "2027";
