@@ -1,23 +1,39 @@
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Cyvovio.Tests.Provider;
 using Microsoft.Extensions.DependencyInjection;
 using Serilog;
 using Serilog.Core;
 using Serilog.Events;
+using VelleVia;
 using VelleVia.Utils;
 
 namespace Cyvovio.Tests.AddIn;
 
 /// <summary>
-/// The add-in started by AddInStart (tests using it join the "WebService" collection, as AssistData
-/// and the token are static), with models opened in the Revit stand-in and the log captured.
+/// The add-in, started once as Revit does with an appsettings.json beside it that points ApiUrl at
+/// the web-service stand-in (tests using it join the "WebService" collection, as AssistData and the
+/// token are static), with models opened in the Revit stand-in and the log captured.
 /// </summary>
 internal static class AddInSession
 {
-    public static UIApplication Start(WebServiceFixture webService)
+    private static string? _apiUrl;
+
+    public static UIApplication UIApplication { get; private set; }
+
+    public static IServiceProvider Services(WebServiceFixture service)
     {
-        AddInStart.Services(webService);
-        return AddInStart.UIApplication;
+        if (_apiUrl != service.ApiUrl)
+        {
+            File.WriteAllText(Path.Combine(Path.GetDirectoryName(typeof(App).Assembly.Location)!, "appsettings.json"),
+                $$"""{ "ApiUrl": "{{service.ApiUrl}}", "SendValidationSummary": true, "WriteJsonFiles": false, "ChromiumPath": "/usr/bin/chromium" }""");
+            var uiApplication = UIApplication = new UIApplication(new Application());
+            Assert.Equal(Result.Succeeded, new App().OnStartup(new UIControlledApplication(uiApplication, new AddInId(Guid.NewGuid()))));
+            _apiUrl = service.ApiUrl;
+        }
+
+        return AssistData.Services;
     }
 
     public static T Get<T>() => AssistData.Services.GetRequiredService<T>();
@@ -29,7 +45,7 @@ internal static class AddInSession
     {
         var path = Path.Combine(Directory.CreateTempSubdirectory("vellevia-model-").FullName, "model.json");
         File.WriteAllText(path, modelJson);
-        return AddInStart.UIApplication.OpenAndActivateDocument(path);
+        return UIApplication.OpenAndActivateDocument(path);
     }
 
     /// <summary>

@@ -58,7 +58,8 @@ public class AddInTests : IDisposable
     public AddInTests(WebServiceFixture webService)
     {
         _webService = webService;
-        _uiApplication = AddInSession.Start(webService);
+        AddInSession.Services(webService);
+        _uiApplication = AddInSession.UIApplication;
     }
 
     /// <summary>

@@ -25,7 +25,7 @@ public class PanelsTests
 
     public PanelsTests(WebServiceFixture service)
     {
-        _services = AddInStart.Services(service);
+        _services = AddInSession.Services(service);
         var userDataProvider = _services.GetRequiredService<IUserDataProvider>();
         userDataProvider.Data = new UserDataProvider.UserData();
         userDataProvider.Logout();

@@ -29,7 +29,7 @@ public class ProviderTests
     /// <summary>
     /// The rules provider as the add-in's start registers it, with the rule factory and every builder.
     /// </summary>
-    private IRulesProvider RulesProvider() => AddInStart.Services(_service).GetRequiredService<IRulesProvider>();
+    private IRulesProvider RulesProvider() => AddInSession.Services(_service).GetRequiredService<IRulesProvider>();
 
     [Fact]
     public async Task RulesProvider_loads_and_builds_the_projects_rules()
@@ -92,7 +92,7 @@ public class ProviderTests
     {
         _service.SignIn();
 
-        var (result, data) = await AddInStart.Services(_service).GetRequiredService<ILookupDataProvider>().GetLookupDataAsync(table, language);
+        var (result, data) = await AddInSession.Services(_service).GetRequiredService<ILookupDataProvider>().GetLookupDataAsync(table, language);
 
         Assert.Equal(firstTitle != null, result.IsSuccessful);
         if (firstTitle != null)
