@@ -3,16 +3,14 @@ using Serilog;
 
 namespace VelleVia.Shared;
 
-/// <summary>
-/// Writes an object as JSON into a file in Location, when Enabled.
-/// </summary>
 public interface ISimpleJsonWriter
 {
-    bool Enabled { get; set; }
-    string Location { get; set; }
     void Write(object data, string fileName);
 }
 
+/// <summary>
+/// Writes an object as JSON into a file in Location, when Enabled.
+/// </summary>
 public class SimpleJsonWriter : ISimpleJsonWriter
 {
     private readonly ILogger _logger;
