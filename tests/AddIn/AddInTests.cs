@@ -111,7 +111,7 @@ public class AddInTests : IDisposable
         EventHandler onDone = (_, _) => done.SetResult();
         validateRevitModel.ValidateRevitModelProgress += onProgress;
         validateRevitModel.DoneProcessing += onDone;
-        var writer = AddInSession.Get<ISimpleJsonWriter>();
+        var writer = (SimpleJsonWriter)AddInSession.Get<ISimpleJsonWriter>();
         (writer.Enabled, writer.Location) = (true, _output);
         var log = AddInSession.CaptureLog();
         try
