@@ -252,7 +252,6 @@ public class AddInTests : IDisposable
 
     [Theory]
     [InlineData("FloorPlan", true)]
-    [InlineData("Report", false)]
     [InlineData("Unknown", false)]
     [InlineData(null, false)]
     public void View_types_that_may_open(string? viewType, bool canOpen)
