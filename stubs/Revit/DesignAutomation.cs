@@ -10,13 +10,12 @@ namespace DesignAutomationFramework
         private Document _revitDoc;
 
         public Application RevitApp { get; } = revitApp;
-        public string FilePath { get; } = filePath;
 
         /// <summary>
         /// The model is opened when the add-in first asks for it, so a file that cannot be read
         /// throws inside the add-in's handler.
         /// </summary>
-        public Document RevitDoc => _revitDoc ??= RevitApp.OpenDocumentFile(FilePath);
+        public Document RevitDoc => _revitDoc ??= RevitApp.OpenDocumentFile(filePath);
     }
 
     public class DesignAutomationReadyEventArgs(DesignAutomationData designAutomationData) : EventArgs

@@ -40,34 +40,34 @@ namespace Autodesk.Revit.DB
 
     public abstract partial class ElementFilter
     {
-        public abstract bool PassesFilter(Element element);
+        internal abstract bool PassesFilter(Element element);
     }
 
     public partial class ElementClassFilter(Type type, bool inverted = false) : ElementFilter
     {
-        public override bool PassesFilter(Element element) => type.IsInstanceOfType(element) != inverted;
+        internal override bool PassesFilter(Element element) => type.IsInstanceOfType(element) != inverted;
     }
 
     public partial class ElementCategoryFilter(ElementId categoryId, bool inverted = false) : ElementFilter
     {
         public ElementCategoryFilter(BuiltInCategory category, bool inverted = false) : this(new ElementId(category), inverted) { }
-        public override bool PassesFilter(Element element) => (element.Category?.Id == categoryId) != inverted;
+        internal override bool PassesFilter(Element element) => (element.Category?.Id == categoryId) != inverted;
     }
 
     public partial class ElementMulticategoryFilter(ICollection<BuiltInCategory> categories, bool inverted = false) : ElementFilter
     {
-        public override bool PassesFilter(Element element) =>
+        internal override bool PassesFilter(Element element) =>
             (element.Category is { } category && categories.Contains(category.BuiltInCategory)) != inverted;
     }
 
     public partial class ElementIsElementTypeFilter(bool inverted = false) : ElementFilter
     {
-        public override bool PassesFilter(Element element) => element is ElementType != inverted;
+        internal override bool PassesFilter(Element element) => element is ElementType != inverted;
     }
 
     public partial class LogicalOrFilter(IList<ElementFilter> filters) : ElementFilter
     {
         public LogicalOrFilter(ElementFilter filter1, ElementFilter filter2) : this([filter1, filter2]) { }
-        public override bool PassesFilter(Element element) => filters.Any(f => f.PassesFilter(element));
+        internal override bool PassesFilter(Element element) => filters.Any(f => f.PassesFilter(element));
     }
 }

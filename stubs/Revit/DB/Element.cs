@@ -9,8 +9,8 @@ namespace Autodesk.Revit.DB
     public partial class ElementId : IEquatable<ElementId>
     {
         public ElementId(long id) => Value = id;
-        public ElementId(BuiltInCategory category) : this((long)category) { }
-        public ElementId(BuiltInParameter parameter) : this((long)parameter) { }
+        internal ElementId(BuiltInCategory category) : this((long)category) { }
+        internal ElementId(BuiltInParameter parameter) : this((long)parameter) { }
 
         public static ElementId InvalidElementId { get; } = new(-1);
         public long Value { get; }
@@ -34,7 +34,7 @@ namespace Autodesk.Revit.DB
 
     public abstract partial class Curve
     {
-        public abstract XYZ GetEndPoint(int index);
+        internal abstract XYZ GetEndPoint(int index);
         public IList<XYZ> Tessellate() => [GetEndPoint(0), GetEndPoint(1)];
     }
 
@@ -43,8 +43,8 @@ namespace Autodesk.Revit.DB
         private readonly XYZ _start, _end;
         private Line(XYZ start, XYZ end) => (_start, _end) = (start, end);
 
-        public static Line CreateBound(XYZ endpoint1, XYZ endpoint2) => new(endpoint1, endpoint2);
-        public override XYZ GetEndPoint(int index) => index == 0 ? _start : _end;
+        internal static Line CreateBound(XYZ endpoint1, XYZ endpoint2) => new(endpoint1, endpoint2);
+        internal override XYZ GetEndPoint(int index) => index == 0 ? _start : _end;
         public XYZ Origin => _start;
 
         public XYZ Direction
