@@ -94,7 +94,13 @@ public class AddInTests : IDisposable
         Directory.CreateDirectory(projectFolder);
         File.WriteAllText(Path.Combine(projectFolder, "rules.json"), "[" +
             LevelRule(StoryRuleId, "Building story", "values.isBuildingStory", "bool:Is", """{ "type": "staticValueSelector", "properties": [ { "name": "value", "type": "bool", "value": "true" } ] }""") + "," +
-            LevelRule(NamedRuleId, "Named", "name", "null:ShouldNotBeNull", """{ "type": "staticValueSelector", "properties": [ { "name": "value", "type": "", "value": "" } ] }""") + "]");
+            LevelRule(NamedRuleId, "Named", "name", "string:IsNotEqualTo", """{ "type": "ProjectDataSelector", "properties": [ { "name": "query", "value": "projectName" } ] }""") + "]");
+        // The project data of the signed-in user's company, which the second rule compares with.
+        File.WriteAllText(Path.Combine(projectFolder, "project-data.json"), """{ "projectName": "Test house" }""");
+        var projects = JArray.Parse(File.ReadAllText(Path.Combine(_webService.DataFolder, "projects.json")));
+        if (!projects.Any(project => (string)project["id"] == "p-addin"))
+            projects.Add(new JObject { ["id"] = "p-addin", ["companyId"] = "c-1" });
+        File.WriteAllText(Path.Combine(_webService.DataFolder, "projects.json"), projects.ToString());
         _webService.SignIn();
         AssistData.ActiveProject = new Project { Id = "p-addin", Analyses = [new Analyse { Name = "Quality" }] };
         AddInSession.Open(model);
@@ -141,20 +147,18 @@ public class AddInTests : IDisposable
     [Fact]
     public async Task Validate_runs_the_selected_rules_on_the_extracted_model_writes_them_and_sends_the_summary()
     {
-        var (results, progress, _) = await Validate(Model, StoryRuleId);
+        var (results, progress, _) = await Validate(Model, StoryRuleId, NamedRuleId);
 
-        var result = Assert.Single(results);
-        Assert.Equal("Building story", result.RuleName);
-        Assert.Equal((2, 1), (result.FoundElements, result.ErrorCount));
+        Assert.Equal([("Building story", 2, 1), ("Named", 2, 0)], results.Select(r => (r.RuleName, r.FoundElements, r.ErrorCount)));
         Assert.NotEmpty(progress);
         Assert.All(progress, p => Assert.InRange(p.ProgressPercentage, 0, 100));
         var written = JArray.Parse(File.ReadAllText(Path.Combine(_output, "Assist_ValidationsData.json")));
-        Assert.Equal(StoryRuleId, (string)written.Single()["RuleId"]);
+        Assert.Equal([StoryRuleId, NamedRuleId], written.Select(result => (string)result["RuleId"]));
 
         var summary = (await ValidationSummaries()).Last();
-        Assert.Equal(("Test house", "guid-test-house", 2, 1, "Quality"), ((string)summary["modelName"], (string)summary["modelId"],
+        Assert.Equal(("Test house", "guid-test-house", 4, 1, "Quality"), ((string)summary["modelName"], (string)summary["modelId"],
             (int)summary["numberOfElements"], (int)summary["numberOfErrors"], (string)summary["analysisTypeNames"]![0]));
-        Assert.Equal(("High", 2, 1), ((string)summary["issueImpacts"]![0]!["name"], (int)summary["issueImpacts"]![0]!["total"], (int)summary["issueImpacts"]![0]!["failed"]));
+        Assert.Equal(("High", 4, 1), ((string)summary["issueImpacts"]![0]!["name"], (int)summary["issueImpacts"]![0]!["total"], (int)summary["issueImpacts"]![0]!["failed"]));
     }
 
     [Fact]

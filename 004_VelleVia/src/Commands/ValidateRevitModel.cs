@@ -115,6 +115,8 @@ public class ValidateRevitModel
     if (_revitData != null)
     {
       RevitDataAsJToken = JToken.Parse(_revitData);
+      _ruleProcessor.CompanyId = _userDataProvider.UserInfo?.Company?.Id;
+      _ruleProcessor.ProjectId = AssistData.ActiveProject?.Id;
       var enabledRules = filtersCollections.SelectMany(fc => fc.FilterData).Where(f => f.IsSelected).Select(f => f.Value).ToList();
       // Progress is reported before each rule is processed, so the percentage reflects steps
       // started, not finished. ToList forces the lazy Select to run here on the worker thread.
