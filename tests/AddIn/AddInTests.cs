@@ -73,7 +73,7 @@ public class AddInTests : IDisposable
     }
 
     [Fact]
-    public void App_starts_and_follows_the_active_document()
+    public void AppStartsAndFollowsTheActiveDocument()
     {
         var uiDocument = AddInSession.Open(Model);
 
@@ -145,7 +145,7 @@ public class AddInTests : IDisposable
     }
 
     [Fact]
-    public async Task Validate_runs_the_selected_rules_on_the_extracted_model_writes_them_and_sends_the_summary()
+    public async Task ValidateRunsTheSelectedRulesOnTheExtractedModelWritesThemAndSendsTheSummary()
     {
         var (results, progress, _) = await Validate(Model, StoryRuleId, NamedRuleId);
 
@@ -162,7 +162,7 @@ public class AddInTests : IDisposable
     }
 
     [Fact]
-    public async Task Validate_without_selected_rules_extracts_the_model_and_gives_no_results()
+    public async Task ValidateWithoutSelectedRulesExtractsTheModelAndGivesNoResults()
     {
         var (results, progress, log) = await Validate(Model);
 
@@ -172,7 +172,7 @@ public class AddInTests : IDisposable
     }
 
     [Fact]
-    public async Task Validate_after_a_failed_extraction_logs_it_and_gives_no_results()
+    public async Task ValidateAfterAFailedExtractionLogsItAndGivesNoResults()
     {
         // A level whose project elevation is not a number makes the levels' extraction fail.
         var (results, _, log) = await Validate(Model.Replace("\"Elevation\": 3,", "\"Elevation\": 3, \"ProjectElevation\": \"n/a\","), StoryRuleId);
@@ -186,7 +186,7 @@ public class AddInTests : IDisposable
         (corners[0].X, corners[0].Y, corners[0].Z, corners[1].X, corners[1].Y, corners[1].Z);
 
     [Fact]
-    public async Task View_commands_crop_uncrop_isolate_zoom_and_overview_the_3D_view_in_transactions()
+    public async Task ViewCommandsCropUncropIsolateZoomAndOverviewThe3DViewInTransactions()
     {
         var uiDocument = AddInSession.Open(Model);
         var view = (View3D)uiDocument.ActiveView;
@@ -219,7 +219,7 @@ public class AddInTests : IDisposable
     }
 
     [Fact]
-    public async Task Crop_in_a_view_that_is_not_3D_changes_no_section_box()
+    public async Task CropInAViewThatIsNot3DChangesNoSectionBox()
     {
         var uiDocument = AddInSession.Open(Model);
         var view3D = (View3D)uiDocument.ActiveView;
@@ -231,7 +231,7 @@ public class AddInTests : IDisposable
     }
 
     [Fact]
-    public void A_transaction_logs_each_failure_of_its_commit_and_rolls_back_a_failing_action()
+    public void ATransactionLogsEachFailureOfItsCommitAndRollsBackAFailingAction()
     {
         var uiDocument = AddInSession.Open(Model);
         var view = (View3D)uiDocument.ActiveView;
@@ -258,7 +258,7 @@ public class AddInTests : IDisposable
     [InlineData("FloorPlan", true)]
     [InlineData("Unknown", false)]
     [InlineData(null, false)]
-    public void View_types_that_may_open(string? viewType, bool canOpen)
+    public void ViewTypesThatMayOpen(string? viewType, bool canOpen)
     {
         Assert.Equal(canOpen, CanOpenViewSheetProvider.CheckCanOpenViewSheet(viewType));
     }

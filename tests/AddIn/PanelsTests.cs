@@ -66,7 +66,7 @@ public class PanelsTests
     private const string ProjectNumberRule = "Project number matches the project";
 
     [Fact]
-    public async Task V4_rules_panel_loads_disciplines_and_a_discipline_selects_its_rules()
+    public async Task V4RulesPanelLoadsDisciplinesAndADisciplineSelectsItsRules()
     {
         SignIn().Data.LastSelectedDisciplineId = "3";
         var rulesViewModel = _services.GetRequiredService<RulesViewModel>();
@@ -86,7 +86,7 @@ public class PanelsTests
     }
 
     [Fact]
-    public async Task Rules_panel_a_hand_made_selection_turns_to_Custom_which_keeps_it()
+    public async Task RulesPanelAHandMadeSelectionTurnsToCustomWhichKeepsIt()
     {
         SignIn();
         var rulesViewModel = _services.GetRequiredService<RulesViewModel>();
@@ -103,7 +103,7 @@ public class PanelsTests
     [Theory]
     [InlineData(null, "Custom")]
     [InlineData("no-longer-there", "Custom")]
-    public async Task Rules_panel_selects_the_stored_discipline_or_the_first(string? storedId, string expectedTitle)
+    public async Task RulesPanelSelectsTheStoredDisciplineOrTheFirst(string? storedId, string expectedTitle)
     {
         SignIn().Data.LastSelectedDisciplineId = storedId;
         var rulesViewModel = _services.GetRequiredService<RulesViewModel>();
@@ -115,7 +115,7 @@ public class PanelsTests
     }
 
     [Fact]
-    public async Task Rules_panel_reload_without_a_project_warns()
+    public async Task RulesPanelReloadWithoutAProjectWarns()
     {
         SignIn();
         AssistData.ActiveProject = null;
@@ -131,7 +131,7 @@ public class PanelsTests
     }
 
     [Fact]
-    public async Task Rules_panel_info_dialog_reaches_the_dialog_service()
+    public async Task RulesPanelInfoDialogReachesTheDialogService()
     {
         var dialogs = new RecordingContentDialogService();
         var rulesViewModel = ActivatorUtilities.CreateInstance<RulesViewModel>(_services, (IContentDialogService)dialogs);
@@ -160,7 +160,7 @@ public class PanelsTests
     ];
 
     [Fact]
-    public async Task V5_reports_panel_writes_a_pdf_from_template_metadata_and_theme()
+    public async Task V5ReportsPanelWritesAPdfFromTemplateMetadataAndTheme()
     {
         SignIn();
         AssistData.RevitModelName = "Tower.rvt";
@@ -186,7 +186,7 @@ public class PanelsTests
     }
 
     [Fact]
-    public async Task Reports_fill_the_template_from_the_validation_metadata_with_the_theme()
+    public async Task ReportsFillTheTemplateFromTheValidationMetadataWithTheTheme()
     {
         var themeFolder = Directory.CreateTempSubdirectory("themes-").FullName;
         Directory.CreateDirectory(Path.Combine(themeFolder, "plain"));
@@ -213,7 +213,7 @@ public class PanelsTests
     }
 
     [Fact]
-    public async Task Reports_panel_shows_the_error_when_a_step_fails()
+    public async Task ReportsPanelShowsTheErrorWhenAStepFails()
     {
         SignIn();
         var reportsViewModel = ActivatorUtilities.CreateInstance<ReportsViewModel>(_services,
@@ -231,7 +231,7 @@ public class PanelsTests
     [Theory]
     [InlineData("anna@example.com", "anna-secret", "Example Engineering")]
     [InlineData("anna@example.com", "wrong", null)]
-    public void V6_sign_in_with_right_and_wrong_credentials(string email, string password, string? company)
+    public void V6SignInWithRightAndWrongCredentials(string email, string password, string? company)
     {
         var userDataProvider = _services.GetRequiredService<IUserDataProvider>();
 
@@ -242,7 +242,7 @@ public class PanelsTests
     }
 
     [Fact]
-    public void Sign_in_token_is_kept_encrypted_used_again_and_cleared_by_logout()
+    public void SignInTokenIsKeptEncryptedUsedAgainAndClearedByLogout()
     {
         SignIn();
         var token = TokenProvider.Token;
@@ -264,7 +264,7 @@ public class PanelsTests
     }
 
     [Fact]
-    public void Sign_in_with_a_stored_token_the_service_does_not_know_stays_signed_out()
+    public void SignInWithAStoredTokenTheServiceDoesNotKnowStaysSignedOut()
     {
         var userDataProvider = _services.GetRequiredService<IUserDataProvider>();
         TokenProvider.Token = "not-handed-out";

@@ -32,7 +32,7 @@ public class ProviderTests
     private IRulesProvider RulesProvider() => AddInSession.Services(_service).GetRequiredService<IRulesProvider>();
 
     [Fact]
-    public async Task RulesProvider_loads_and_builds_the_projects_rules()
+    public async Task RulesProviderLoadsAndBuildsTheProjectsRules()
     {
         _service.SignIn();
         var provider = RulesProvider();
@@ -50,7 +50,7 @@ public class ProviderTests
     [InlineData("p-1", "none")]        // not signed in
     [InlineData("p-1", "expired")]     // 401
     [InlineData("p-2", "valid")]       // the body is an object, not an array
-    public async Task RulesProvider_gives_an_empty_list_and_keeps_its_rules(string projectId, string token)
+    public async Task RulesProviderGivesAnEmptyListAndKeepsItsRules(string projectId, string token)
     {
         _service.SignIn();
         var provider = RulesProvider();
@@ -64,7 +64,7 @@ public class ProviderTests
     }
 
     [Fact]
-    public async Task Rules_check_model_data_with_lookup_and_project_data_from_the_web_service()
+    public async Task RulesCheckModelDataWithLookupAndProjectDataFromTheWebService()
     {
         _service.SignIn();
         var rules = await RulesProvider().GetRulesAsync("p-1");
@@ -88,7 +88,7 @@ public class ProviderTests
     [InlineData("Disciplines", LookUpLanguage.Default, "Architecture")]
     [InlineData("Disciplines", LookUpLanguage.NL, "Architectuur")]
     [InlineData("Materials", LookUpLanguage.Default, null)]
-    public async Task Lookup_tables_load_by_name_and_language(string table, LookUpLanguage language, string? firstTitle)
+    public async Task LookupTablesLoadByNameAndLanguage(string table, LookUpLanguage language, string? firstTitle)
     {
         _service.SignIn();
 
@@ -100,7 +100,7 @@ public class ProviderTests
     }
 
     [Fact]
-    public void Project_data_selector_uses_given_data_and_fails_for_a_project_of_another_company()
+    public void ProjectDataSelectorUsesGivenDataAndFailsForAProjectOfAnotherCompany()
     {
         _service.SignIn();
         var selector = new ProjectDataSelector(new ProjectDataProvider(_api), null, new JsonataEngine()) { Query = "projectNumber" };
@@ -113,7 +113,7 @@ public class ProviderTests
     }
 
     [Fact]
-    public async Task Ignore_list_of_a_registered_model_is_read_added_to_and_updated()
+    public async Task IgnoreListOfARegisteredModelIsReadAddedToAndUpdated()
     {
         var token = _service.SignIn();
 
@@ -137,7 +137,7 @@ public class ProviderTests
     [InlineData("", "urn-office-tower", true)]     // no call without a project
     [InlineData("p-1", "", true)]                  // no call without a model
     [InlineData("p-1", "urn-office-tower", false)] // 401
-    public async Task Model_check_and_ignore_list_give_defaults_on_failure(string projectId, string modelUrn, bool signedIn)
+    public async Task ModelCheckAndIgnoreListGiveDefaultsOnFailure(string projectId, string modelUrn, bool signedIn)
     {
         var token = signedIn ? _service.SignIn() : "expired";
 
@@ -153,7 +153,7 @@ public class ProviderTests
     }
 
     [Fact]
-    public void Token_is_stored_and_kept_encrypted()
+    public void TokenIsStoredAndKeptEncrypted()
     {
         TokenProvider.Token = "4f2a-token";
 
