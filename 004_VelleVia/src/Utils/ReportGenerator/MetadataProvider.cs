@@ -51,7 +51,7 @@ public class MetadataProvider : IMetadataProvider
         });
         MetaData = (JObject)JToken.Parse(metaData.ToString(Formatting.None));
 
-        metaData["RuleResults"] = new Newtonsoft.Json.Linq.JRaw(_ruleResultsProvider.AsJtoken()?.ToFlatString() ?? "[]");
+        metaData["RuleResults"] = new Newtonsoft.Json.Linq.JRaw(_ruleResultsProvider.AsJtoken().ToFlatString());
         AllData = (JObject)JToken.Parse(metaData.ToString(Formatting.None));
         return Task.CompletedTask;
     }
