@@ -25,6 +25,7 @@ using VelleVia.Commands.RevitAsync;
 using VelleVia.Commands.RevitAsync.Helpers;
 using VelleVia.Provider;
 using VelleVia.Provider.Api;
+using VelleVia.Provider.Models;
 using VelleVia.Services;
 using VelleVia.Shared;
 using VelleVia.Ui;
@@ -36,8 +37,9 @@ namespace VelleVia;
 
 /// <summary>
 /// The add-in's start in Revit: fills AssistData (settings from the appsettings.json beside the
-/// add-in, the logger, the services, the user folder, the Revit version), registers the Revit.Async
-/// handlers, and follows the active document (model guid and name, the extractors' document).
+/// add-in and the project they name, the logger, the services, the user folder, the Revit version),
+/// signs in with the stored token, registers the Revit.Async handlers, and follows the active
+/// document (model guid and name, the extractors' document).
 /// </summary>
 public class App : IExternalApplication
 {
@@ -54,7 +56,10 @@ public class App : IExternalApplication
         AssistData.Services = CreateServices();
         // The extractors log through Command's services.
         new Command().SetServices(AssistData.Services);
-        AssistData.Services.GetRequiredService<IUserDataProvider>().LoadData();
+        AssistData.ActiveProject = AssistData.Config.GetSection("Project").Get<Project>();
+        var userDataProvider = AssistData.Services.GetRequiredService<IUserDataProvider>();
+        userDataProvider.LoadData();
+        userDataProvider.TryLoginWithToken();
 
         RevitTask.Initialize(application);
         RevitTask.RegisterGlobal(new CropElementCommandEventHandler());

@@ -2,7 +2,8 @@
 // its manifest (VelleVia.addin) and starts it, opens the model file given on the command line and
 // makes it the active document, then shuts the add-in down.
 // Run: dotnet run --project examples/Revit -- MODEL.json
-// (the add-in reads appsettings.json beside it: ApiUrl points at the web-service stand-in)
+// (the add-in reads appsettings.json beside it: ApiUrl points at the web-service stand-in, Project
+// names the project worked on)
 using System.Reflection;
 using System.Xml.Linq;
 using Autodesk.Revit.ApplicationServices;

@@ -19,6 +19,8 @@ namespace Cyvovio.Tests.AddIn;
 internal static class AddInSession
 {
     private static string? _apiUrl;
+    private static App _app;
+    private static UIControlledApplication _application;
 
     public static UIApplication UIApplication { get; private set; }
 
@@ -27,13 +29,29 @@ internal static class AddInSession
         if (_apiUrl != service.ApiUrl)
         {
             File.WriteAllText(Path.Combine(Path.GetDirectoryName(typeof(App).Assembly.Location)!, "appsettings.json"),
-                $$"""{ "ApiUrl": "{{service.ApiUrl}}", "SendValidationSummary": true, "WriteJsonFiles": false, "ChromiumPath": "/usr/bin/chromium" }""");
-            var uiApplication = UIApplication = new UIApplication(new Application());
-            Assert.Equal(Result.Succeeded, new App().OnStartup(new UIControlledApplication(uiApplication, new AddInId(Guid.NewGuid()))));
+                $$"""{ "ApiUrl": "{{service.ApiUrl}}", "SendValidationSummary": true, "WriteJsonFiles": false, "ChromiumPath": "/usr/bin/chromium", "Project": { "Id": "p-1", "Name": "Office tower", "Analyses": [ { "Id": "a-1", "Name": "Quality" } ] } }""");
+            UIApplication = new UIApplication(new Application());
+            Start();
             _apiUrl = service.ApiUrl;
         }
 
         return AssistData.Services;
+    }
+
+    private static void Start()
+    {
+        _app = new App();
+        _application = new UIControlledApplication(UIApplication, new AddInId(Guid.NewGuid()));
+        Assert.Equal(Result.Succeeded, _app.OnStartup(_application));
+    }
+
+    /// <summary>
+    /// Shuts the add-in down and starts it again, as a new Revit session does.
+    /// </summary>
+    public static void Restart()
+    {
+        Assert.Equal(Result.Succeeded, _app.OnShutdown(_application));
+        Start();
     }
 
     public static T Get<T>() => AssistData.Services.GetRequiredService<T>();

@@ -1,8 +1,13 @@
 using System.Net.Http.Headers;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using Cyvovio.RuleEngine;
+using Cyvovio.RuleEngine.Builders.Models;
+using Cyvovio.RuleEngine.Builders.Rules;
+using Cyvovio.Tests.Extractor;
 using Cyvovio.Tests.Provider;
 using CYVOVIO.RevitDataExtractor.Providers;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Revit.Async;
 using Serilog.Events;
@@ -73,9 +78,15 @@ public class AddInTests : IDisposable
     }
 
     [Fact]
-    public void AppStartsAndFollowsTheActiveDocument()
+    public void AppStartsWithTheProjectOfItsSettingsSignedInByTheStoredTokenAndFollowsTheActiveDocument()
     {
+        AddInSession.Get<IUserDataProvider>().Login("anna@example.com", "anna-secret");
+        AssistData.ActiveProject = null;
+        AddInSession.Restart();
         var uiDocument = AddInSession.Open(Model);
+
+        Assert.Equal(("p-1", "Quality"), (AssistData.ActiveProject.Id, AssistData.ActiveProject.Analyses.Single().Name));
+        Assert.Equal("Example Engineering", AddInSession.Get<IUserDataProvider>().UserInfo.Company.Name);
 
         Assert.Equal("2027", AssistData.RevitVersion);
         Assert.Equal("Test house", AssistData.RevitModelName);
@@ -103,12 +114,21 @@ public class AddInTests : IDisposable
         File.WriteAllText(Path.Combine(_webService.DataFolder, "projects.json"), projects.ToString());
         _webService.SignIn();
         AssistData.ActiveProject = new Project { Id = "p-addin", Analyses = [new Analyse { Name = "Quality" }] };
+        return await ValidateInActiveProject(model, selectedRuleIds);
+    }
+
+    /// <summary>
+    /// Opens the model, reloads the active project's rules, selects the given ones (all when none
+    /// are given) and validates.
+    /// </summary>
+    private async Task<(List<Cyvovio.RuleEngine.RuleResult> Results, List<ValidateRevitModelProgressEventArgs> Progress, AddInSession.LogCapture Log)> ValidateInActiveProject(string model, string[]? selectedRuleIds)
+    {
         AddInSession.Open(model);
 
         var selection = AddInSession.Get<IRulesSelectionProvider>();
         await selection.ReloadRules();
         foreach (var filter in selection.Filters.SelectMany(f => f.FilterData))
-            filter.IsSelected = selectedRuleIds.Contains(filter.Value);
+            filter.IsSelected = selectedRuleIds?.Contains(filter.Value) ?? true;
 
         var validateRevitModel = AddInSession.Get<ValidateRevitModel>();
         var progress = new List<ValidateRevitModelProgressEventArgs>();
@@ -159,6 +179,31 @@ public class AddInTests : IDisposable
         Assert.Equal(("Test house", "guid-test-house", 4, 1, "Quality"), ((string)summary["modelName"], (string)summary["modelId"],
             (int)summary["numberOfElements"], (int)summary["numberOfErrors"], (string)summary["analysisTypeNames"]![0]));
         Assert.Equal(("High", 4, 1), ((string)summary["issueImpacts"]![0]!["name"], (int)summary["issueImpacts"]![0]!["total"], (int)summary["issueImpacts"]![0]!["failed"]));
+        Assert.Equal(VelleViaConstants.Version, (string)summary["pluginVersion"]);
+    }
+
+    [Fact]
+    public async Task TheSampleRulesFindElementsOfTheSampleModelAndErrors()
+    {
+        _webService.SignIn();
+        AssistData.ActiveProject = new Project { Id = "p-1" };
+
+        var (results, _, _) = await ValidateInActiveProject(File.ReadAllText(ExtractorTests.SampleModel), null);
+
+        Assert.Equal([("Door fire rating is a known rating", 2, 1), ("Project number matches the project", 1, 1)],
+            results.Select(r => (r.RuleName, r.FoundElements, r.ErrorCount)));
+    }
+
+    [Fact]
+    public void AFloatRuleShowsItsValueAsWritten()
+    {
+        var config = JsonConvert.DeserializeObject<RuleConfig>(LevelRule(StoryRuleId, "Elevation", "values.elevation", "float:GreaterThanOrEqualTo",
+            """{ "type": "staticValueSelector", "properties": [ { "name": "value", "type": "float", "value": "0.2" } ] }"""));
+
+        var result = AddInSession.Get<IRuleProcessor>().Process(AddInSession.Get<IRuleFactory>().BuildRule(config),
+            Jsonata.Net.Native.Json.JToken.Parse("""[ { "id": 10, "type": "Level", "name": "Level 0", "values": { "elevation": 0.1 } } ]"""));
+
+        Assert.Equal("Value '0.1' should be greater than or equal to '0.2'.", result.ElementResults.Single().ValidationResult.DetailValidationMessage.Text);
     }
 
     [Fact]
@@ -210,6 +255,7 @@ public class AddInTests : IDisposable
 
         var parameters = new ViewElementsInView3dParameters { View3D = view, ElementIds = [new ElementId(10)] };
         Assert.True(await RevitTask.RaiseGlobal<ZoomToCommandEventHandler, ViewElementsInView3dParameters, bool>(parameters));
+        Assert.Equal((0d, 0d, 0d, 10d, 8d, 0d), Box(uiView.GetZoomCorners()));
         Assert.True(await RevitTask.RaiseGlobal<ShowOverviewCommandEventHandler, ViewElementsInView3dParameters, bool>(parameters));
         Assert.False(view.IsInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate));
         Assert.False(view.IsSectionBoxActive);

@@ -17,7 +17,7 @@ namespace Cyvovio.Tests.Extractor;
 [Collection("WebService")]
 public class ExtractorTests
 {
-    private static readonly string SampleModel = Path.Combine(FindRepositoryRoot(), "examples", "DesignAutomation", "sample-model.json");
+    internal static readonly string SampleModel = Path.Combine(FindRepositoryRoot(), "examples", "DesignAutomation", "sample-model.json");
 
     // Started once, as Design Automation loads the add-in once per process.
     private static readonly Lazy<Command> AddIn = new(() =>

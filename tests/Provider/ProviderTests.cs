@@ -69,9 +69,9 @@ public class ProviderTests
         _service.SignIn();
         var rules = await RulesProvider().GetRulesAsync("p-1");
         var model = JToken.Parse("""
-            [ { "id": "1", "type": "ProjectInformation", "name": "Project Information", "values": { "ProjectNumber": "PRJ-001" } },
-              { "id": "1001", "type": "Door", "name": "D1", "values": { "FireRating": "EI60" } },
-              { "id": "1002", "type": "Door", "name": "D2", "values": { "FireRating": "EI45" } } ]
+            [ { "id": "1", "type": "ProjectInfo", "name": "Project Information", "values": { "number": "PRJ-001" } },
+              { "id": "1001", "type": "FamilySymbol", "name": "D1", "values": { "category": { "label": "OST_Doors" }, "fireRating": "EI60" } },
+              { "id": "1002", "type": "FamilySymbol", "name": "D2", "values": { "category": { "label": "OST_Doors" }, "fireRating": "EI45" } } ]
             """);
         var processor = new RuleProcessor { CompanyId = "c-1", ProjectId = "p-1" };
 

@@ -31,7 +31,7 @@ namespace Cyvovio.Json
         {
         }
 
-        public ValueToken(float value) : this(ValueTokenType.Float, (double)value)
+        public ValueToken(float value) : this(ValueTokenType.Float, double.Parse(value.ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture))
         {
         }
 

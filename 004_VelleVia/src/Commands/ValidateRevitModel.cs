@@ -136,7 +136,7 @@ public class ValidateRevitModel
         NumberOfErrors = RuleResults.Sum(r => r.ErrorCount),
         TotalValidationTimeInMs = _stopwatch.ElapsedMilliseconds,
         ImpactCounts = GetImpactCounts(RuleResults),
-        PluginVersion = "1.0.37",
+        PluginVersion = VelleViaConstants.Version,
         RevitVersion = AssistData.RevitVersion
       };
       // Blocks the worker thread until the send completes; only an unsuccessful result is logged,

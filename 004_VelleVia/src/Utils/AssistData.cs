@@ -10,7 +10,7 @@ namespace VelleVia.Utils;
 public static class AssistData
 {
     /// <summary>
-    /// Settings from the appsettings.json beside the add-in (ApiUrl, SendValidationSummary).
+    /// Settings from the appsettings.json beside the add-in (ApiUrl, SendValidationSummary, Project).
     /// </summary>
     public static IConfiguration Config { get; set; }
     public static ILogger Logger { get; set; }
@@ -22,7 +22,8 @@ public static class AssistData
     public static string UserFolder { get; set; }
 
     /// <summary>
-    /// Set by the project screen; null until a project is chosen.
+    /// The project worked on, from the Project section of the settings (no project screen is in
+    /// this code); null when the settings name none.
     /// </summary>
     public static Project? ActiveProject { get; set; }
 

@@ -40,4 +40,10 @@ public class UIDocument
     }
 
     public IList<UIView> GetOpenUIViews() => _openViews.ToList();
+
+    /// <summary>
+    /// Zooms the active view's window to the bounding boxes of the elements.
+    /// </summary>
+    public void ShowElements(ICollection<ElementId> elementIds) =>
+        _openViews.Single(v => v.ViewId == ActiveView.Id).ZoomTo(elementIds.Select(id => Document.GetElement(id)?.get_BoundingBox(ActiveView)).Where(b => b != null).ToList());
 }

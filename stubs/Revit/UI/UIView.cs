@@ -24,9 +24,16 @@ public class UIView
     /// </summary>
     public void ZoomToFit()
     {
-        var boxes = _view is View3D { IsSectionBoxActive: true } view3D
+        ZoomTo(_view is View3D { IsSectionBoxActive: true } view3D
             ? new List<BoundingBoxXYZ> { view3D.GetSectionBox() }
-            : _view.Document.Elements.Where(e => _view.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, e.Id)).Select(e => e.get_BoundingBox(_view)).Where(b => b != null).ToList();
+            : _view.Document.Elements.Where(e => _view.IsElementVisibleInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate, e.Id)).Select(e => e.get_BoundingBox(_view)).Where(b => b != null).ToList());
+    }
+
+    /// <summary>
+    /// Zooms to the box around the given boxes; none leaves the zoom as it was.
+    /// </summary>
+    internal void ZoomTo(List<BoundingBoxXYZ> boxes)
+    {
         if (boxes.Count == 0)
         {
             return;

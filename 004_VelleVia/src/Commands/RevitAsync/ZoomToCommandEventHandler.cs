@@ -22,6 +22,7 @@ namespace VelleVia.Commands.RevitAsync
 
         protected override bool Handle(UIApplication app, ViewElementsInView3dParameters parameter)
         {
+            app.ActiveUIDocument.ShowElements(parameter.ElementIds);
             return true;
         }
     }
