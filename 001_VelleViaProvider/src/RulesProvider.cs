@@ -20,7 +20,7 @@ namespace VelleVia.Provider
         private readonly IRuleFactory _ruleFactory;
         private readonly ILogger _logger;
 
-        private readonly List<Rule> _rules = new List<Rule>();
+        private List<Rule> _rules = new List<Rule>();
         private readonly object _lock = new object();
         public List<Rule> Rules => _rules;
 
@@ -28,7 +28,7 @@ namespace VelleVia.Provider
         {
             lock (_lock)
             {
-                _rules.Clear();
+                _rules = new List<Rule>();
             }
         }
 
@@ -91,8 +91,7 @@ namespace VelleVia.Provider
             // stored list is replaced in one step rather than filled rule by rule.
             lock (_lock)
             {
-                _rules.Clear();
-                _rules.AddRange(rules);
+                _rules = rules;
             }
 
             return _rules;
