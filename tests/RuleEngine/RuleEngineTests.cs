@@ -243,12 +243,15 @@ public class RuleEngineTests
     }
 
     [Fact]
-    public void UndefinedValueFailsAsValueIsUndefined()
+    public void UndefinedValueOrExpectedValueFails()
     {
         var result = Run(10, Query("values.missing"), Static("x"), new StringValidator(Log));
+        var undefinedExpected = Run(10, Query("name"), Query("values.missing"), new NullValidator(Log) { Operator = NullValidationOperator.ShouldNotBeNull });
 
         Assert.False(result.Success);
         Assert.Equal(ValidationMessageType.ValueIsUndefined, result.DetailValidationMessage.Type);
+        Assert.False(undefinedExpected.Success);
+        Assert.Equal(ValidationMessageType.TechnicalError, undefinedExpected.DetailValidationMessage.Type);
     }
 
     [Theory]

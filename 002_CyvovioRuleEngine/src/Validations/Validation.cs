@@ -62,9 +62,8 @@ namespace Cyvovio.RuleEngine.Validations
                 _consoleLogger?.Information($"Expected value   : '{expectedValue}'");
 
 
-                // An undefined expected value only gets a technical-error result built and logged
-                // here; execution still falls through to Validator, whose result is the one
-                // returned.
+                // An undefined expected value returns a technical-error result, so Validator never
+                // sees that token.
                 var hasUndefinedValues = HasUndefinedValues(valueToValidate, expectedValue);
                 if (hasUndefinedValues.Item1)
                 {
@@ -73,6 +72,7 @@ namespace Cyvovio.RuleEngine.Validations
                     // with a new result.
                     hasUndefinedValues.Item2.ValidationName = Name;
                     hasUndefinedValues.Item2.FormatCustomErrorMessage(ErrorMessage, dataItem, context);
+                    return hasUndefinedValues.Item2;
                 }
 
                 var result = Validator.Validate(valueToValidate, expectedValue);
