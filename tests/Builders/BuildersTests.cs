@@ -11,8 +11,10 @@ using Cyvovio.RuleEngine.Filters;
 using Cyvovio.RuleEngine.Providers;
 using Cyvovio.RuleEngine.Selectors;
 using Cyvovio.RuleEngine.Validations;
+using Cyvovio.RuleEngine.Validations.Validators;
 using Jsonata.Net.Native.Json;
 using Newtonsoft.Json;
+using System.Globalization;
 
 namespace Cyvovio.Tests.Builders;
 
@@ -245,6 +247,27 @@ public class BuildersTests
         Assert.Equal(fallback is null ? null : Enum.Parse(@operator!.GetType(), fallback), @operator);
         Assert.Single(factories.Log.Errors);
         Assert.Contains(value, factories.Log.Errors[0]);
+    }
+
+    [Fact]
+    public void FloatValueAndEpsilonWithADotAreReadAlikeUnderACommaCulture()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var factories = new Factories();
+            var value = factories.Selectors.Build(JsonConvert.DeserializeObject<RuleTypedValue>(S("float", "0.2")));
+            var validator = (FloatValidator)factories.Validators.Build(new RuleTypedValue
+                { Properties = [new RuleProperty { Name = "value", Type = "float", Value = "float:EqualTo" }, new RuleProperty { Name = "epsilon", Value = "0.05" }] });
+
+            Assert.Equal(0.2, value.Execute(null, null).Value);
+            Assert.Equal(0.05f, validator.Epsilon);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

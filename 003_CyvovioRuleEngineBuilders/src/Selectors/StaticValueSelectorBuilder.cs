@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Cyvovio.Core;
 using Cyvovio.RuleEngine.Builders.Models;
 using Cyvovio.RuleEngine.Selectors;
@@ -76,11 +77,11 @@ public class StaticValueSelectorBuilder : ISelectorBuilder
             consoleLogger.Error("Tried to parse `" + value + "` as a integer but failed.");
         }
         
-        // float.TryParse uses the current culture, so a decimal separator can parse differently on
-        // different machines.
+        // Stored values are written with a dot as decimal separator, so they are read with the
+        // invariant culture on every machine.
         if (type.IsEqualIgnoreCase("float"))
         {
-            if (float.TryParse(value, out var floatValue))
+            if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var floatValue))
             {
                 return new StaticValueSelector(floatValue, consoleLogger);
             }

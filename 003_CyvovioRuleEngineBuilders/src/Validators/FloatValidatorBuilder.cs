@@ -7,6 +7,7 @@ using Cyvovio.RuleEngine.Validations;
 using Serilog;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Cyvovio.RuleEngine.Builders.Validators
 {
@@ -77,9 +78,8 @@ namespace Cyvovio.RuleEngine.Builders.Validators
             if (!string.IsNullOrEmpty(epsilonAsString))
             {
                 float epsilonAsFloat; 
-                // float.TryParse uses the current culture, so "0,01" and "0.01" may parse
-                // differently from one machine to another.
-                var epsilonParseSucceeded = float.TryParse(epsilonAsString, out epsilonAsFloat);
+                // Read with the invariant culture, so "0.01" gives the same epsilon on every machine.
+                var epsilonParseSucceeded = float.TryParse(epsilonAsString, NumberStyles.Float, CultureInfo.InvariantCulture, out epsilonAsFloat);
                 if (epsilonParseSucceeded)
                 {
                     setEpsilon = epsilonAsFloat;
