@@ -150,7 +150,12 @@ public class App : IExternalApplication
         services.AddSingleton(serviceProvider =>
         {
             var validateRevitModel = ActivatorUtilities.CreateInstance<ValidateRevitModel>(serviceProvider);
-            validateRevitModel.DoneProcessing += (_, _) => serviceProvider.GetRequiredService<IRuleResultsProvider>().RuleResults = validateRevitModel.RuleResults;
+            validateRevitModel.DoneProcessing += (_, e) =>
+            {
+                // A validation that failed hands on no results: the last ones stay.
+                if (((System.ComponentModel.RunWorkerCompletedEventArgs)e).Error is null)
+                    serviceProvider.GetRequiredService<IRuleResultsProvider>().RuleResults = validateRevitModel.RuleResults;
+            };
             return validateRevitModel;
         });
         services.AddSingleton<IsolateInstancesHandler>();

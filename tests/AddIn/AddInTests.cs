@@ -217,14 +217,20 @@ public class AddInTests : IDisposable
     }
 
     [Fact]
-    public async Task ValidateAfterAFailedExtractionLogsItAndGivesNoResults()
+    public async Task AFailedExtractionEndsTheValidationWithNoResultsFileOrSummaryAndKeepsTheLastResults()
     {
+        var lastResults = AddInSession.Get<IRuleResultsProvider>().RuleResults;
+        _webService.SignIn();
+        var summaries = (await ValidationSummaries()).Count;
+
         // A level whose project elevation is not a number makes the levels' extraction fail.
         var (results, _, log) = await Validate(Model.Replace("\"Elevation\": 3,", "\"Elevation\": 3, \"ProjectElevation\": \"n/a\","), StoryRuleId);
 
-        Assert.Empty(results);
+        Assert.Same(lastResults, results);
         Assert.Equal("Error in data extraction", Assert.Single(log.Messages(LogEventLevel.Fatal)));
-        Assert.Equal("[]", File.ReadAllText(Path.Combine(_output, "Assist_ValidationsData.json")));
+        Assert.Equal("Error in model validation", Assert.Single(log.Messages(LogEventLevel.Error)));
+        Assert.False(File.Exists(Path.Combine(_output, "Assist_ValidationsData.json")));
+        Assert.Equal(summaries, (await ValidationSummaries()).Count);
     }
 
     private static (double, double, double, double, double, double) Box(IList<XYZ> corners) =>
@@ -264,16 +270,21 @@ public class AddInTests : IDisposable
         Assert.False(uiDocument.Document.IsModifiable);
     }
 
-    [Fact]
-    public async Task CropInAViewThatIsNot3DChangesNoSectionBox()
+    [Theory]
+    [InlineData(3, 11)]  // a plan view is active
+    [InlineData(2, 99)]  // no such element
+    [InlineData(2, 1)]   // an element without a bounding box
+    public async Task CropWithNoBoxToEncloseChangesNoSectionBox(int activeViewId, int elementId)
     {
         var uiDocument = AddInSession.Open(Model);
         var view3D = (View3D)uiDocument.ActiveView;
-        uiDocument.ActiveView = (View)uiDocument.Document.GetElement(new ElementId(3));
+        uiDocument.ActiveView = (View)uiDocument.Document.GetElement(new ElementId(activeViewId));
+        using var log = AddInSession.CaptureLog();
 
-        Assert.True(await RevitTask.RaiseGlobal<CropElementCommandEventHandler, int, bool>(11));
+        Assert.True(await RevitTask.RaiseGlobal<CropElementCommandEventHandler, int, bool>(elementId));
         Assert.False(view3D.IsSectionBoxActive);
         Assert.Null(view3D.GetSectionBox());
+        Assert.Empty(log.Messages(LogEventLevel.Error));
     }
 
     [Fact]

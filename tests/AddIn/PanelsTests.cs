@@ -82,6 +82,18 @@ public class PanelsTests
         rulesViewModel.SelectedDiscipline = rulesViewModel.Disciplines.Single(d => d.Title == "Architecture");
         Assert.Equal(new Dictionary<string, bool> { [FireRatingRule] = true, [ProjectNumberRule] = true }, RuleSelection(rulesViewModel));
         Assert.Equal("1", _services.GetRequiredService<IUserDataProvider>().Data.LastSelectedDisciplineId);
+
+        // Shown again (the lookup table is kept): the discipline selects among the reloaded rules,
+        // however the two loads are timed.
+        rulesViewModel.SelectedDiscipline = rulesViewModel.Disciplines.Single(d => d.Title == "Structure");
+        for (var shown = 0; shown < 10; shown++)
+        {
+            var (filters, discipline) = (rulesViewModel.RulesSelectionProvider.Filters[0], rulesViewModel.SelectedDiscipline);
+            rulesViewModel.ViewLoadedAction();
+            await WaitFor(() => rulesViewModel.RulesSelectionProvider.Filters.Single() != filters && rulesViewModel.SelectedDiscipline != discipline);
+            await Task.Delay(100);
+            Assert.Equal(new Dictionary<string, bool> { [FireRatingRule] = false, [ProjectNumberRule] = true }, RuleSelection(rulesViewModel));
+        }
         rulesViewModel.Dispose();
     }
 

@@ -64,10 +64,18 @@ public class ValidateRevitModel
 
   void ValidationCompleted(object sender, RunWorkerCompletedEventArgs e)
   {
-    // Runs after the work finishes. RuleResults is an empty list if the extraction failed, so the
-    // file is still written.
-    _simpleJsonWriter.Write(RuleResults, "Assist_ValidationsData.json");
-    DoneProcessing?.Invoke(this, EventArgs.Empty);
+    // Runs after the work finishes. A run that failed, in the extraction for one, is logged and
+    // writes no results; DoneProcessing hands on the RunWorkerCompletedEventArgs with its Error.
+    if (e.Error != null)
+    {
+      AssistData.Logger.Error(e.Error, "Error in model validation");
+    }
+    else
+    {
+      _simpleJsonWriter.Write(RuleResults, "Assist_ValidationsData.json");
+    }
+
+    DoneProcessing?.Invoke(this, e);
   }
 
   void ValidationProgressChanged(object sender, ProgressChangedEventArgs e)
@@ -110,8 +118,8 @@ public class ValidateRevitModel
     var command = InitRevitExtraction();
     ExtractRevitData(command);
 
-    // Null when the extraction threw or returned nothing; the rules are then skipped and
-    // RuleResults stays empty.
+    // Null when the extraction returned nothing; the rules are then skipped and RuleResults stays
+    // empty. An extraction that threw has ended the work.
     if (_revitData != null)
     {
       RevitDataAsJToken = JToken.Parse(_revitData);
@@ -182,6 +190,7 @@ public class ValidateRevitModel
     catch (Exception e)
     {
       AssistData.Logger.Fatal(e, "Error in data extraction");
+      throw;
     }
   }
 

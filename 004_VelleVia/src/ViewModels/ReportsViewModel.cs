@@ -185,9 +185,10 @@ public partial class ReportsViewModel : ObservableObject
 
         // The time is given to the second, for example "Report X - " followed by an eight-digit
         // date, a space and a six-digit time. Two reports from the same template within one second
-        // share a name, and the second overwrites the first.
+        // share a name, and the second overwrites the first. Characters that a file name may not
+        // hold, such as a slash, are dropped from the template's name, so the file stays in the folder.
         var datumTid = DateTime.Now.ToString("yyyyMMdd HHmmss");
-        var fileName = $"Report {SelectedReport.Name} - {datumTid}";
+        var fileName = $"Report {string.Concat(SelectedReport.Name.Split(Path.GetInvalidFileNameChars()))} - {datumTid}";
         string target;
         switch (report.Type)
         {

@@ -59,12 +59,18 @@ public partial class RulesViewModel : ObservableObject, IDisposable
 
     public Action ViewLoadedAction { get; set; }
 
-    private void OnViewLoaded()
+    private async void OnViewLoaded()
     {
-        // Neither call is awaited, so disciplines may be selected before the rules have finished
-        // reloading.
-        ReloadRules();
-        LoadDisciplines();
+        // The rules are reloaded first, so the initial discipline selects among the new rules.
+        try
+        {
+            await ReloadRules();
+            await LoadDisciplines();
+        }
+        catch (Exception e)
+        {
+            _notificationService.ShowError("Error", e.Message);
+        }
     }
 
     private void OnRuleFilterChanged(object source, EventArgs args)

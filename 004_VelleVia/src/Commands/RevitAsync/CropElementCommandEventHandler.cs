@@ -81,11 +81,24 @@ public class CropElementCommandEventHandler : SyncGenericExternalEventHandler<in
         }
 
         // Each bounding box is taken relative to the 3D view, and the list form lets several
-        // elements be merged into one box.
+        // elements be merged into one box. A missing element, or one without geometry in the view,
+        // adds no corners.
         foreach (Element e in elements)
         {
-            mins.Add(e.get_BoundingBox(view3d).Min);
-            maxs.Add(e.get_BoundingBox(view3d).Max);
+            BoundingBoxXYZ elementBox = e?.get_BoundingBox(view3d);
+            if (elementBox is null)
+            {
+                continue;
+            }
+
+            mins.Add(elementBox.Min);
+            maxs.Add(elementBox.Max);
+        }
+
+        // With no corners there is nothing to enclose, and the section box is left as it is.
+        if (mins.Count == 0)
+        {
+            return;
         }
         
         // Min and Max are folded separately, so the result encloses all collected corners plus the

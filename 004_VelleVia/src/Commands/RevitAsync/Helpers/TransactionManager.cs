@@ -36,7 +36,7 @@ namespace VelleVia.Commands.RevitAsync.Helpers
 
         /// <summary>
         /// Assimilate merges the transactions started inside action into one undo entry. Any
-        /// exception rolls them all back without logging.
+        /// exception is logged and rolls them all back.
         /// </summary>
         public static void CreateGroupTransaction(
             Autodesk.Revit.DB.Document document,
@@ -51,8 +51,9 @@ namespace VelleVia.Commands.RevitAsync.Helpers
                 action?.Invoke();
                 tx.Assimilate();
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                AssistData.Logger.Error(e, "Error in transaction group...");
                 tx.RollBack();
             }
         }
