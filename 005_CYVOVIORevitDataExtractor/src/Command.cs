@@ -138,32 +138,32 @@ public class Command : IExternalDBApplication
     }
 
     /// <summary>
-    /// Returning null lets the load fail as usual. Contains matches full names that carry version
-    /// and culture, while == matches only a bare simple name.
+    /// Returning null lets the load fail as usual. The runtime asks with full names that carry
+    /// version and culture, so the listed names are compared with the simple name.
     /// </summary>
     private Assembly? OnResolveAssembly(object? sender, ResolveEventArgs args)
     {
         var execDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
         if (string.IsNullOrEmpty(execDir)) return null;
+        var simpleName = new AssemblyName(args.Name).Name;
 
         if (args.Name.Contains("System.Text.Json"))
             return Assembly.LoadFrom(Path.Combine(execDir, "System.Text.Json.dll"));
         if (args.Name.Contains("System.Runtime.CompilerServices.Unsafe"))
             return Assembly.LoadFrom(Path.Combine(execDir, "System.Runtime.CompilerServices.Unsafe.dll"));
-        if (args.Name == "ModernWpf")
+        if (simpleName == "ModernWpf")
             return Assembly.LoadFrom(Path.Combine(execDir, "ModernWpf.dll"));
-        if (args.Name == "ModernWpf.Controls")
+        if (simpleName == "ModernWpf.Controls")
             return Assembly.LoadFrom(Path.Combine(execDir, "ModernWpf.Controls.dll"));
-        if (args.Name == "System.Buffers")
+        if (simpleName == "System.Buffers")
             return Assembly.LoadFrom(Path.Combine(execDir, "System.Buffers.dll"));
-        if (args.Name == "CommunityToolkit.Mvvm")
+        if (simpleName == "CommunityToolkit.Mvvm")
             return Assembly.LoadFrom(Path.Combine(execDir, "CommunityToolkit.Mvvm.dll"));
-        if (args.Name == "Microsoft.Extensions.Hosting")
+        if (simpleName == "Microsoft.Extensions.Hosting")
             return Assembly.LoadFrom(Path.Combine(execDir, "Microsoft.Extensions.Hosting.dll"));
 
-        // args.Name is used as a file name, so this only hits when the requested name equals a
-        // file in the add-in folder.
-        var projectProbe = Path.Combine(execDir, args.Name);
+        // Any other assembly is looked for as a file of its simple name in the add-in folder.
+        var projectProbe = Path.Combine(execDir, simpleName + ".dll");
         return File.Exists(projectProbe) ? Assembly.LoadFrom(projectProbe) : null;
     }
 

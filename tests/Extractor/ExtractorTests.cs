@@ -47,10 +47,10 @@ public class ExtractorTests
     /// Runs every registered extractor the way the add-in does and returns the records as the
     /// result file writes them.
     /// </summary>
-    private static JArray Extract(ValidationMode mode = ValidationMode.All)
+    private static JArray Extract(ValidationMode mode = ValidationMode.All, string model = null)
     {
         var command = AddIn.Value;
-        var document = new Application().OpenDocumentFile(SampleModel);
+        var document = new Application().OpenDocumentFile(model ?? SampleModel);
         CommandSettings.ValidationMode = mode;
         CommandSettings.CurrentActiveView = (View)document.GetElement(new ElementId(6000));
         try
@@ -64,6 +64,13 @@ public class ExtractorTests
         {
             CommandSettings.ValidationMode = ValidationMode.All;
         }
+    }
+
+    private static string ModelFile(string json)
+    {
+        var path = Path.Combine(Directory.CreateTempSubdirectory("extractor-model-").FullName, "model.json");
+        File.WriteAllText(path, json);
+        return path;
     }
 
     private static JToken Value(JArray records, string type, long id, string path) =>
@@ -126,6 +133,8 @@ public class ExtractorTests
         Assert.Equal(0.9144, (double)Value(records, "FamilyInstance", 1100, "elevationFromLevel.value"), 6);
         Assert.Equal(92.90304, (double)Value(records, "FamilyInstance", 1200, "mepData.appLoadPhaseA.value"), 6);
         Assert.Equal(0.0566337, (double)Value(records, "FamilyInstance", 1400, "mepData.connectors[0].flow.value"), 6);
+        Assert.Equal(16.404199, (double)Value(records, "FamilyInstance", 1400, "mepData.connectors[0].velocityPressure.value"), 6);
+        Assert.Equal("Pressure", (string)Value(records, "FamilyInstance", 1400, "mepData.connectors[0].velocityPressure.spec"));
         Assert.Equal("Piping", (string)Value(records, "FamilyInstance", 1300, "mepData.mepType"));
 
         // The same solid at every detail level is one entry; the fine-only solid has a face without material.
@@ -192,6 +201,33 @@ public class ExtractorTests
         Assert.Equal("P-042", (string)Value(records, "ProjectInfo", 7000, "number"));
     }
 
+    [Fact]
+    public void AnInstanceThatCannotBeReadIsLeftOutAndTheInstancesAfterItAreKept()
+    {
+        // The wall, the first instance, names a creation phase that is no id.
+        var model = ModelFile(File.ReadAllText(SampleModel).Replace("\"CreatedPhaseId\": 2, \"Creator\": \"anna\"", "\"CreatedPhaseId\": \"n/a\", \"Creator\": \"anna\""));
+
+        var instances = Extract(model: model).Where(r => (string)r["type"] == "FamilyInstance").Select(r => (long)r["id"]).ToList();
+
+        Assert.DoesNotContain(1000, instances);
+        Assert.Equal(6, instances.Count);
+    }
+
+    [Fact]
+    public void AZeroAreaRoomWithABoundaryIsRedundantAndOneWithoutIsNotEnclosed()
+    {
+        var document = new Application().OpenDocumentFile(ModelFile("""
+            { "title": "Rooms", "elements": [
+              { "class": "Room", "id": 1, "name": "Redundant", "properties": { "Area": 0, "LocationPoint": [0, 0, 0],
+                "BoundarySegments": [[{ "ElementId": 3, "Curve": [[0, 0, 0], [1, 0, 0]] }]] } },
+              { "class": "Room", "id": 2, "name": "Not enclosed", "properties": { "Area": 0, "LocationPoint": [5, 0, 0] } } ] }
+            """));
+        var spatialHelper = new SpatialHelper(null);
+
+        Assert.Equal(SpatialState.Redundant, spatialHelper.DistinguishSpatialTypes((SpatialElement)document.GetElement(new ElementId(1))));
+        Assert.Equal(SpatialState.NotEnclosed, spatialHelper.DistinguishSpatialTypes((SpatialElement)document.GetElement(new ElementId(2))));
+    }
+
     [Theory]
     [InlineData(ValidationMode.All, 3, 6, 7, 2, 2, 2, 2)]
     [InlineData(ValidationMode.OnlyActiveElements, 2, 5, 7, 1, 1, 1, 1)]
@@ -256,6 +292,8 @@ public class ExtractorTests
     [InlineData("CoolingLoadDividedByVolume", 1.0, 3.280840, "PowerPerVolume")]
     [InlineData("PipeMassPerUnitLength", 1.0, 3.280840, "MassPerLength")]
     [InlineData("HvacRoughness", 0.005, 0.001524, "Length")]
+    [InlineData("PipingMassPerTime", 2.0, 2.0, "MassPerTime")]
+    [InlineData("SpecificHeatOfVaporization", 1.0, 0.09290304, "EnergyEfficiency")]
     [InlineData("Custom", 4.2, 4.2, "")]
     public void ConversionMapperConvertsInternalUnitsToTheSpecUnit(string dataType, double value, double expected, string spec)
     {

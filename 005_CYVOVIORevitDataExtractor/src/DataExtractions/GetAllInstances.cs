@@ -62,14 +62,14 @@ public class GetAllInstances(
             .WhereElementIsNotElementType()
             .ToElements();
 
-        // An exception from any element stops the loop, but the elements gathered before it are
-        // still returned.
-        try
-        {
-            // Clear cache at the beginning of each extraction
-            _cadLinkTypeCache.Clear();
+        // Clear cache at the beginning of each extraction
+        _cadLinkTypeCache.Clear();
 
-            foreach (var element in requiredElements.ToList())
+        foreach (var element in requiredElements.ToList())
+        {
+            // An exception from one element is logged and skips only that element; the others are
+            // still read.
+            try
             {
                 // Elements whose id cannot be read are mapped to -1 and skipped. Only the first
                 // element seen for an id is kept, because the dictionary would throw on a second
@@ -104,10 +104,10 @@ public class GetAllInstances(
 
                 instances.Add(id, instance);
             }
-        }
-        catch (Exception e)
-        {
-            logger.Error(e, "Error getting all instances");
+            catch (Exception e)
+            {
+                logger.Error(e, "Error getting all instances");
+            }
         }
 
         // Only the element values are returned. The id keys served only to prevent duplicates.
@@ -517,10 +517,10 @@ public class GetAllInstances(
             switch (connector.Domain)
             {
                 case Domain.DomainHvac:
-                    connectorDto.Velocity =
-                        CyvovioUnit.Create(CyvovioSpec.Velocity,
+                    connectorDto.VelocityPressure =
+                        CyvovioUnit.Create(CyvovioSpec.Pressure,
                             UnitUtils.ConvertFromInternalUnits(connector.VelocityPressure,
-                                UnitTypeId.MetersPerSecond));
+                                UnitTypeId.Pascals));
                     // Flow is converted from internal cubic feet per second to m³/s. For example,
                     // 1 ft³/s becomes about 0.0283 m³/s.
                     connectorDto.Flow =

@@ -22,10 +22,11 @@ public class GetAllInternalDefinitions : IDataExtractor
 
     public IEnumerable<Element> Extract()
     {
+        // A definition is no element: each is read from the parameter element that holds it.
         var definitions = new FilteredElementCollector(_documentProvider.ActiveRevitDocument)
-            .WhereElementIsElementType()
-            .OfClass(typeof(InternalDefinition))
-            .Cast<InternalDefinition>();
+            .OfClass(typeof(ParameterElement))
+            .Cast<ParameterElement>()
+            .Select(parameterElement => parameterElement.GetDefinition());
         var result = new HashSet<Element>();
         foreach (var definition in definitions)
         {

@@ -26,14 +26,14 @@ namespace CYVOVIO.RevitDataExtractor.DataExtractions
             // Worksets are listed once so each group type's workset name is a lookup, not a query
             // per type.
             var allWorksets = worksetCollector.ToList();
-            var collector = new FilteredElementCollector(_documentProvider.ActiveRevitDocument);
 
             foreach (var category in categories)
             {
                 var catFilter = new ElementCategoryFilter(category.Id);
-                // The collector is reused, and WherePasses narrows that same collector, so filters
-                // from earlier categories remain applied on later passes.
-                var categoryElTypes = collector.WherePasses(catFilter).WhereElementIsElementType().ToElements().Cast<GroupType>();
+                // A new collector for each category, as WherePasses narrows the collector itself;
+                // only the group types among the category's element types are kept.
+                var collector = new FilteredElementCollector(_documentProvider.ActiveRevitDocument);
+                var categoryElTypes = collector.WherePasses(catFilter).WhereElementIsElementType().ToElements().OfType<GroupType>();
                 foreach (var groupType in categoryElTypes)
                 {
                     

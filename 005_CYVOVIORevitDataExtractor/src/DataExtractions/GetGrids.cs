@@ -14,10 +14,7 @@ public class GetGrids : IDataExtractor
    private readonly IDatumPlaneHelpers _datumPlaneHelpers;
    private readonly IElementHelper _elementHelper;
 
-   /// <summary>
-   /// This name is the same text as a workset extractor would use, not "Grids".
-   /// </summary>
-   public string ExtractorName => "Worksets";
+   public string ExtractorName => "Grids";
 
    public GetGrids(IDocumentProvider documentProvider,
       IParameterHelper parameterHelper,

@@ -607,11 +607,8 @@ public class ConversionMapperR27 : IConversionMapper
             return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.PascalsPerMeter);
         if (definitionType == SpecTypeId.PipingMass)
             return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.Kilograms);
-        // Piping mass flow uses kilograms per hour, while the HVAC variant uses kilograms per
-        // second. The same physical flow gives numbers 3600 times apart, even though both carry
-        // the MassPerTime label.
         if (definitionType == SpecTypeId.PipingMassPerTime)
-            return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.KilogramsPerHour);
+            return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.KilogramsPerSecond);
         if (definitionType == SpecTypeId.PipingPressure)
             return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.Pascals);
         if (definitionType == SpecTypeId.PipingRoughness)
@@ -681,10 +678,10 @@ public class ConversionMapperR27 : IConversionMapper
         // same value would be 4186.
         if (definitionType == SpecTypeId.SpecificHeat)
             return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.JoulesPerGramDegreeCelsius);
-        // Joules per gram divided by 1000 gives kilojoules per gram. For example, 2257 J/g becomes
-        // 2.257.
+        // Joules per gram times 1000 gives joules per kilogram. For example, 2257 J/g becomes
+        // 2257000.
         if (definitionType == SpecTypeId.SpecificHeatOfVaporization)
-            return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.JoulesPerGram) / 1000;
+            return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.JoulesPerGram) * 1000;
         if (definitionType == SpecTypeId.Speed)
             return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.MetersPerSecond);
         if (definitionType == SpecTypeId.Stationing)

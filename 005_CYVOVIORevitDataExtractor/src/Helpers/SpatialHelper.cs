@@ -75,11 +75,11 @@ public class SpatialHelper : ISpatialHelper
         // A placed room with no boundary has nothing enclosing it.
         if (boundarySegments == null || boundarySegments.Count == 0)
         {
-            return SpatialState.Redundant;
+            return SpatialState.NotEnclosed;
         }
-        // Reached only with zero area but a boundary present, which this method reports as
-        // enclosed.
-        return SpatialState.Enclosed;
+        // Reached only with zero area but a boundary present: another room already takes the
+        // enclosed area, so this one is redundant.
+        return SpatialState.Redundant;
     }
 
     public List<Room> GetAllRooms()

@@ -46,10 +46,11 @@ public class SubCategoryHelper
 
         foreach (var element in collector)
         {
-            try
+            // An element gets one result entry, which later detail levels extend. A detail level
+            // whose geometry cannot be read is skipped, and the next one is still read.
+            foreach (var option in geomOptions)
             {
-                // An element gets one result entry, which later detail levels extend.
-                foreach (var option in geomOptions)
+                try
                 {
                     GeometryElement geomElem = element.get_Geometry(option);
                     if (geomElem == null) continue;
@@ -100,10 +101,10 @@ public class SubCategoryHelper
                         }
                     }
                 }
-            }
-            catch
-            {
-                continue;
+                catch
+                {
+                    continue;
+                }
             }
         }
         return results;
