@@ -247,9 +247,11 @@ public class RuleEngineTests
     {
         var result = Run(10, Query("values.missing"), Static("x"), new StringValidator(Log));
         var undefinedExpected = Run(10, Query("name"), Query("values.missing"), new NullValidator(Log) { Operator = NullValidationOperator.ShouldNotBeNull });
+        var undefinedPart = Run(10, new PartSelector(Log, Engine) { Query = "values.missing", PartToCheck = 1 }, Static("x"), new StringValidator(Log));
 
         Assert.False(result.Success);
         Assert.Equal(ValidationMessageType.ValueIsUndefined, result.DetailValidationMessage.Type);
+        Assert.Equal(ValidationMessageType.ValueIsUndefined, undefinedPart.DetailValidationMessage.Type);
         Assert.False(undefinedExpected.Success);
         Assert.Equal(ValidationMessageType.TechnicalError, undefinedExpected.DetailValidationMessage.Type);
     }

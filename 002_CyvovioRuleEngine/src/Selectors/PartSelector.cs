@@ -44,6 +44,12 @@ namespace Cyvovio.RuleEngine.Selectors
                 throw new InvalidJsonTypeException($"PartToCheck must be greater than 0.");
             }
             var originalValue = _jsonataEngine.Evaluate("$split("+ Query + ", '"+ Separator + "')", item);
+
+            // A missing value gives an undefined value, as the query selector does.
+            if (originalValue.Type == JTokenType.Undefined)
+            {
+                return new ValueToken(originalValue);
+            }
             
             var splitResultConcreteAsArray = originalValue as JArray;
 
