@@ -214,6 +214,15 @@ public class ExtractorTests
     }
 
     [Fact]
+    public void AFamilyTypeOfAUsedCategoryGivesOneRecord()
+    {
+        // The panelboard's category becomes structural foundations, one of the used categories.
+        var records = Extract(model: ModelFile(File.ReadAllText(SampleModel).Replace("-2001040", "-2001300")));
+
+        Assert.Single(records, r => (string)r["type"] == "FamilySymbol" && (long)r["id"] == 1201);
+    }
+
+    [Fact]
     public void AZeroAreaRoomWithABoundaryIsRedundantAndOneWithoutIsNotEnclosed()
     {
         var document = new Application().OpenDocumentFile(ModelFile("""
@@ -293,6 +302,8 @@ public class ExtractorTests
     [InlineData("PipeMassPerUnitLength", 1.0, 3.280840, "MassPerLength")]
     [InlineData("HvacRoughness", 0.005, 0.001524, "Length")]
     [InlineData("PipingMassPerTime", 2.0, 2.0, "MassPerTime")]
+    [InlineData("LinearMoment", 1.0, 0.3048, "LinearMoment")]
+    [InlineData("Pulsation", 2.0, 2.0, "AngularVelocity")]
     [InlineData("SpecificHeatOfVaporization", 1.0, 0.09290304, "EnergyEfficiency")]
     [InlineData("Custom", 4.2, 4.2, "")]
     public void ConversionMapperConvertsInternalUnitsToTheSpecUnit(string dataType, double value, double expected, string spec)

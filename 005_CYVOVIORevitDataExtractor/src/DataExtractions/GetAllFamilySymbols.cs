@@ -66,11 +66,11 @@ public class GetAllFamilySymbols : IDataExtractor
                 _result.Add(element);
         }
         
-        // Adds types from the used built-in categories; a symbol already added above is only
-        // deduplicated if Element equality treats equal ids as equal.
+        // Adds the other types of the used built-in categories; the family symbols among them were
+        // added above.
         var elements = new FilteredElementCollector(_documentProvider.ActiveRevitDocument)
             .WherePasses(CategoryExtensions.UsedBuildInCategoriesFilter)
-            .WhereElementIsElementType().ToElements().Select(CreateElement);
+            .WhereElementIsElementType().ToElements().Where(e => e is not FamilySymbol).Select(CreateElement);
         foreach (var element in elements)
         {
             if(element is not null)

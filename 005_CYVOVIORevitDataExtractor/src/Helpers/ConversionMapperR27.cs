@@ -206,9 +206,9 @@ public class ConversionMapperR27 : IConversionMapper
         if (definitionType == SpecTypeId.LinearForceScale)
             return EnumTranslator.GetEnumMemberValue(CyvovioSpec.ForcePerLength);
         if (definitionType == SpecTypeId.LinearMoment)
-            return EnumTranslator.GetEnumMemberValue(CyvovioSpec.ForcePerLength);
+            return EnumTranslator.GetEnumMemberValue(CyvovioSpec.LinearMoment);
         if (definitionType == SpecTypeId.LinearMomentScale)
-            return EnumTranslator.GetEnumMemberValue(CyvovioSpec.ForcePerLength);
+            return EnumTranslator.GetEnumMemberValue(CyvovioSpec.LinearMoment);
         if (definitionType == SpecTypeId.LineSpringCoefficient)
             return EnumTranslator.GetEnumMemberValue(CyvovioSpec.Pressure);
         if (definitionType == SpecTypeId.Luminance)
@@ -276,7 +276,7 @@ public class ConversionMapperR27 : IConversionMapper
         if (definitionType == SpecTypeId.PowerPerLength)
             return EnumTranslator.GetEnumMemberValue(CyvovioSpec.PowerPerLength);
         if (definitionType == SpecTypeId.Pulsation)
-            return EnumTranslator.GetEnumMemberValue(CyvovioSpec.Frequency);
+            return EnumTranslator.GetEnumMemberValue(CyvovioSpec.AngularVelocity);
         if (definitionType == SpecTypeId.ReinforcementArea)
             return EnumTranslator.GetEnumMemberValue(CyvovioSpec.Area);
         if (definitionType == SpecTypeId.ReinforcementAreaPerUnitLength)
@@ -557,9 +557,9 @@ public class ConversionMapperR27 : IConversionMapper
         if (definitionType == SpecTypeId.LinearForceScale)
             return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.NewtonsPerMeter);
         if (definitionType == SpecTypeId.LinearMoment)
-            return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.NewtonsPerMeter);
+            return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.NewtonMetersPerMeter);
         if (definitionType == SpecTypeId.LinearMomentScale)
-            return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.NewtonsPerMeter);
+            return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.NewtonMetersPerMeter);
         if (definitionType == SpecTypeId.LineSpringCoefficient)
             return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.Pascals);
         if (definitionType == SpecTypeId.Luminance)
@@ -631,8 +631,6 @@ public class ConversionMapperR27 : IConversionMapper
             return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.WattsPerCubicMeterPerSecond);
         if (definitionType == SpecTypeId.PowerPerLength)
             return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.WattsPerMeter);
-        // Pulsation converts to radians per second but is labelled Frequency. Values are about
-        // 6.283 times the matching hertz figure.
         if (definitionType == SpecTypeId.Pulsation)
             return UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.RadiansPerSecond);
         if (definitionType == SpecTypeId.ReinforcementArea)

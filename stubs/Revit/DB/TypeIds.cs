@@ -81,6 +81,7 @@ namespace Autodesk.Revit.DB
         public static ForgeTypeId MicrometersPerMeterDegreeCelsius => U(1e6);
         public static ForgeTypeId NanogramsPerPascalSecondSquareMeter => U(1e12 / Ft);
         public static ForgeTypeId NewtonMeters => U(Ft * Ft);
+        public static ForgeTypeId NewtonMetersPerMeter => U(Ft);
         public static ForgeTypeId Newtons => U(Ft);
         public static ForgeTypeId NewtonsPerMeter => U(1);
         public static ForgeTypeId OhmMeters => U(Ft * Ft * Ft);
