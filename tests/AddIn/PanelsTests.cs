@@ -5,6 +5,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
 using Serilog.Events;
 using VelleVia.Provider;
+using VelleVia.Provider.Api;
 using VelleVia.Provider.Models;
 using VelleVia.Ui;
 using VelleVia.Utils;
@@ -276,15 +277,20 @@ public class PanelsTests
     }
 
     [Fact]
-    public void SignInWithAStoredTokenTheServiceDoesNotKnowStaysSignedOut()
+    public void SignInWithAStoredTokenTheServiceDoesNotKnowOrWithoutTheServiceStaysSignedOut()
     {
         var userDataProvider = _services.GetRequiredService<IUserDataProvider>();
         TokenProvider.Token = "not-handed-out";
         userDataProvider.SaveData();
         TokenProvider.Token = string.Empty;
+        // Nothing listens on this port.
+        var offline = new UserDataProvider(new CyvovioApiProvider("http://127.0.0.1:9/api/", Serilog.Core.Logger.None), Serilog.Core.Logger.None);
+        offline.LoadData();
 
         userDataProvider.TryLoginWithToken();
+        offline.TryLoginWithToken();
 
         Assert.Equal((string.Empty, null), (TokenProvider.Token, userDataProvider.UserInfo));
+        Assert.Null(offline.UserInfo);
     }
 }

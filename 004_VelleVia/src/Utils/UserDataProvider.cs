@@ -78,7 +78,19 @@ public class UserDataProvider : IUserDataProvider
             return;
         }
 
-        var (result, user) = _cyvovioApiProvider.GetUserInfo(token).ConfigureAwait(false).GetAwaiter().GetResult();
+        (Cyvovio.Core.ResponseMessage result, Jsonata.Net.Native.Json.JToken user) response;
+        try
+        {
+            response = _cyvovioApiProvider.GetUserInfo(token).ConfigureAwait(false).GetAwaiter().GetResult();
+        }
+        catch (Exception e)
+        {
+            // Without the web service the add-in starts signed out.
+            _logger.Warning(e, "The web service could not be reached to sign in with the stored token");
+            return;
+        }
+
+        var (result, user) = response;
         if (!result.IsSuccessful)
         {
             _logger.Warning("Signing in with the stored token failed: {Message}", result.Message);
