@@ -10,7 +10,7 @@ using Newtonsoft.Json.Serialization;
 namespace Cyvovio.Tests.Extractor;
 
 /// <summary>
-/// The data extractor (005) on the sample model that ships with examples/DesignAutomation. Command's
+/// The data extractor (CYVOVIO.RevitDataExtractor) on the sample model that ships with examples/DesignAutomation. Command's
 /// services and CommandSettings are static and the add-in (VelleVia) sets them too, so these tests run
 /// in the add-in tests' collection, one at a time.
 /// </summary>
