@@ -58,7 +58,7 @@ namespace VelleVia.Provider
             }
 
             var (responseMessage, rulesConfig) =
-                await _cyvovioApiProvider.GetRulesForAnalyseTypeIdAsync(TokenProvider.Token, projectId);
+                await _cyvovioApiProvider.GetRulesForProjectAsync(TokenProvider.Token, projectId);
 
             if (!responseMessage.IsSuccessful)
             {

@@ -43,10 +43,10 @@ namespace VelleVia.Provider.Api
             return await ReadJson(await client.GetAsync(requestUri), nameof(GetUserInfo));
         }
 
-        public async Task<(ResponseMessage result, JToken rulesConfig)> GetRulesForAnalyseTypeIdAsync(string token, string projectId)
+        public async Task<(ResponseMessage result, JToken rulesConfig)> GetRulesForProjectAsync(string token, string projectId)
         {
             var (client, requestUri) = CreateRestClientAndRequestUri($"projects/{projectId}/rules", token);
-            return await ReadJson(await client.GetAsync(requestUri), nameof(GetRulesForAnalyseTypeIdAsync));
+            return await ReadJson(await client.GetAsync(requestUri), nameof(GetRulesForProjectAsync));
         }
 
         public async Task<ResponseMessage> SendValidationSummaryResults(string token, ValidationSummary validationSummary)

@@ -16,7 +16,7 @@ namespace VelleVia.Provider.Api
 
         Task<(ResponseMessage result, JToken user)> GetUserInfo(string token);
 
-        Task<(ResponseMessage result, JToken rulesConfig)> GetRulesForAnalyseTypeIdAsync(string token, string projectId);
+        Task<(ResponseMessage result, JToken rulesConfig)> GetRulesForProjectAsync(string token, string projectId);
 
         Task<ResponseMessage> SendValidationSummaryResults(string token, ValidationSummary validationSummary);
 
