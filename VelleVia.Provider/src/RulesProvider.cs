@@ -4,6 +4,7 @@ using Cyvovio.Core;
 using Cyvovio.RuleEngine;
 using Cyvovio.RuleEngine.Builders.Models;
 using Cyvovio.RuleEngine.Builders.Rules;
+using Jsonata.Net.Native.Json;
 using VelleVia.Provider.Api;
 using Newtonsoft.Json;
 using Serilog;
@@ -66,7 +67,7 @@ namespace VelleVia.Provider
                 return new List<Rule>();
             }
 
-            if (!(rulesConfig is Jsonata.Net.Native.Json.JArray rulesArray))
+            if (!(rulesConfig is JArray rulesArray))
                 return new List<Rule>();
 
             var rules = new List<Rule>();
