@@ -43,35 +43,35 @@ namespace Cyvovio.RuleEngine.Selectors
                 ConsoleLogger?.Error($"PartToCheck must be greater than 0.");
                 throw new InvalidJsonTypeException($"PartToCheck must be greater than 0.");
             }
-            var originalValue = _jsonataEngine.Evaluate("$split("+ Query + ", '"+ Separator + "')", item);
+            var splitResult = _jsonataEngine.Evaluate("$split("+ Query + ", '"+ Separator + "')", item);
 
             // A missing value gives an undefined value, as the query selector does.
-            if (originalValue.Type == JTokenType.Undefined)
+            if (splitResult.Type == JTokenType.Undefined)
             {
-                return new ValueToken(originalValue);
+                return new ValueToken(splitResult);
             }
             
-            var splitResultConcreteAsArray = originalValue as JArray;
+            var parts = splitResult as JArray;
 
             // A query result that is not text makes $split produce something other than an array,
             // which is treated as an error.
-            if (splitResultConcreteAsArray is null)
+            if (parts is null)
             {
-                ConsoleLogger?.Error($"Selected value is not of type 'JArray', but of type '{originalValue.Type}'.");
-                throw new InvalidJsonTypeException($"Selected value is not of type 'JArray', but of type '{originalValue.Type}'.");
+                ConsoleLogger?.Error($"Selected value is not of type 'JArray', but of type '{splitResult.Type}'.");
+                throw new InvalidJsonTypeException($"Selected value is not of type 'JArray', but of type '{splitResult.Type}'.");
             }
 
             // Asking for more parts than exist is not an error. It logs a warning and returns
             // null, for example part 5 of "A_B".
-            if (splitResultConcreteAsArray.Count < PartToCheck)
+            if (parts.Count < PartToCheck)
             {
                 ConsoleLogger?.Warning("There are not enough parts after splitting.");
             }
             
             // Return a null token if there aren't enough parts.
-            return splitResultConcreteAsArray.Count < PartToCheck 
+            return parts.Count < PartToCheck 
                 ? ValueToken.CreateNull() 
-                : new ValueToken(splitResultConcreteAsArray.ChildrenTokens[PartToCheck - 1]);
+                : new ValueToken(parts.ChildrenTokens[PartToCheck - 1]);
         }
     }
 }

@@ -49,8 +49,8 @@ namespace Cyvovio.RuleEngine.Validations
                     subValidationResults.Add(subValidationResult);
                 }
 
-                var statisfied = false;
-                var statisfiedMessage = string.Empty;
+                var satisfied = false;
+                var satisfiedMessage = string.Empty;
                 var expectedValueToken = ValueToken.CreateNull();
                 // With Operator null or any value other than AND and OR, no case matches and the
                 // collection always fails with an empty message. With AND and an empty list, All
@@ -58,36 +58,36 @@ namespace Cyvovio.RuleEngine.Validations
                 switch (Operator)
                 {
                     case ValidationOperator.AND:
-                        statisfied = subValidationResults.All(r => r.Success);
-                        if (!statisfied)
+                        satisfied = subValidationResults.All(r => r.Success);
+                        if (!satisfied)
                         {
-                            statisfiedMessage = "Expect all sub validations to succeed.";
+                            satisfiedMessage = "Expect all sub validations to succeed.";
                         }
 
                         expectedValueToken = new ValueToken($"Number of sub validations to succeed: {subValidationResults.Count}.");
                         break;
                     case ValidationOperator.OR:
-                        statisfied = subValidationResults.Any(r => r.Success);
-                        if (!statisfied)
+                        satisfied = subValidationResults.Any(r => r.Success);
+                        if (!satisfied)
                         {
-                            statisfiedMessage = "Expect at least 1 sub validations to succeed.";
+                            satisfiedMessage = "Expect at least 1 sub validations to succeed.";
                         }
 
                         expectedValueToken = new ValueToken("Number of sub validations to succeed: al least 1.");
                         break;
                 }
 
-                var validationMessageType = statisfied
+                var validationMessageType = satisfied
                     ? ValidationMessageType.Successful
                     : ValidationMessageType.ValidationCollectionNotSucceed;
                 var result = new ValidationResult
                 {
                     ValidationName = Name ?? "",
-                    Success = statisfied,
+                    Success = satisfied,
                     ActualValue = new ValueToken($"Sub validations succeed: {subValidationResults.Count(r => r.Success)}."),
                     ExpectedValue = expectedValueToken,
                     SubValidationResults = new SubValidationResultsCollection(subValidationResults, Operator ?? ValidationOperator.AND),
-                    DetailValidationMessage = new ValidationMessage(validationMessageType, statisfiedMessage)
+                    DetailValidationMessage = new ValidationMessage(validationMessageType, satisfiedMessage)
                 };
 
                 result.FormatCustomErrorMessage(ErrorMessage, dataItem, context);

@@ -56,27 +56,27 @@ namespace Cyvovio.RuleEngine.Validations.Validators
             {
                 // Mismatched types still reach conversion when either side is a string or the
                 // expected side is boolean or numeric; ToValue decides whether they pass.
-                var selectionIsException = expectedValue.Type == ValueTokenType.Boolean || expectedValue.Type == ValueTokenType.Float || expectedValue.Type == ValueTokenType.Integer;
-                if (!selectionIsException && (actualValue.Type != ValueTokenType.String && expectedValue.Type != ValueTokenType.String))
+                var expectedIsBooleanOrNumber = expectedValue.Type == ValueTokenType.Boolean || expectedValue.Type == ValueTokenType.Float || expectedValue.Type == ValueTokenType.Integer;
+                if (!expectedIsBooleanOrNumber && (actualValue.Type != ValueTokenType.String && expectedValue.Type != ValueTokenType.String))
                 {
                     ConsoleLogger?.Warning($"UnsupportedType: Actual value type '{actualValue.Type}' does not match expected value type '{expectedValue.Type}'.");
                     return ValidationResult.UnsupportedType(actualValue, expectedValue, ExpectedType);
                 }
             }
 
-            var (converted1, success1) = actualValue.ToValue<T>();
-            var (converted2, success2) = expectedValue.ToValue<T>();
+            var (actual, actualConverted) = actualValue.ToValue<T>();
+            var (expected, expectedConverted) = expectedValue.ToValue<T>();
 
-            if (!success1 || !success2)
+            if (!actualConverted || !expectedConverted)
             {
                 ConsoleLogger?.Warning($"UnsupportedType: Actual value type '{actualValue.Type}' does not match expected value type '{expectedValue.Type}'.");
 
-                if (!success1)
+                if (!actualConverted)
                 {
                     ConsoleLogger?.Warning($"Can not convert value '{actualValue}' to a '{typeof(T)}'. Default null value will be used.");
                 }
 
-                if (!success2)
+                if (!expectedConverted)
                 {
                     ConsoleLogger?.Warning($"Can not convert value '{expectedValue}' to a '{typeof(T)}'. Default null value will be used.");
                 }
@@ -84,7 +84,7 @@ namespace Cyvovio.RuleEngine.Validations.Validators
                 return ValidationResult.UnsupportedType(actualValue, expectedValue, ExpectedType);
             }
 
-            var (isValidResult, validationMessageResult) = Validate(converted1, converted2);
+            var (isValidResult, validationMessageResult) = Validate(actual, expected);
             return new ValidationResult(isValidResult, actualValue, expectedValue, validationMessageResult);
         }
     }
