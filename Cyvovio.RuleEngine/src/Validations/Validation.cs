@@ -2,8 +2,9 @@ using System;
 using Cyvovio.Json;
 using Cyvovio.RuleEngine.Selectors;
 using Cyvovio.RuleEngine.Validations.Validators;
+using Jsonata.Net.Native;
+using Jsonata.Net.Native.Json;
 using Serilog;
-using ValueType = Cyvovio.Json.ValueTokenType;
 
 namespace Cyvovio.RuleEngine.Validations
 {
@@ -32,15 +33,15 @@ namespace Cyvovio.RuleEngine.Validations
 
         public string ErrorMessage { get; set; }
 
-        private (bool, ValidationResult) HasUndefinedValues(ValueToken valueToValidate, ValueToken expectedValue)
+        private (bool HasUndefined, ValidationResult Result) HasUndefinedValues(ValueToken valueToValidate, ValueToken expectedValue)
         {
-            if (expectedValue.Type != ValueType.Undefined) return (false, default);
+            if (expectedValue.Type != ValueTokenType.Undefined) return (false, default);
 
             var validationMessage = ValidationMessageProvider.GetValidationMessage(ValidationMessageType.TechnicalError, "Expected value is undefined.", "");
             return (true, new ValidationResult(false, valueToValidate.ToString(), expectedValue.ToString(), validationMessage));
         }
 
-        public ValidationResult Validate(Jsonata.Net.Native.Json.JToken dataItem, RuleContext context)
+        public ValidationResult Validate(JToken dataItem, RuleContext context)
         {
             try
             {
@@ -50,13 +51,13 @@ namespace Cyvovio.RuleEngine.Validations
 
                 // A failed expected-value selection returns at once, so Validator never sees that
                 // token.
-                if (expectedValue.Type == ValueType.ExpectedValueException)
+                if (expectedValue.Type == ValueTokenType.ExpectedValueException)
                 {
                     _consoleLogger?.Information(expectedValue.ValueAsString);
                     return ValidationResult.ExpectedValueException(valueToValidate, expectedValue);
                 }
 
-                _consoleLogger?.Information(valueToValidate.Type == ValueType.Undefined
+                _consoleLogger?.Information(valueToValidate.Type == ValueTokenType.Undefined
                     ? $"Value to validate: '<undefined>'. There is no such property '{ValueToValidate.QueryAsString}'"
                     : $"Value to validate: '{valueToValidate}'");
                 _consoleLogger?.Information($"Expected value   : '{expectedValue}'");
@@ -65,14 +66,14 @@ namespace Cyvovio.RuleEngine.Validations
                 // An undefined expected value returns a technical-error result, so Validator never
                 // sees that token.
                 var hasUndefinedValues = HasUndefinedValues(valueToValidate, expectedValue);
-                if (hasUndefinedValues.Item1)
+                if (hasUndefinedValues.HasUndefined)
                 {
-                    _consoleLogger?.Information("Has undefined values: " + hasUndefinedValues.Item2?.DetailValidationMessage.Text + "...");
-                    // Item2 is never null when Item1 is true, since HasUndefinedValues pairs true
-                    // with a new result.
-                    hasUndefinedValues.Item2.ValidationName = Name;
-                    hasUndefinedValues.Item2.FormatCustomErrorMessage(ErrorMessage, dataItem, context);
-                    return hasUndefinedValues.Item2;
+                    _consoleLogger?.Information("Has undefined values: " + hasUndefinedValues.Result?.DetailValidationMessage.Text + "...");
+                    // Result is never null when HasUndefined is true, since HasUndefinedValues pairs
+                    // true with a new result.
+                    hasUndefinedValues.Result.ValidationName = Name;
+                    hasUndefinedValues.Result.FormatCustomErrorMessage(ErrorMessage, dataItem, context);
+                    return hasUndefinedValues.Result;
                 }
 
                 var result = Validator.Validate(valueToValidate, expectedValue);
@@ -82,7 +83,7 @@ namespace Cyvovio.RuleEngine.Validations
 
                 return result;
             }
-            catch (Jsonata.Net.Native.JsonataException)
+            catch (JsonataException)
             {
                 _logger.Error($"Could not run validation {Name}. Error in the jsonata query. Please contact the writer of the rule to fix this.");
                 _consoleLogger?.Error($"Could not run validation {Name}. Error in the jsonata query.");
