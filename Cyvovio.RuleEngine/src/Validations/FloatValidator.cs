@@ -1,7 +1,6 @@
 using System;
 using Cyvovio.Json;
 using Cyvovio.RuleEngine.Validations.Validators;
-using Math = System.Math;
 
 namespace Cyvovio.RuleEngine.Validations
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using Cyvovio.Json;
 using Cyvovio.RuleEngine.Validations.Operators;
 using Cyvovio.RuleEngine.Validations.Validators;
+using Jsonata.Net.Native.Json;
 
 namespace Cyvovio.RuleEngine.Validations.Validators
 {
@@ -45,7 +46,7 @@ namespace Cyvovio.RuleEngine.Validations.Validators
             {
                 // Arrays longer than ten items are replaced by a placeholder in the result and
                 // message to keep them short.
-                var expectedArray = ((Jsonata.Net.Native.Json.JArray)expectedValue.Value);
+                var expectedArray = (JArray)expectedValue.Value;
                 if (expectedArray.Count > 10)
                 {
                     return new ValidationResult(ok.Value, valueToValidate.ToString(), "List too long: see description...", CreateValidationMessage(valueToValidate, new ValueToken("List too long: see description...")));

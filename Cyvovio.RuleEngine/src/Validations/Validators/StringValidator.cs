@@ -1,5 +1,6 @@
 using Cyvovio.Json;
 using System;
+using System.Text.RegularExpressions;
 
 namespace Cyvovio.RuleEngine.Validations.Validators
 {
@@ -74,7 +75,7 @@ namespace Cyvovio.RuleEngine.Validations.Validators
                        StringValidationOperator.InputValueIsNotPartOfExpectedValue => !expectedValue.Contains(actualValue),
                        StringValidationOperator.ShouldBeEmpty => string.IsNullOrEmpty(actualValue),
                        StringValidationOperator.ShouldNotBeEmpty => !string.IsNullOrEmpty(actualValue),
-                       StringValidationOperator.Matches => System.Text.RegularExpressions.Regex.IsMatch(value, pattern, IgnoreCasing ? System.Text.RegularExpressions.RegexOptions.IgnoreCase : System.Text.RegularExpressions.RegexOptions.None),
+                       StringValidationOperator.Matches => Regex.IsMatch(value, pattern, IgnoreCasing ? RegexOptions.IgnoreCase : RegexOptions.None),
                        _ => throw new ArgumentOutOfRangeException()
                    };
         }
