@@ -38,13 +38,11 @@ namespace Cyvovio.RuleEngine.Selectors
             // returned, so the result may be empty or undefined instead of an exception.
             if (!responseMessage.IsSuccessful)
             {
-                ConsoleLogger?.Error(($"No lookup data found / loaded for '{Language}:{LookupTable}'."));
+                ConsoleLogger?.Error($"No lookup data found / loaded for '{Language}:{LookupTable}'.");
                 Log.Error("No lookup data found / loaded for '{Language}:{LookupTable}'", Language, LookupTable);
             }
 
-            var result = ExecuteDynamicQuery(item, lookupList);
-   
-            return result;
+            return ExecuteDynamicQuery(item, lookupList);
         }
 
         private ValueToken ExecuteDynamicQuery(JToken item, JToken lookupList)

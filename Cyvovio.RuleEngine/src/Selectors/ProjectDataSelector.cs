@@ -42,9 +42,7 @@ namespace Cyvovio.RuleEngine.Selectors
                 throw new ProjectDataSelectorException($"No project data found Company {context.CompanyId} and Project '{context.ProjectId}'.");
             }
 
-            var result = ExecuteDynamicQuery(item, projectData);
-
-            return result;
+            return ExecuteDynamicQuery(item, projectData);
         }
         
         private ValueToken ExecuteDynamicQuery(JToken item, JToken data)

@@ -12,8 +12,7 @@ namespace Cyvovio.RuleEngine.Validations
         public static ValidationMessage GetValidationMessage(ValidationMessageType type, string inputValue, string expectedValue)
         {
             var description = type.GetEnumDescription();
-            var message = new ValidationMessage(type, string.Format(description, inputValue, expectedValue));
-            return message;
+            return new ValidationMessage(type, string.Format(description, inputValue, expectedValue));
         }
     }
 }
