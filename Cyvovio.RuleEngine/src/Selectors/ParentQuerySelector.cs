@@ -75,8 +75,7 @@ namespace Cyvovio.RuleEngine.Selectors
             if (hit.Type == JTokenType.Undefined)
             {
                 Log.Warning("No parent available");
-                // An empty object has no "type", so the next step recurses with it. That lookup of
-                // parent.id then decides how the chain ends.
+                // An empty object is returned as the parent, so queries on it find nothing.
                 return JToken.Parse("{}");
             }
 
