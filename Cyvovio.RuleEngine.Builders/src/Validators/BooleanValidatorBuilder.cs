@@ -49,7 +49,7 @@ namespace Cyvovio.RuleEngine.Builders.Validators
         /// </summary>
         public IValidator Build(RuleTypedValue config, ICyvovioRuleConsoleLogger consoleLogger)
         {
-            string operatorAsString = (string)config.GetPropertyValue<string>("Value");
+            string operatorAsString = config.GetPropertyValue<string>("Value");
             string[] operatorAndValue = operatorAsString.Split(':');
 
             if (operatorAndValue.Length != 2)

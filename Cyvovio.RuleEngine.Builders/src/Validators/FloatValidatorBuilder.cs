@@ -69,8 +69,8 @@ namespace Cyvovio.RuleEngine.Builders.Validators
 
         public IValidator Build(RuleTypedValue config, ICyvovioRuleConsoleLogger consoleLogger)
         {
-            string operatorAsString = (string)config.GetPropertyValue<string>("Value");
-            string epsilonAsString = (string)config.GetPropertyValue<string>("Epsilon");
+            string operatorAsString = config.GetPropertyValue<string>("Value");
+            string epsilonAsString = config.GetPropertyValue<string>("Epsilon");
             // Default tolerance, used when Epsilon is missing, empty or not parseable. For
             // example, an Epsilon of "abc" is logged and 0.001 is kept.
             var setEpsilon = 0.001f;

@@ -67,7 +67,7 @@ namespace Cyvovio.RuleEngine.Builders.Validators
 
         public IValidator Build(RuleTypedValue config, ICyvovioRuleConsoleLogger consoleLogger)
         {
-            string operatorAsString = (string)config.GetPropertyValue<string>("Value");
+            string operatorAsString = config.GetPropertyValue<string>("Value");
             // "list:IsIn" splits into ["list", "IsIn"]. Only index 1 is parsed; the prefix itself
             // is not checked here.
             string[] operatorAndValue = operatorAsString.Split(':');

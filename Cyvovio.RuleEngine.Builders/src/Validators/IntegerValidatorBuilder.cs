@@ -68,7 +68,7 @@ namespace Cyvovio.RuleEngine.Builders.Validators
 
         public IValidator Build(RuleTypedValue config, ICyvovioRuleConsoleLogger consoleLogger)
         {
-            string operatorAsString = (string)config.GetPropertyValue<string>("Value");
+            string operatorAsString = config.GetPropertyValue<string>("Value");
 
             // "int:LessThan" splits into ["int", "LessThan"]. Any other count of parts returns
             // null below.

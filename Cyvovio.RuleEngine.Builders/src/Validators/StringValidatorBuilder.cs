@@ -82,7 +82,7 @@ namespace Cyvovio.RuleEngine.Builders.Validators
 
         public IValidator Build(RuleTypedValue config, ICyvovioRuleConsoleLogger consoleLogger)
         {
-            string operatorAsString = (string)config.GetPropertyValue<string>("Value");
+            string operatorAsString = config.GetPropertyValue<string>("Value");
             // Fixed at "true", so the parse below always succeeds and IgnoreCasing is always true.
             string ignoreCasingAsString = "true";
         
