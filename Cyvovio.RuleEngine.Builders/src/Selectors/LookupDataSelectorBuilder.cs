@@ -82,7 +82,7 @@ public class LookupDataSelectorBuilder : ISelectorBuilder
         {
             // Enum.Parse is case-sensitive here and throws ArgumentException when the prefix names
             // no LookUpLanguage member, so an unknown prefix fails the whole build.
-            language = (LookUpLanguage)System.Enum.Parse(typeof(LookUpLanguage), lookupParts[_languagePart] ?? "Undefined");
+            language = (LookUpLanguage)Enum.Parse(typeof(LookUpLanguage), lookupParts[_languagePart] ?? "Undefined");
             tableName = lookupParts[_tableNamePart];
         }
         else

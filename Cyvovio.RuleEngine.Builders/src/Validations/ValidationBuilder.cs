@@ -94,7 +94,7 @@ namespace Cyvovio.RuleEngine.Builders.Validations
             // with a null Validator.
             var validator = _validatorFactory.Build(validatorConfig.Value);
 
-            return new Cyvovio.RuleEngine.Validations.Validation(consoleLogger, _logger)
+            return new Validation(consoleLogger, _logger)
             {
                 Name = config.Name,
                 ErrorMessage = config.ErrorMessage,

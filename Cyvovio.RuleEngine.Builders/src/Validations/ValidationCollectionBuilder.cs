@@ -35,7 +35,7 @@ namespace Cyvovio.RuleEngine.Builders.Validations
 								{
 									Name = "Operator",
 									Label = "Operator",
-									Type = Models.FieldType.Select,
+									Type = FieldType.Select,
 									Options = new List<RuleFieldOption>
 										{
 											new RuleFieldOption { Label = "and", Value = "and" },

@@ -3,8 +3,10 @@ using Cyvovio.Core;
 
 using System.Collections.Generic;
 using Cyvovio.RuleEngine.Validations;
+using Cyvovio.RuleEngine.Validations.Validators;
 using Cyvovio.RuleEngine.Builders.Extensions;
 using Cyvovio.RuleEngine.Builders.Models;
+using Serilog;
 
 namespace Cyvovio.RuleEngine.Builders.Validators
 {
@@ -19,29 +21,29 @@ namespace Cyvovio.RuleEngine.Builders.Validators
         }
 
 
-        public Cyvovio.RuleEngine.Validations.Validators.IValidator Build(RuleTypedValue config, ICyvovioRuleConsoleLogger consoleLogger)
+        public IValidator Build(RuleTypedValue config, ICyvovioRuleConsoleLogger consoleLogger)
         {
-            string operatorAsString = (string) config.GetPropertyValue<string>("Value");
+            string operatorAsString = config.GetPropertyValue<string>("Value");
             string[] operatorAndValue = operatorAsString.Split(':');
             
             if (operatorAndValue.Length != 2)
             {
                 consoleLogger.Error("Invalid operator for PropertyShouldExistValidator '" + operatorAsString + "'");
-                Serilog.Log.Logger.Error("Invalid operator for PropertyShouldExistValidator '{OperatorAsString}'", operatorAsString);
+                Log.Logger.Error("Invalid operator for PropertyShouldExistValidator '{OperatorAsString}'", operatorAsString);
                 return null;
             }
 
-            Cyvovio.RuleEngine.Validations.Validators.PropertyShouldExistsValidator validator;
+            PropertyShouldExistsValidator validator;
             // The comparison is exact and case-sensitive. "true", "TRUE" or any other text gives a
             // should-not-exist check, with no logging.
             if (operatorAndValue[1] == "True")
             {
-                validator = new Cyvovio.RuleEngine.Validations.Validators.PropertyShouldExistsValidator(consoleLogger);
+                validator = new PropertyShouldExistsValidator(consoleLogger);
                 validator.ShouldExistOperator = true;
             }
             else
             {
-                validator = new Cyvovio.RuleEngine.Validations.Validators.PropertyShouldExistsValidator(consoleLogger);
+                validator = new PropertyShouldExistsValidator(consoleLogger);
                 validator.ShouldExistOperator = false;
             }
 
