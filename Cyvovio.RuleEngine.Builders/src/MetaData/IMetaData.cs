@@ -2,6 +2,8 @@ using Cyvovio.Json;
 using Cyvovio.RuleEngine;
 using Jsonata.Net.Native.Json;
 
+namespace Cyvovio.RuleEngine.Builders.MetaData;
+
 /// <summary>
 /// A labelled value reported with each element that fails a rule.
 /// </summary>

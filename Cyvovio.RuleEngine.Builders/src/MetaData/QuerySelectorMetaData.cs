@@ -3,6 +3,8 @@ using Cyvovio.RuleEngine;
 using Cyvovio.RuleEngine.Selectors;
 using Jsonata.Net.Native.Json;
 
+namespace Cyvovio.RuleEngine.Builders.MetaData;
+
 /// <summary>
 /// Metadata whose value a selector takes from the element (or the context).
 /// </summary>

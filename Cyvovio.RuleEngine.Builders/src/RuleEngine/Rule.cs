@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Cyvovio.RuleEngine.Builders.MetaData;
 using Cyvovio.RuleEngine.Filters;
 using Cyvovio.RuleEngine.Validations;
 
@@ -44,5 +45,5 @@ public class Rule
     public List<string> Phases { get; set; }
     public IFilter Filter { get; set; }
     public IValidation Validation { get; set; }
-    public List<global::IMetaData> MetaData { get; set; }
+    public List<IMetaData> MetaData { get; set; }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Cyvovio.RuleEngine.Builders.MetaData;
 using Cyvovio.Json;
 using Jsonata.Net.Native.Json;
 using Serilog;
@@ -66,7 +67,7 @@ public class RuleProcessor : IRuleProcessor
             if (!validationResult.Success)
             {
                 result.ErrorCount++;
-                foreach (var metaData in rule.MetaData ?? new List<global::IMetaData>())
+                foreach (var metaData in rule.MetaData ?? new List<IMetaData>())
                 {
                     elementResult.MetaData[metaData.Label] = metaData.Execute(element, context).ValueAsString;
                 }

@@ -1,10 +1,11 @@
 using System.Collections.Generic;
+using Cyvovio.RuleEngine.Builders.MetaData;
 using Cyvovio.RuleEngine.Builders.Models;
 
 namespace Cyvovio.RuleEngine.Builders.Validations
 {
     public interface IMetaDataFactory
     {
-        List<global::IMetaData> Build(List<RuleMetadata> config);
+        List<IMetaData> Build(List<RuleMetadata> config);
     }
 }

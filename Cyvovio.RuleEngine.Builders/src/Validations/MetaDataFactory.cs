@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Cyvovio.RuleEngine.Builders.MetaData;
 using Cyvovio.RuleEngine.Builders.Models;
 using Cyvovio.RuleEngine.Builders.Selectors;
 
@@ -20,12 +21,12 @@ namespace Cyvovio.RuleEngine.Builders.Validations
         /// <summary>
         /// A null list throws, and an empty list gives an empty result.
         /// </summary>
-        public List<global::IMetaData> Build(List<RuleMetadata> config)
+        public List<IMetaData> Build(List<RuleMetadata> config)
         {
-            var metaDataList = new List<global::IMetaData>();
+            var metaDataList = new List<IMetaData>();
             foreach (var rule in config)
             {
-                var metaData = new global::QuerySelectorMetaData
+                var metaData = new QuerySelectorMetaData
                 {
                     Label = rule.Label,
                     QuerySelector = _selectorFactory.Build(rule.Selector)
