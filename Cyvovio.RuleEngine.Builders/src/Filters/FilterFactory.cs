@@ -24,8 +24,7 @@ public class FilterFactory : IFilterFactory
     }
 
     /// <summary>
-    /// Returns null, as the other factories do, for a null config and, after logging, for an
-    /// unknown type.
+    /// Returns null for a null config and, after logging, for an unknown type.
     /// </summary>
     public IFilter Build(RuleTypedValue config)
     {
