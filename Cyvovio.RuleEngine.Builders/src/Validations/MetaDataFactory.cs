@@ -24,12 +24,12 @@ namespace Cyvovio.RuleEngine.Builders.Validations
         public List<IMetaData> Build(List<RuleMetadata> config)
         {
             var metaDataList = new List<IMetaData>();
-            foreach (var rule in config)
+            foreach (var metadataConfig in config)
             {
                 var metaData = new QuerySelectorMetaData
                 {
-                    Label = rule.Label,
-                    QuerySelector = _selectorFactory.Build(rule.Selector)
+                    Label = metadataConfig.Label,
+                    QuerySelector = _selectorFactory.Build(metadataConfig.Selector)
                 };
                 metaDataList.Add(metaData);
             }

@@ -63,17 +63,17 @@ namespace Cyvovio.RuleEngine.Builders.Validations
 			var validations = new List<IValidation>();
             foreach (var validation in config.SubValidations)
             {
-                IValidation v = null;
+                IValidation builtValidation = null;
                 foreach (var builder in _validationBuilders)
                     if (builder.CanBuild(validation))
                     {
-                        v = builder.Build(validation, consoleLogger);
+                        builtValidation = builder.Build(validation, consoleLogger);
                         break;
                     }
 
-                if (v == null)
-                    v = Build(validation, consoleLogger);
-                validations.Add(v);
+                if (builtValidation == null)
+                    builtValidation = Build(validation, consoleLogger);
+                validations.Add(builtValidation);
             }
 
 			var operatorProperty = config.Properties.Find(x => x.Name.IsEqualIgnoreCase("Operator"));

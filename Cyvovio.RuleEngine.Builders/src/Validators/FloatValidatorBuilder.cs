@@ -73,7 +73,7 @@ namespace Cyvovio.RuleEngine.Builders.Validators
             string epsilonAsString = config.GetPropertyValue<string>("Epsilon");
             // Default tolerance, used when Epsilon is missing, empty or not parseable. For
             // example, an Epsilon of "abc" is logged and 0.001 is kept.
-            var setEpsilon = 0.001f;
+            var epsilon = 0.001f;
 
             if (!string.IsNullOrEmpty(epsilonAsString))
             {
@@ -82,7 +82,7 @@ namespace Cyvovio.RuleEngine.Builders.Validators
                 var epsilonParseSucceeded = float.TryParse(epsilonAsString, NumberStyles.Float, CultureInfo.InvariantCulture, out epsilonAsFloat);
                 if (epsilonParseSucceeded)
                 {
-                    setEpsilon = epsilonAsFloat;
+                    epsilon = epsilonAsFloat;
                 }
                 else
                 {
@@ -119,7 +119,7 @@ namespace Cyvovio.RuleEngine.Builders.Validators
 
             var answer = new FloatValidator(consoleLogger)
             {
-                Epsilon = setEpsilon,
+                Epsilon = epsilon,
                 Operator = operatorEnum
             };
 

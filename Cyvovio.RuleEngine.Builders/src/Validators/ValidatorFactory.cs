@@ -31,16 +31,16 @@ namespace Cyvovio.RuleEngine.Builders.Validators
             var validatorConfigValueParts = validatorConfig.Value.Split(':');
             // Only the type prefix is kept here, and only for the not-found log. Matching itself
             // is done by each builder's CanBuild.
-            var validatorConfigValue = validatorConfigValueParts[0];
+            var validatorType = validatorConfigValueParts[0];
            
-            foreach (var validatorConfigBuilder in _validatorBuilders)
+            foreach (var validatorBuilder in _validatorBuilders)
             {
-                if (validatorConfigBuilder.CanBuild(validatorConfig))
-                    return validatorConfigBuilder.Build(config, _consoleLogger);
+                if (validatorBuilder.CanBuild(validatorConfig))
+                    return validatorBuilder.Build(config, _consoleLogger);
             }
 
-            Log.Logger.Error("No builder found for Validator type: {ValidatorTpe}", validatorConfigValue);
-            _consoleLogger.Error("No builder found for Validator type: " + validatorConfigValue);
+            Log.Logger.Error("No builder found for Validator type: {ValidatorTpe}", validatorType);
+            _consoleLogger.Error("No builder found for Validator type: " + validatorType);
             return null;
         }
 
