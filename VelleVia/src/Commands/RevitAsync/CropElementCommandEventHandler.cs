@@ -142,7 +142,7 @@ public class CropElementCommandEventHandler : SyncGenericExternalEventHandler<in
         
         // With an empty list each axis falls back to 0, giving a box from -margin to +margin
         // around the origin.
-        return new XYZ((minX ?? 0) + (-BoundingBoxMargin), (minY ?? 0) + (-BoundingBoxMargin), (minZ ?? 0) + (-BoundingBoxMargin));
+        return new XYZ((minX ?? 0) - BoundingBoxMargin, (minY ?? 0) - BoundingBoxMargin, (minZ ?? 0) - BoundingBoxMargin);
     }
     
     /// <summary>

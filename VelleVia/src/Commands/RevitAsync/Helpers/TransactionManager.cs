@@ -39,9 +39,9 @@ namespace VelleVia.Commands.RevitAsync.Helpers
         /// exception is logged and rolls them all back.
         /// </summary>
         public static void CreateGroupTransaction(
-            Autodesk.Revit.DB.Document document,
+            Document document,
             string transactionName,
-            System.Action action
+            Action action
         )
         {
             using TransactionGroup tx = new TransactionGroup(document);
