@@ -20,12 +20,12 @@ public interface IRulesSelectionProvider
     TrulyObservableCollection<FilterCollection> Filters     { get; set; }
 
     /// <summary>
-    /// Reloads the rules from the rules directory.
+    /// Reloads the active project's rules from the web service.
     /// </summary>
     Task ReloadRules();
     
     /// <summary>
-    /// Rules currently loaded from the rules directory.
+    /// The rules last loaded for the active project.
     /// </summary>
     List<Rule> Rules { get; set; }
 }
