@@ -101,14 +101,14 @@ public partial class RulesViewModel : ObservableObject, IDisposable
 
         // Custom always gets 0, and the loaded disciplines get 1, 2, 3 and so on in title order.
         // Entries that deserialize to null are skipped and use up no number.
-        var orderNumer = 0;
+        var orderNumber = 0;
         var items = new List<Discipline>
         {
             new()
             {
                 Id = "0",
                 Title = "Custom",
-                OrderNumber = orderNumer++
+                OrderNumber = orderNumber++
             }
         };
 
@@ -117,7 +117,7 @@ public partial class RulesViewModel : ObservableObject, IDisposable
             var discipline = JsonConvert.DeserializeObject<Discipline>(jDiscipline.ToFlatString());
             if (discipline != null)
             {
-                discipline.OrderNumber = orderNumer++;
+                discipline.OrderNumber = orderNumber++;
                 items.Add(discipline);
             }
         }
