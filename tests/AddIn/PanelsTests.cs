@@ -16,7 +16,7 @@ using Cyvovio.Tests.Provider;
 namespace Cyvovio.Tests.AddIn;
 
 /// <summary>
-/// The rules and reports panels' view models (V4, V5) and the sign-in (V6), through the services of
+/// The rules and reports panels' view models and the sign-in, through the services of
 /// the started add-in, against the web-service stand-in.
 /// </summary>
 [Collection("WebService")]
@@ -67,7 +67,7 @@ public class PanelsTests
     private const string ProjectNumberRule = "Project number matches the project";
 
     [Fact]
-    public async Task V4RulesPanelLoadsDisciplinesAndADisciplineSelectsItsRules()
+    public async Task RulesPanelLoadsDisciplinesAndADisciplineSelectsItsRules()
     {
         SignIn().Data.LastSelectedDisciplineId = "3";
         var rulesViewModel = _services.GetRequiredService<RulesViewModel>();
@@ -173,7 +173,7 @@ public class PanelsTests
     ];
 
     [Fact]
-    public async Task V5ReportsPanelWritesAPdfFromTemplateMetadataAndTheme()
+    public async Task ReportsPanelWritesAPdfFromTemplateMetadataAndTheme()
     {
         SignIn();
         AssistData.RevitModelName = "Tower.rvt";
@@ -244,7 +244,7 @@ public class PanelsTests
     [Theory]
     [InlineData("anna@example.com", "anna-secret", "Example Engineering")]
     [InlineData("anna@example.com", "wrong", null)]
-    public void V6SignInWithRightAndWrongCredentials(string email, string password, string? company)
+    public void SignInWithRightAndWrongCredentials(string email, string password, string? company)
     {
         var userDataProvider = _services.GetRequiredService<IUserDataProvider>();
 
