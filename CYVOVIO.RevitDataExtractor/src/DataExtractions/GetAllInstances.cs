@@ -210,7 +210,7 @@ public class GetAllInstances(
         // Retrieve material data from an instance
         // https://help.autodesk.com/view/RVT/2024/ENU/?guid=Revit_API_Revit_API_Developers_Guide_Architecture_Material_Quantities_html
 
-        element.Values.Add("HostId", elementHelper.GetHostName(instance));
+        element.Values.Add("HostId", elementHelper.GetHostId(instance));
         element.Values.Add("Mark", instance.LookupParameter("Mark")?.AsString());
         element.Values.Add("IsStructural", elementHelper.GetIsStructural(instance));
         element.Values.Add("StructuralMaterialId",

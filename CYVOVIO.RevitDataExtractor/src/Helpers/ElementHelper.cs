@@ -54,10 +54,10 @@ namespace CYVOVIO.RevitDataExtractor.Helpers
 		}
 
 		/// <summary>
-		/// Returns the host's element id, not a name; family instances use Host, other elements the
-		/// host-id parameter.
+		/// Returns the host's element id; family instances use Host, other elements the host-id
+		/// parameter.
 		/// </summary>
-		public long? GetHostName(Element element)
+		public long? GetHostId(Element element)
 		{
 			if (element is FamilyInstance famInst) return famInst.Host?.Id.GetId();
 

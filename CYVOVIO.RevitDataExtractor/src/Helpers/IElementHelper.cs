@@ -42,7 +42,7 @@ public interface IElementHelper
     /// <returns>
     /// Id of host of element. Otherwise, null is returned.
     /// </returns>
-    long? GetHostName(Autodesk.Revit.DB.Element element);
+    long? GetHostId(Autodesk.Revit.DB.Element element);
 
     /// <summary>
     /// Determines if an element is structural or not.
