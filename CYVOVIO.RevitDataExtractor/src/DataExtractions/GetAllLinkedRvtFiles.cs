@@ -44,7 +44,7 @@ public class GetAllLinkedRvtFiles : IDataExtractor
 
         // The cast assumes every non-type element in the links category is a RevitLinkInstance;
         // any other class throws.
-        var instances = new FilteredElementCollector(this._documentProvider.ActiveRevitDocument).OfCategory(BuiltInCategory.OST_RvtLinks).WhereElementIsNotElementType().ToElements().Cast<RevitLinkInstance>();
+        var instances = new FilteredElementCollector(_documentProvider.ActiveRevitDocument).OfCategory(BuiltInCategory.OST_RvtLinks).WhereElementIsNotElementType().ToElements().Cast<RevitLinkInstance>();
         foreach (RevitLinkInstance link in instances)
         {
             // Parent points at the link type, tying each instance to the record built in
@@ -73,7 +73,7 @@ public class GetAllLinkedRvtFiles : IDataExtractor
             throw new ArgumentNullException(nameof(workSets));
         }
 
-        var links = new FilteredElementCollector(this._documentProvider.ActiveRevitDocument).OfCategory(BuiltInCategory.OST_RvtLinks)
+        var links = new FilteredElementCollector(_documentProvider.ActiveRevitDocument).OfCategory(BuiltInCategory.OST_RvtLinks)
             .OfClass(typeof(RevitLinkType))
             .ToElements()
             .Cast<RevitLinkType>();

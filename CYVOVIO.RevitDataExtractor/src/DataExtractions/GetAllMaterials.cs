@@ -50,7 +50,7 @@ public class GetAllMaterials : IDataExtractor
             dict[element.Id] = element;
         }
         // 2) Calculare UsedCount (cate elemente folosesc materialul)
-        foreach (var el in _elementHelper.GetAllElements(this._documentProvider.ActiveRevitDocument))
+        foreach (var el in _elementHelper.GetAllElements(_documentProvider.ActiveRevitDocument))
         {
             // false requests non-paint materials only, so painted-on materials are not counted.
             foreach (var matId in el.GetMaterialIds(false))

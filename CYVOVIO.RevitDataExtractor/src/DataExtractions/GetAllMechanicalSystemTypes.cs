@@ -28,7 +28,7 @@ public class GetAllMechanicalSystemTypes : IDataExtractor
     {
         var collector = new FilteredElementCollector(_documentProvider.ActiveRevitDocument);
 
-        var types = collector.OfClass(typeof(Autodesk.Revit.DB.Mechanical.MechanicalSystemType))
+        var types = collector.OfClass(typeof(MechanicalSystemType))
             .Cast<MechanicalSystemType>();
         var result = new HashSet<Element>();
 

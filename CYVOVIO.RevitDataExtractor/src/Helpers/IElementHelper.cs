@@ -12,14 +12,14 @@ public interface IElementHelper
     /// </summary>
     /// <param name="element">The element to get the created phase name from.</param>
     /// <returns>The name of the created phase of the element.</returns>
-    string GetCreatedPhaseName(Autodesk.Revit.DB.Element element);
+    string GetCreatedPhaseName(Element element);
 
     /// <summary>
     /// Get demolished phase name of an element.
     /// </summary>
     /// <param name="element">The element to get the demolished phase name from.</param>
     /// <returns>The name of the demolished phase of the element.</returns>
-    string GetDemolishedPhaseName(Autodesk.Revit.DB.Element element);
+    string GetDemolishedPhaseName(Element element);
 
     /// <summary>
     /// Gets the system system type description of the element.
@@ -31,7 +31,7 @@ public interface IElementHelper
     /// Description of the element when element is not null and has one
     /// available. Otherwise, null is returned.
     /// </returns>
-    string GetSystemTypeDescription(Autodesk.Revit.DB.Element element);
+    string GetSystemTypeDescription(Element element);
 
     /// <summary>
     /// Retrieves the id of the host for an element.
@@ -42,7 +42,7 @@ public interface IElementHelper
     /// <returns>
     /// Id of host of element. Otherwise, null is returned.
     /// </returns>
-    long? GetHostId(Autodesk.Revit.DB.Element element);
+    long? GetHostId(Element element);
 
     /// <summary>
     /// Determines if an element is structural or not.
@@ -54,7 +54,7 @@ public interface IElementHelper
     /// Boolean is element is structural or not. Otherwise, null is returned if
     /// element is null.
     /// </returns>
-    bool? GetIsStructural(Autodesk.Revit.DB.Element element);
+    bool? GetIsStructural(Element element);
 
     /// <summary>
     /// Retrives all elements in a Revit project.
@@ -65,7 +65,7 @@ public interface IElementHelper
     /// <returns>
     /// All elements in the document. Otherwise, an empty list is returned.
     /// </returns>
-    List<Element> GetAllElements(Autodesk.Revit.DB.Document document);
+    List<Element> GetAllElements(Document document);
     /// <summary>
     /// Returns object? because the shape of the info is not fixed by this contract; callers must
     /// check the runtime type and handle null.
@@ -74,5 +74,5 @@ public interface IElementHelper
     /// <summary>
     /// Nullable result: callers must handle elements that have no workset name.
     /// </summary>
-    string? GetWorksetName(Autodesk.Revit.DB.Element element);
+    string? GetWorksetName(Element element);
 }

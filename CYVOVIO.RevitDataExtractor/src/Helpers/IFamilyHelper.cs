@@ -7,5 +7,5 @@ namespace CYVOVIO.RevitDataExtractor.Helpers;
 /// </summary>
 public interface IFamilyHelper
 {
-    string GetFamilyHost(Autodesk.Revit.DB.Family family);
+    string GetFamilyHost(Family family);
 }
