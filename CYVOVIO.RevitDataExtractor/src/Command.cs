@@ -185,7 +185,7 @@ public class Command : IExternalDBApplication
             InitCommand(e.DesignAutomationData.RevitDoc, e.DesignAutomationData.RevitApp.Documents.OfType<Document>());
             var data = RunDataExtraction_New();
             // Unlike CreateJsonString, this output is not indented and has no StringEnumConverter,
-            // so enums are written as numbers.
+            // so enums without a converter of their own are written as numbers.
             var serializerSettings = new JsonSerializerSettings { ContractResolver = new CamelCasePropertyNamesContractResolver() };
             var json = JsonConvert.SerializeObject(data, serializerSettings);
             // The path is relative to the working directory. Any write or extraction exception
@@ -216,7 +216,7 @@ public class Command : IExternalDBApplication
             return;
         }
 
-        // inside event handler, get all warnings
+        // Warnings are deleted; only the failures left are resolved below.
         failuresAccessor.DeleteAllWarnings();
 
         var failList = failuresAccessor.GetFailureMessages();
@@ -330,7 +330,7 @@ public class Command : IExternalDBApplication
     /// <summary>
     /// Indented camel-case JSON that keeps nulls and writes enums by name.
     /// </summary>
-    private static string CreateJsonString(object obj)
+    private static string CreateJsonString(object value)
     {
         var serializerSettings = new JsonSerializerSettings
         {
@@ -340,7 +340,7 @@ public class Command : IExternalDBApplication
 
         serializerSettings.Converters.Add(new StringEnumConverter());
 
-        return JsonConvert.SerializeObject(obj, Formatting.Indented, serializerSettings);
+        return JsonConvert.SerializeObject(value, Formatting.Indented, serializerSettings);
     }
 
     /// <summary>

@@ -4,7 +4,7 @@ namespace CYVOVIO.RevitDataExtractor.Helpers
 {
 	/// <summary>
 	/// Represents a value along with its associated unit specification. <br />
-	/// Value will always be represented in the units set in SpecTypeIdToCyvovioSpecConversions.cs <br />
+	/// Value will always be represented in the units set by the IConversionMapper in use <br />
 	/// Returned as a "CyvovioUnit" from api and needs to be formatted in order to reflect user's szun, munit, lunit.
 	/// </summary>
 	public class CyvovioUnit

@@ -8,9 +8,9 @@ namespace CYVOVIO.RevitDataExtractor.Helpers;
 public interface IConversionMapper
 {
     /// <summary>
-    /// Converts a value to a CYVOVIO internal unit (not the SI units).
+    /// Converts a value to a CYVOVIO internal unit, the metric unit of its spec.
     /// For instance, converts Revit's internal unit of feet
-    /// to inches.
+    /// to meters.
     /// </summary>
     /// <param name="definition">
     /// Source parameter definition in Revit.
@@ -19,7 +19,7 @@ public interface IConversionMapper
     /// Source value in Revit's internal unit.
     /// </param>
     /// <returns>
-    /// Value in CYVOVIO' internal unit, rounded to 5 decimal places.
+    /// Value in CYVOVIO's internal unit.
     /// </returns>
     double ConvertToCyvovioInternalUnit(Definition definition, double value);
 
@@ -36,7 +36,7 @@ public interface IConversionMapper
     /// <returns>
     /// <see cref="CyvovioUnit"/> object containing the following info:
     ///     <list type="bullet">
-    ///         <item><see cref="CyvovioUnit.Name"/></item>
+    ///         <item><see cref="CyvovioUnit.Spec"/></item>
     ///         <item><see cref="CyvovioUnit.Value"/></item>
     ///     </list>
     /// </returns>

@@ -12,10 +12,10 @@ public interface IIfcHelpers
     /// instance of <see cref="Autodesk.Revit.DB.Element"/>.
     /// </summary>
     /// <param name="element">
-    /// The IFC <see cref="Element"/>.
+    /// The Revit element whose IFC properties are read.
     /// </param>
     /// <param name="extractionElement">
-    /// The CYVOVIO <see cref="Element"/> whose IFC properties will be extracted from.
+    /// The CYVOVIO <see cref="Element"/> that the IFC properties are added to.
     /// </param>
     void GetIfcProperties(Autodesk.Revit.DB.Element element, Element extractionElement);
 }

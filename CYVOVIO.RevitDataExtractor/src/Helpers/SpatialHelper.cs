@@ -52,7 +52,7 @@ public class SpatialHelper : ISpatialHelper
     }
 
     /// <summary>
-    /// Distinguish the room in these four states - placed, not placed, redundant and enclosed.
+    /// Distinguish the room in these four states - placed, not placed, redundant and not enclosed.
     /// </summary>
     public SpatialState DistinguishSpatialTypes(RevitApi.SpatialElement room)
     {
