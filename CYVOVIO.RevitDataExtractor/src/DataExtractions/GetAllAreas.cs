@@ -45,36 +45,35 @@ public class GetAllAreas : IDataExtractor
 
         foreach (var areaElement in areas)
         {
-            if (areaElement is Area areaSpace)
+            if (areaElement is Area area)
             {
-                var spaceRow = new Element(areaSpace.Id.GetId(), RevitType.Area, areaSpace.Name);
+                var areaRow = new Element(area.Id.GetId(), RevitType.Area, area.Name);
                 var worksetName = worksets
-                .Where(w => w.Id == areaSpace.WorksetId)
+                .Where(w => w.Id == area.WorksetId)
                 .Select(w => w.Name).FirstOrDefault();
-                spaceRow.Values.Add("Number", areaSpace.Number);
-                spaceRow.Values.Add("Type", areaSpace.FindParameter(ParameterTypeId.AreaTypeText)?.AsString());
-                spaceRow.Values.Add("WorkSetName", worksetName);
-                // Despite the variable name, this is the area's level element; it can be null,
-                // which leaves LevelName and Elevation null.
-                var room = _documentProvider.ActiveRevitDocument.GetElement(areaSpace.LevelId);
-                var roomLevelElevParam = room?.FindParameter(ParameterTypeId.LevelElev);
+                areaRow.Values.Add("Number", area.Number);
+                areaRow.Values.Add("Type", area.FindParameter(ParameterTypeId.AreaTypeText)?.AsString());
+                areaRow.Values.Add("WorkSetName", worksetName);
+                // The area's level; it can be null, which leaves LevelName and Elevation null.
+                var level = _documentProvider.ActiveRevitDocument.GetElement(area.LevelId);
+                var levelElevationParam = level?.FindParameter(ParameterTypeId.LevelElev);
                 // Outline points are written only for areas on the workset named "CYVOVIO",
                 // compared case-insensitively; on other worksets the row has no "Points" key at
                 // all.
                 if (!string.IsNullOrEmpty(worksetName) && string.Equals(worksetName, "CYVOVIO", StringComparison.OrdinalIgnoreCase)==true)
                 {
-                    spaceRow.Values.Add("Points", GetPoints(areaSpace));
+                    areaRow.Values.Add("Points", GetPoints(area));
                 }
 
-                spaceRow.Values.Add("LevelName", room?.Name);
-                spaceRow.Values.Add("Elevation", roomLevelElevParam == null ? null : _conversionMapper.ConvertToCyvovioUnit(roomLevelElevParam.Definition, roomLevelElevParam.AsDouble()));
+                areaRow.Values.Add("LevelName", level?.Name);
+                areaRow.Values.Add("Elevation", levelElevationParam == null ? null : _conversionMapper.ConvertToCyvovioUnit(levelElevationParam.Definition, levelElevationParam.AsDouble()));
                 // Area and Perimeter are converted from internal units to square meters and meters
                 // before wrapping.
-                spaceRow.Values.Add("Area", CyvovioUnit.Create(CyvovioSpec.Area, UnitUtils.ConvertFromInternalUnits(areaSpace.Area, UnitTypeId.SquareMeters)));
-                spaceRow.Values.Add("Perimeter", CyvovioUnit.Create(CyvovioSpec.Length, UnitUtils.ConvertFromInternalUnits(areaSpace.Perimeter, UnitTypeId.Meters)));
-                spaceRow.Values.Add("AreaScheme", areaSpace.AreaScheme?.Name);
-                _parameterHelper.AddSharedParametersFromRevitElementToElement(areaSpace, spaceRow);
-                rows.Add(spaceRow);
+                areaRow.Values.Add("Area", CyvovioUnit.Create(CyvovioSpec.Area, UnitUtils.ConvertFromInternalUnits(area.Area, UnitTypeId.SquareMeters)));
+                areaRow.Values.Add("Perimeter", CyvovioUnit.Create(CyvovioSpec.Length, UnitUtils.ConvertFromInternalUnits(area.Perimeter, UnitTypeId.Meters)));
+                areaRow.Values.Add("AreaScheme", area.AreaScheme?.Name);
+                _parameterHelper.AddSharedParametersFromRevitElementToElement(area, areaRow);
+                rows.Add(areaRow);
             }
         }
 

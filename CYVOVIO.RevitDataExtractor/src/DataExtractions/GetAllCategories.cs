@@ -23,7 +23,7 @@ public class GetAllCategories : IDataExtractor
     public IEnumerable<Element> Extract()
     {
         var currentDocument = _documentProvider.ActiveRevitDocument;
-        var disciplines = currentDocument.Settings.Categories;
+        var categories = currentDocument.Settings.Categories;
 
         var elements = new HashSet<Element>();
 
@@ -36,24 +36,24 @@ public class GetAllCategories : IDataExtractor
             .Select(d => d.SubCategoryId)
             .ToHashSet();
 
-        foreach (Category discipline in disciplines)
+        foreach (Category revitCategory in categories)
         {
-            if (discipline.CategoryType != CategoryType.Model)
+            if (revitCategory.CategoryType != CategoryType.Model)
                 continue;
 
             // Category rows are added before their subcategory rows, and each subcategory points
             // back to its category through Parent.
-            var category = new Element(discipline.Id.GetId(), RevitType.Category, discipline.Name);
-            category.Values.Add("Type", discipline.CategoryType.ToString());
+            var category = new Element(revitCategory.Id.GetId(), RevitType.Category, revitCategory.Name);
+            category.Values.Add("Type", revitCategory.CategoryType.ToString());
             elements.Add(category);
 
-            foreach (Category subcategory in discipline.SubCategories)
+            foreach (Category subcategory in revitCategory.SubCategories)
             {
                 if (subCategoryHelper.IsBuiltInSubCategory(subcategory))
                     continue;
 
                 var row = new Element(subcategory.Id.GetId(), RevitType.SubCategory, subcategory.Name);
-                row.Parent = new RevitElementBase(discipline.Id.GetId(), RevitType.Category);
+                row.Parent = new RevitElementBase(revitCategory.Id.GetId(), RevitType.Category);
                 // A null id becomes -1, which is never in the used set, so IsUsed is false.
                 row.Values.Add("IsUsed", usedSubCategoryIds.Contains(subcategory.Id.GetId() ?? -1));
                 elements.Add(row);

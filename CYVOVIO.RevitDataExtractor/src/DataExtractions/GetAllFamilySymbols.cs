@@ -69,7 +69,7 @@ public class GetAllFamilySymbols : IDataExtractor
         // Adds the other types of the used built-in categories; the family symbols among them were
         // added above.
         var elements = new FilteredElementCollector(_documentProvider.ActiveRevitDocument)
-            .WherePasses(CategoryExtensions.UsedBuildInCategoriesFilter)
+            .WherePasses(CategoryExtensions.UsedBuiltInCategoriesFilter)
             .WhereElementIsElementType().ToElements().Where(e => e is not FamilySymbol).Select(CreateElement);
         foreach (var element in elements)
         {
@@ -87,24 +87,24 @@ public class GetAllFamilySymbols : IDataExtractor
         var document = _documentProvider.ActiveRevitDocument;
 
         // Keyed by type id so a type shared by many instances is built only once.
-        var iDToElements = new Dictionary<long?, Autodesk.Revit.DB.Element>();
+        var typesById = new Dictionary<long?, Autodesk.Revit.DB.Element>();
         foreach (FamilyInstance fi in (viewId != null ? new FilteredElementCollector(document, viewId) : new FilteredElementCollector(document))
                      .OfClass(typeof(FamilyInstance)).ToElements())
         {
-            if(fi.Symbol is not {} symbol || iDToElements.ContainsKey(symbol.Id.GetId()))
+            if(fi.Symbol is not {} symbol || typesById.ContainsKey(symbol.Id.GetId()))
                 continue;
-            iDToElements.Add(symbol.Id.GetId(), symbol);
+            typesById.Add(symbol.Id.GetId(), symbol);
         }
         
         // Catches types of non-family elements in the used categories, reached through each
         // instance's type id.
         foreach (Autodesk.Revit.DB.Element e in (viewId != null ? new FilteredElementCollector(document, viewId) : new FilteredElementCollector(document))
-                     .WherePasses(CategoryExtensions.UsedBuildInCategoriesFilter).WhereElementIsNotElementType().ToElements())
+                     .WherePasses(CategoryExtensions.UsedBuiltInCategoriesFilter).WhereElementIsNotElementType().ToElements())
         {
-            var element_Type = _documentProvider.ActiveRevitDocument.GetElement(e.GetTypeId());
-            if(element_Type is null || iDToElements.ContainsKey(element_Type.Id.GetId()))
+            var elementType = _documentProvider.ActiveRevitDocument.GetElement(e.GetTypeId());
+            if(elementType is null || typesById.ContainsKey(elementType.Id.GetId()))
                 continue;
-            iDToElements.Add(element_Type.Id.GetId(), element_Type);
+            typesById.Add(elementType.Id.GetId(), elementType);
         }
         
         // Host objects may fall outside the category filter, so their types are gathered in a
@@ -112,13 +112,13 @@ public class GetAllFamilySymbols : IDataExtractor
         foreach (HostObject hostObject in (viewId != null ? new FilteredElementCollector(document, viewId) : new FilteredElementCollector(document))
                      .OfClass(typeof(HostObject)))
         {
-            var element_Type = _documentProvider.ActiveRevitDocument.GetElement(hostObject.GetTypeId());
-            if(element_Type is null || iDToElements.ContainsKey(element_Type.Id.GetId()))
+            var elementType = _documentProvider.ActiveRevitDocument.GetElement(hostObject.GetTypeId());
+            if(elementType is null || typesById.ContainsKey(elementType.Id.GetId()))
                 continue;
-            iDToElements.Add(element_Type.Id.GetId(), element_Type);
+            typesById.Add(elementType.Id.GetId(), elementType);
         }
         
-        var elements = iDToElements.Select(data => CreateElement(data.Value));
+        var elements = typesById.Select(data => CreateElement(data.Value));
         
         foreach (var element in elements)
         {
@@ -176,7 +176,7 @@ public class GetAllFamilySymbols : IDataExtractor
 
             element.Values.Add("FireRating", elementType.FindParameter(ParameterTypeId.FireRating)?.AsString());
             
-            // BuiltIn.ALL_MODEL_TYPE_MARK TypeMark = -1001405
+            // BuiltInParameter.ALL_MODEL_TYPE_MARK, TypeMark = -1001405
             var typeMarkParam = elementType.FindParameter(BuiltInParameter.ALL_MODEL_TYPE_MARK);
             element.Values.Add("TypeMark", typeMarkParam?.AsString());
             

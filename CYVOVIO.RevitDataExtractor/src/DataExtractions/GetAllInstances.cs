@@ -42,14 +42,14 @@ public class GetAllInstances(
         Dictionary<long, Element> instances = new();
         var doc = documentProvider.ActiveRevitDocument;
         var activeViewId = CommandSettings.ValidationMode == ValidationMode.OnlyVisibleElements
-            ? (ElementId?)CommandSettings.CurrentActiveView?.Id
+            ? CommandSettings.CurrentActiveView?.Id
             : null;
 
         var filter = new LogicalOrFilter(
         [
             new ElementClassFilter(typeof(FamilyInstance)),
             new ElementClassFilter(typeof(HostObject)),
-            CategoryExtensions.UsedBuildInCategoriesFilter
+            CategoryExtensions.UsedBuiltInCategoriesFilter
         ]);
 
         // With a view id, the collector returns only elements visible in that view. When the mode
@@ -368,15 +368,15 @@ public class GetAllInstances(
 
         // Get only the top-level material IDs (not subcomponent materials)
         // This avoids potential crashes with HostObject subcomponent enumeration
-        var paintIds = instance.GetMaterialIds(false)?.Select(m => m).ToList();
-        var notPaintIds = instance.GetMaterialIds(true)?.Select(m => m).ToList();
-        element.Values.Add("MaterialIds", paintIds.Select(m => m.GetId()).ToList());
-        element.Values.Add("MaterialIdsPainted", notPaintIds.Select(m => m.GetId()).ToList());
+        var materialIds = instance.GetMaterialIds(false)?.ToList();
+        var paintMaterialIds = instance.GetMaterialIds(true)?.ToList();
+        element.Values.Add("MaterialIds", materialIds.Select(m => m.GetId()).ToList());
+        element.Values.Add("MaterialIdsPainted", paintMaterialIds.Select(m => m.GetId()).ToList());
 
         // Material volume and area come back in internal units (cubic and square feet) and are
         // converted to metric. For example, 10 ft³ becomes about 0.283 m³ and 10 ft² becomes about
         // 0.929 m².
-        var materialData = paintIds.Select(l =>
+        var materialData = materialIds.Select(l =>
         {
             double materialVolume = 0;
             double materialTotalArea = 0;
@@ -403,7 +403,7 @@ public class GetAllInstances(
             };
         }).ToList();
         // Entries flagged as painted carry only an area. TotalVolume stays at its default value.
-        materialData.AddRange(notPaintIds.Select(l =>
+        materialData.AddRange(paintMaterialIds.Select(l =>
         {
             double materialTotalArea = 0;
             try
@@ -434,17 +434,17 @@ public class GetAllInstances(
         element.Values.Add("nrCadLinks", nrCadLinks);
     }
 
-    private void GetElectricalData(FamilyInstance familyInstance, dynamic element)
+    private void GetElectricalData(FamilyInstance familyInstance, dynamic mepData)
     {
         // The per-phase apparent loads are read only for electrical equipment. Other MEP models
         // get no load members.
         if (familyInstance.MEPModel is not ElectricalEquipment) return;
 
-        element.AppLoadPhaseA =
+        mepData.AppLoadPhaseA =
             parameterHelper.GetAsCyvovioUnit(ParameterTypeId.RbsElecApparentLoadPhasea, familyInstance);
-        element.AppLoadPhaseB =
+        mepData.AppLoadPhaseB =
             parameterHelper.GetAsCyvovioUnit(ParameterTypeId.RbsElecApparentLoadPhaseb, familyInstance);
-        element.AppLoadPhaseC =
+        mepData.AppLoadPhaseC =
             parameterHelper.GetAsCyvovioUnit(ParameterTypeId.RbsElecApparentLoadPhasec, familyInstance);
     }
 
@@ -463,28 +463,28 @@ public class GetAllInstances(
         // System parameters are read from the connector manager's owner, which is the element
         // being extracted.
         var owner = connectorManager.Owner;
-        dynamic electricalData = new ExpandoObject();
-        electricalData.Connectors = new List<object>();
+        dynamic mepData = new ExpandoObject();
+        mepData.Connectors = new List<object>();
         switch (owner)
         {
             case FamilyInstance familyInstance:
                 // Only family instances can carry electrical equipment loads. MEP curves skip this
                 // step.
-                GetElectricalData(familyInstance, electricalData);
+                GetElectricalData(familyInstance, mepData);
                 break;
         }
 
-        electricalData.SystemClassification =
+        mepData.SystemClassification =
             owner.FindParameter(ParameterTypeId.RbsSystemClassificationParam)?.AsString();
-        electricalData.SystemAbbreviation =
+        mepData.SystemAbbreviation =
             owner.FindParameter(ParameterTypeId.RbsDuctPipeSystemAbbreviationParam)?.AsString();
-        electricalData.SystemName = owner.FindParameter(ParameterTypeId.RbsSystemNameParam)?.AsString();
-        electricalData.RbsPipeSlope = parameterHelper.GetAsCyvovioUnit(ParameterTypeId.RbsPipeSlope, owner);
-        electricalData.RbsDuctSlope = parameterHelper.GetAsCyvovioUnit(ParameterTypeId.RbsDuctSlope, owner);
-        electricalData.RbsCurveUtSlope = parameterHelper.GetAsCyvovioUnit(ParameterTypeId.RbsCurveUtslope, owner);
-        electricalData.RbsCurveSlope = parameterHelper.GetAsCyvovioUnit(ParameterTypeId.RbsCurveSlope, owner);
-        electricalData.SystemTypeDescription = elementHelper.GetSystemTypeDescription(owner);
-        AddPipeOrDuctSystemType(electricalData, owner);
+        mepData.SystemName = owner.FindParameter(ParameterTypeId.RbsSystemNameParam)?.AsString();
+        mepData.RbsPipeSlope = parameterHelper.GetAsCyvovioUnit(ParameterTypeId.RbsPipeSlope, owner);
+        mepData.RbsDuctSlope = parameterHelper.GetAsCyvovioUnit(ParameterTypeId.RbsDuctSlope, owner);
+        mepData.RbsCurveUtSlope = parameterHelper.GetAsCyvovioUnit(ParameterTypeId.RbsCurveUtslope, owner);
+        mepData.RbsCurveSlope = parameterHelper.GetAsCyvovioUnit(ParameterTypeId.RbsCurveSlope, owner);
+        mepData.SystemTypeDescription = elementHelper.GetSystemTypeDescription(owner);
+        AddPipeOrDuctFlowAndVelocity(mepData, owner);
 
         switch (owner)
         {
@@ -494,16 +494,16 @@ public class GetAllInstances(
                 switch (curve.MEPSystem)
                 {
                     case MechanicalSystem mechanicalSystem:
-                        electricalData.MEPType = "Mechanical";
-                        electricalData.SystemType = mechanicalSystem.SystemType.ToString();
+                        mepData.MEPType = "Mechanical";
+                        mepData.SystemType = mechanicalSystem.SystemType.ToString();
                         break;
                     case ElectricalSystem electricalSystem:
-                        electricalData.MEPType = "Electrical";
-                        electricalData.SystemType = electricalSystem.SystemType.ToString();
+                        mepData.MEPType = "Electrical";
+                        mepData.SystemType = electricalSystem.SystemType.ToString();
                         break;
                     case PipingSystem pipingSystem:
-                        electricalData.MEPType = "Piping";
-                        electricalData.SystemType = pipingSystem.SystemType.ToString();
+                        mepData.MEPType = "Piping";
+                        mepData.SystemType = pipingSystem.SystemType.ToString();
                         break;
                 }
 
@@ -560,34 +560,34 @@ public class GetAllInstances(
                 case Domain.DomainUndefined:
                     break;
                 default:
-                    // An unexpected domain value throws out of the extraction. The catch in
-                    // Extract then ends the whole run for all remaining elements.
+                    // An unexpected domain value throws; the catch in Extract logs it and skips only
+                    // this element.
                     throw new ArgumentOutOfRangeException();
             }
 
-            electricalData.Connectors.Add(connectorDto);
+            mepData.Connectors.Add(connectorDto);
         }
 
-        element.Values.Add("MepData", electricalData);
+        element.Values.Add("MepData", mepData);
     }
 
     /// <summary>
     /// Flow and velocity come from different built-in parameters for pipes and ducts. Any other
     /// owner type gets neither member.
     /// </summary>
-    private void AddPipeOrDuctSystemType(dynamic element, Autodesk.Revit.DB.Element revitElement)
+    private void AddPipeOrDuctFlowAndVelocity(dynamic mepData, Autodesk.Revit.DB.Element revitElement)
     {
         switch (revitElement)
         {
             case Pipe:
             case FlexPipe:
-                element.Flow = parameterHelper.GetAsCyvovioUnit(ParameterTypeId.RbsPipeFlowParam, revitElement);
-                element.Velocity = parameterHelper.GetAsCyvovioUnit(ParameterTypeId.RbsPipeVelocityParam, revitElement);
+                mepData.Flow = parameterHelper.GetAsCyvovioUnit(ParameterTypeId.RbsPipeFlowParam, revitElement);
+                mepData.Velocity = parameterHelper.GetAsCyvovioUnit(ParameterTypeId.RbsPipeVelocityParam, revitElement);
                 break;
             case Duct:
             case FlexDuct:
-                element.Flow = parameterHelper.GetAsCyvovioUnit(ParameterTypeId.RbsDuctFlowParam, revitElement);
-                element.Velocity = parameterHelper.GetAsCyvovioUnit(ParameterTypeId.RbsVelocity, revitElement);
+                mepData.Flow = parameterHelper.GetAsCyvovioUnit(ParameterTypeId.RbsDuctFlowParam, revitElement);
+                mepData.Velocity = parameterHelper.GetAsCyvovioUnit(ParameterTypeId.RbsVelocity, revitElement);
                 break;
         }
     }

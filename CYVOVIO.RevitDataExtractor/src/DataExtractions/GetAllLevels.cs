@@ -46,13 +46,13 @@ public class GetAllLevels : IDataExtractor
             var element = new Element(level.Id.GetId(), RevitType.Level, level.Name);
             // FindParameter returns null when the level lacks this parameter, and the Definition
             // access two lines down would then throw.
-            var paramProjElevation = level.FindParameter(ParameterTypeId.LevelElev);
+            var elevationParam = level.FindParameter(ParameterTypeId.LevelElev);
             // ProjectElevation is in internal feet; converting to meters gives, for example, 10.0
             // ft becoming 3.048 m.
-            var projElevationUnit = CyvovioUnit.Create(CyvovioSpec.Length, UnitUtils.ConvertFromInternalUnits(level.ProjectElevation, UnitTypeId.Meters));
+            var projectElevation = CyvovioUnit.Create(CyvovioSpec.Length, UnitUtils.ConvertFromInternalUnits(level.ProjectElevation, UnitTypeId.Meters));
             // Elevation goes through the conversion mapper using the parameter's own definition,
             // while ProjectElevation above is always forced to meters.
-            var projElevation = _conversionMapper.ConvertToCyvovioUnit(paramProjElevation.Definition, paramProjElevation.AsDouble());
+            var elevation = _conversionMapper.ConvertToCyvovioUnit(elevationParam.Definition, elevationParam.AsDouble());
             var worksetName = _elementHelper.GetWorksetName(level);
             // Levels outside any named workset get no WorksetName key, rather than a null value.
             if (worksetName != null)
@@ -60,8 +60,8 @@ public class GetAllLevels : IDataExtractor
                 element.Values.Add("WorksetName", worksetName);
             }
             element.Values.Add("IsPinned", level.Pinned);
-            element.Values.Add("Elevation", projElevation);
-            element.Values.Add(nameof(Level.ProjectElevation), projElevationUnit);
+            element.Values.Add("Elevation", elevation);
+            element.Values.Add(nameof(Level.ProjectElevation), projectElevation);
             element.Values.Add("IsBuildingStory", level.FindParameter(ParameterTypeId.LevelIsBuildingStory).IntToBool());
             element.Values.Add("LevelIsStructural", level.FindParameter(ParameterTypeId.LevelIsStructural).IntToBool());
             // Runs after the value keys are added, on the same record.

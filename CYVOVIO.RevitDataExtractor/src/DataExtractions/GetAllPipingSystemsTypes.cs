@@ -44,8 +44,8 @@ public class GetAllPipingSystemsTypes : IDataExtractor
          // parameter gives null. A value with no matching member becomes its number as text, e.g.
          // "7".
          element.Values.Add("Calculations", (pipingSystemType.FindParameter(ParameterTypeId.RbsPipeSystemCalculationParam)
-            ?.AsInteger() is { } parsedCalculationValue
-               ? (SystemCalculationLevel?)parsedCalculationValue
+            ?.AsInteger() is { } calculationLevel
+               ? (SystemCalculationLevel?)calculationLevel
                : null)?.ToString());
          element.Values.Add("SystemClassification", pipingSystemType.SystemClassification.ToString());
          elements.Add(element);

@@ -40,17 +40,17 @@ public class GetAllSharedParameters : IDataExtractor
       var elements = new HashSet<Element>();
       foreach (var sharedParameter in sharedParameters)
       {
-         var revitSharedParameter = _parameterHelper.GetAllSharedParamsInformation(sharedParameter, revitParameterBindings, _documentProvider.ActiveRevitDocument);
+         var sharedParameterInfo = _parameterHelper.GetAllSharedParamsInformation(sharedParameter, revitParameterBindings, _documentProvider.ActiveRevitDocument);
 
-         var e = new Element(sharedParameter.Id.GetId(), RevitType.Parameter, revitSharedParameter.Name);
-         e.Values.Add("Guid", revitSharedParameter.Guid);
-         e.Values.Add("Name", revitSharedParameter.Name);
-         e.Values.Add("ParameterType", revitSharedParameter.ParameterType);
-         e.Values.Add("Spec", revitSharedParameter.Spec);
-         e.Values.Add("IsProjectParameter", revitSharedParameter.IsProjectParameter);
+         var e = new Element(sharedParameter.Id.GetId(), RevitType.Parameter, sharedParameterInfo.Name);
+         e.Values.Add("Guid", sharedParameterInfo.Guid);
+         e.Values.Add("Name", sharedParameterInfo.Name);
+         e.Values.Add("ParameterType", sharedParameterInfo.ParameterType);
+         e.Values.Add("Spec", sharedParameterInfo.Spec);
+         e.Values.Add("IsProjectParameter", sharedParameterInfo.IsProjectParameter);
          // A parameter counts as used only when some element returned by the helper carries it;
          // being bound alone does not count.
-         e.Values.Add("IsUsed", documentSharedParametersGuids.Contains(revitSharedParameter.Guid));
+         e.Values.Add("IsUsed", documentSharedParametersGuids.Contains(sharedParameterInfo.Guid));
          elements.Add(e);
       }
 

@@ -30,16 +30,16 @@ public class GetGrids : IDataExtractor
    /// <summary>
    /// Returns an anonymous object wrapping the scope box name, or null when no id is given.
    /// </summary>
-   private object GetElementName(ElementId? s)
+   private object GetElementName(ElementId? elementId)
    {
       var doc = _documentProvider.ActiveRevitDocument;
 
-      long? i = s == null ? null : s.GetId();
-      if(!i.HasValue)
+      long? idValue = elementId == null ? null : elementId.GetId();
+      if(!idValue.HasValue)
       {
          return null;
       }
-      var id = new ElementId(i.Value);
+      var id = new ElementId(idValue.Value);
 
       // GetElement is not null-checked here, so an id with no element throws.
       return new { ScopeBox = doc.GetElement(id).Name };

@@ -8,20 +8,20 @@ namespace CYVOVIO.RevitDataExtractor.DataExtractions;
 
 public class GetInternalElementData : IDataExtractor
 {
-   private readonly IDocumentProvider _document;
+   private readonly IDocumentProvider _documentProvider;
 
    public string ExtractorName => "GetParameterData";
 
    public GetInternalElementData(IDocumentProvider documentProvider)
    {
-      _document = documentProvider;
+      _documentProvider = documentProvider;
    }
 
    public IEnumerable<Element> Extract()
    {
       var elements = new HashSet<Element>();
 
-      var collector = new FilteredElementCollector(_document.ActiveRevitDocument).WhereElementIsNotElementType();
+      var collector = new FilteredElementCollector(_documentProvider.ActiveRevitDocument).WhereElementIsNotElementType();
       // Only instances whose category is internal are kept; elements without a category are
       // skipped by the null-conditional.
       var elementsWithCategories = collector.Where(e => e.Category?.CategoryType == CategoryType.Internal);

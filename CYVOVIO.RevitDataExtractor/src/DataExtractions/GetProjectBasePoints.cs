@@ -49,8 +49,8 @@ public class GetProjectBasePoints : IDataExtractor
             element = new Element(basePoint.Id.GetId(), RevitType.ProjectBasePoint, "Project Base Point");
             // Angle exists only on the project base point; the parameter is used without a null
             // check.
-            var p = basePoint.FindParameter(ParameterTypeId.BasepointAngletonParam);
-            element.Values.Add("Angle", _conversionMapper.ConvertToCyvovioUnit(p.Definition, p.AsDouble()));
+            var angleParam = basePoint.FindParameter(ParameterTypeId.BasepointAngletonParam);
+            element.Values.Add("Angle", _conversionMapper.ConvertToCyvovioUnit(angleParam.Definition, angleParam.AsDouble()));
          }
 
          element.Values.Add("Position", basePoint.Position.CreateCyvovioXyzInMeters());
@@ -59,8 +59,8 @@ public class GetProjectBasePoints : IDataExtractor
          element.Values.Add("Category", basePoint.Category.Name);
 
          // Elevation is read for both kinds of point and likewise assumed to exist.
-         var elevation = basePoint.FindParameter(ParameterTypeId.BasepointElevationParam);
-         element.Values.Add("Elevation", _conversionMapper.ConvertToCyvovioUnit(elevation.Definition, elevation.AsDouble()));
+         var elevationParam = basePoint.FindParameter(ParameterTypeId.BasepointElevationParam);
+         element.Values.Add("Elevation", _conversionMapper.ConvertToCyvovioUnit(elevationParam.Definition, elevationParam.AsDouble()));
          element.Values.Add("Clipped", basePoint.Clipped);
 
          elements.Add(element);

@@ -16,7 +16,7 @@ public static class CategoryExtensions {
   /// Elements pass if they belong to any listed category. Raw negative ids are cast directly, and
   /// the repeated structural foundation entry adds nothing to the match.
   /// </summary>
-  public static readonly ElementMulticategoryFilter UsedBuildInCategoriesFilter = new(new List<BuiltInCategory> {
+  public static readonly ElementMulticategoryFilter UsedBuiltInCategoriesFilter = new(new List<BuiltInCategory> {
       BuiltInCategory.OST_CableTray,
       BuiltInCategory.OST_Ceilings,
       BuiltInCategory.OST_Conduit,

@@ -370,8 +370,8 @@ public class ConversionMapperR27 : IConversionMapper
         // The value is converted before the label is looked up. A null definition therefore throws
         // here, before the null guard in ConvertRevitSpecToCyvovioSpec can run.
         var convertedValue = ConvertToCyvovioInternalUnit(definition, value);
-        var convertedDefinition = ConvertRevitSpecToCyvovioSpec(definition);
-        return new CyvovioUnit { Value = convertedValue, Spec = convertedDefinition };
+        var convertedSpec = ConvertRevitSpecToCyvovioSpec(definition);
+        return new CyvovioUnit { Value = convertedValue, Spec = convertedSpec };
     }
 
     /// <summary>

@@ -28,9 +28,9 @@ namespace CYVOVIO.RevitDataExtractor.Helpers
 				datumPlane.GetMonitoredLocalElementIds().Select(s => GetElementName(s)));
 		}
 
-		private object? GetElementName(ElementId s)
+		private object? GetElementName(ElementId monitoredElementId)
 		{
-			var id = s?.GetId();
+			var id = monitoredElementId?.GetId();
 
 			if (!id.HasValue) return null;
 

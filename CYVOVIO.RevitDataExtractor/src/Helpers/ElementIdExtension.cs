@@ -4,10 +4,10 @@ namespace CYVOVIO.RevitDataExtractor.Helpers
 {
 	public static class ElementIdExtension
 	{
-		public static bool IsValidElementId(this ElementId element)
+		public static bool IsValidElementId(this ElementId elementId)
 		{
 			// Valid only when non-null, not the invalid id and not -1.
-			return element != null && !element.Equals(ElementId.InvalidElementId) && element.GetId() != -1L;
+			return elementId != null && !elementId.Equals(ElementId.InvalidElementId) && elementId.GetId() != -1L;
 		}
 
 

@@ -94,14 +94,14 @@ namespace CYVOVIO.RevitDataExtractor.Helpers
 		public IEnumerable<ElementSharedParametersInfo> GetAllElementsWithSharedParameters(Document document)
 		{
 			// The OR of type and non-type filters passes every element in the document.
-			var cat = new FilteredElementCollector(document).WherePasses(new LogicalOrFilter(
+			var collector = new FilteredElementCollector(document).WherePasses(new LogicalOrFilter(
 				new ElementIsElementTypeFilter(false),
 				new ElementIsElementTypeFilter(true)));
 
 			var seenTypeIds = new HashSet<ElementId>();
 			var elementInfos = new List<ElementSharedParametersInfo>();
 
-			foreach (var element in cat)
+			foreach (var element in collector)
 			{
 				try
 				{
@@ -200,7 +200,6 @@ namespace CYVOVIO.RevitDataExtractor.Helpers
 		/// </summary>
 		public CyvovioUnit? GetAsCyvovioUnit(BuiltInParameter builtInParameter, Element element)
 		{
-			var def = ParameterUtils.GetParameterTypeId(builtInParameter);
 			var parameter = GetParameter(builtInParameter, element);
 			return parameter != null
 				? _conversionMapper.ConvertToCyvovioUnit(parameter.Definition, parameter.AsDouble())
