@@ -4,15 +4,15 @@ using Autodesk.Revit.DB;
 namespace CYVOVIO.RevitDataExtractor.Helpers;
 
 /// <summary>
-/// Maps a parameter's data type to a category label and turns its stored value into metric base
+/// Maps a parameter's data type to a spec label and turns its stored value into metric base
 /// units, so extracted values can be compared across models.
 /// </summary>
 public class ConversionMapperR27 : IConversionMapper
 {
     /// <summary>
-    /// Returns the category label for the definition's data type, or an empty string when the
+    /// Returns the spec label for the definition's data type, or an empty string when the
     /// definition is null, the type is Custom, or no branch matches. Callers should treat an empty
-    /// string as "no known category", not as an error.
+    /// string as "no known spec", not as an error.
     /// </summary>
     public string ConvertRevitSpecToCyvovioSpec(Definition definition)
     {
@@ -108,7 +108,7 @@ public class ConversionMapperR27 : IConversionMapper
             return EnumTranslator.GetEnumMemberValue(CyvovioSpec.Currency);
         if (definitionType == SpecTypeId.Current)
             return EnumTranslator.GetEnumMemberValue(CyvovioSpec.Current);
-        // Custom types have no fixed unit, so no category is reported. The value side returns the
+        // Custom types have no fixed unit, so no spec is reported. The value side returns the
         // raw number for the same type.
         if (definitionType == SpecTypeId.Custom)
             return string.Empty;
@@ -357,7 +357,7 @@ public class ConversionMapperR27 : IConversionMapper
             return EnumTranslator.GetEnumMemberValue(CyvovioSpec.Length);
 
         // Any type not listed, including types added in later API releases, ends up here with no
-        // category.
+        // spec.
         return string.Empty;
     }
 
